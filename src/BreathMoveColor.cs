@@ -1,0 +1,63 @@
+using UnityEngine;
+using System;
+
+public class BreathMoveColor : MonoBehaviour
+{
+    public Color aimColor;                   // 目指す色
+    public SpriteRenderer spriteRendererTarget;         // 対象のSpriteRenderer
+    private Action<Color> updateSprite = null;
+    public float animationCurve;
+    private Color defaultColor;              // 元々の色
+    public float speed;                      // スピード
+
+    // Use this for initialization
+    void Start()
+    {
+        // デフォルトの色を記録
+        InitColor();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        UpdateColor();
+    }
+
+    private void InitColor()
+    {
+        if (spriteRendererTarget != null)
+        {
+            updateSprite = UpdateUISprite;
+            defaultColor = spriteRendererTarget.color;
+        }
+    }
+
+    void UpdateColor()
+    {
+        // Phase advances 2π·speed per second, so speed is the number of colour cycles per second.
+        animationCurve += Time.deltaTime * 3.1415927f * 2f * speed;
+
+        // 314.159 is 100π, a whole number of cycles, so wrapping keeps the colour continuous and
+        // the float precise.
+        if (animationCurve > 314.15927f)
+        {
+            animationCurve -= 314.15927f;
+        }
+
+        float num = Mathf.Cos(animationCurve);
+        // The weights always sum to 1: at cos = 1 the colour is the default, and at cos = -1 it is
+        // aimColor.
+        float num2 = 0.5f + num * 0.5f;
+        float num3 = 0.5f - num * 0.5f;
+        Color col = defaultColor * num2 + aimColor * num3;
+
+     
+        // Stays null when no SpriteRenderer is set, and Update then does nothing.
+        if (updateSprite!=null)updateSprite(col);
+    }
+
+    private void UpdateUISprite(Color color)
+    {
+        this.spriteRendererTarget.color = color;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ButtonSound : MonoBehaviour {
+	public void Play()
+	{
+		SoundManager.PlaySe("bo");
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HelpNode : MonoBehaviour
+{
+    [SerializeField] private HelpWindow helpWindow;
+
+    [SerializeField] private Text nameTet;
+
+    private int category;
+
+    public void Initialize(int category)
+    {
+        this.category = category;
+
+        // The help title key is "h" followed by the category number.
+        this.nameTet.text = Localization.GetText("h" + category.ToString());
+    }
+
+    public void Click()
+    {
+        this.helpWindow.ClickNode(this.category);
+    }
+}
