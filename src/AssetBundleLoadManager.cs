@@ -1,4 +1,4 @@
-using JALNEDOR.AssetBundle;
+using CF.AssetBundle;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

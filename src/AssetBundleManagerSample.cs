@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using JALNEDOR.AssetBundle;
+using CF.AssetBundle;
 
 /// <summary>
 /// Sample that loads the listed bundles through one AssetBundleManager and shows every loaded

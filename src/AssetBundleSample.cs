@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using JALNEDOR.AssetBundle;
+using CF.AssetBundle;
 
 /// <summary>
 /// Sample that loads the bundles by a single static call and handles one loader's events directly.

@@ -6,8 +6,6 @@ using JALNEDOR;
 using System;
 using System.Linq;
 using CF.AssetBundle;
-using CF.Crypto;
-using SimpleJSON;
 using UnityEngine.U2D;
 
 

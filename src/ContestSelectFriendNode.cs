@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using JALNEDOR;
 using JALNEDOR.Json;
-using JALNEDOR.Json.Return;
 
 /// <summary>
 /// One row in the partner list, showing a friend's or request sender's cat, level, elements and

@@ -2,10 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using JALNEDOR;
 using JALNEDOR.Json;
-using JALNEDOR.Json.Return;
 
 /// <summary>
 /// Contest stage select: level tabs, stage list, theme window, partner choice, and a video ad that

@@ -1,4 +1,3 @@
-using CF.Master;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

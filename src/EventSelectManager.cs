@@ -1,5 +1,4 @@
 using JALNEDOR.Json;
-using CF.Master;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using JALNEDOR.Json;
-using BuyUtility;
 
 public class FriendWindow : MonoBehaviour
 {

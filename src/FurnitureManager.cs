@@ -1,9 +1,4 @@
 using UnityEngine;
-using DataTable;
-using DG.Tweening;
-using DG.Tweening.Plugins.Options;
-using UnityEngine.Tilemaps;
-using ObjectParts.Character;
 using UnityEngine.Rendering;
 
 /// <summary>

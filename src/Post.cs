@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using RalneNix;
 
 /// <summary>
 /// 投稿データ処理クラス

@@ -761,6 +761,9 @@ public class SaveData : MonoBehaviour
 			case IntDataEnum.PuzzleClearTotal:
 				puzzleClearTotal = value;
 				break;
+			case IntDataEnum.PlusContinue:
+				plusContinue = value;
+				break;
 			case IntDataEnum.PuzzleGameOverTotal:
 				puzzleGameOverTotal = value;
 				break;

@@ -1,0 +1,203 @@
+// The game's scenes: each scene's name and the root objects it holds, and the builder that makes them
+// as Unity loads a scene (all objects and components first, empty serialized fields filled, then activated).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        /// <summary>
+        /// Roots every game scene after the boot scene holds (each scene adds its camera). SaveData
+        /// is read again by each scene's copy; MainManager keeps its first copy and SoundManager the
+        /// one made DontDestroyOnLoad, so their later copies only count when the player starts in
+        /// that scene. SpriteAtlasHolder sits on the SoundManager object: the server atlases added
+        /// during AssetLoad must outlive the scene.
+        /// </summary>
+        private static readonly string[] Common =
+        {
+            "SaveData", "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "CoroutineManager", "LoadingWindow",
+        };
+
+        /// <summary>
+        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
+        /// one object named after the first type, carrying those components, with those serialized
+        /// values. Types are found by name at run time; a missing one is skipped with a note. Windows
+        /// that several roots' fields name are roots themselves, so those fields share one.
+        /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
+        /// (StageModeManager retry/back), "GameSetting" and "StageSelect" (EscapeManager overrides).
+        /// </summary>
+        private static readonly List<KeyValuePair<string, string[]>> Table = new List<KeyValuePair<string, string[]>>
+        {
+            Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
+            Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
+                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom"),
+            Scene("House", Common, "Camera+TouchEventCamera", "HouseManager", "HouseFooter", "HouseMenuWindow", "CommonFooter",
+                "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
+                "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
+                "CatNameInputWindow", "ConvertWindow", "NewsManager"),
+            Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+                "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House"),
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
+            Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
+                "GetPadPointWindow", "ShareResultWindow"),
+            Scene("EventSelect", Common, "Camera", "EventSelectManager"),
+            Scene("ContestSelect", Common, "Camera", "ContestSelectManager", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
+                "EscapeManager sceneName=House"),
+            Scene("ContestStage", Common, "Camera+TouchEventCamera", "ContestStageManager", "ContestStageFooterList",
+                "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
+            Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
+            Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
+        };
+
+        public static List<string> Names
+        {
+            get { return Table.Select(s => s.Key).ToList(); }
+        }
+
+        private static readonly HashSet<string> noted = new HashSet<string>();
+
+        private static KeyValuePair<string, string[]> Scene(string name, string[] common, params string[] roots)
+        {
+            return new KeyValuePair<string, string[]>(name, common.Concat(roots).ToArray());
+        }
+
+        /// <summary>
+        /// Builds scene `name` (Engine.BuildScene; the old scene is already unloaded): every object and
+        /// component first, then the empty fields filled, then all activated (Awake, OnEnable).
+        /// </summary>
+        public static void Build(string name)
+        {
+            Engine.Output("Scene: " + name);
+            string[] roots = Table.Where(s => s.Key == name).Select(s => s.Value).FirstOrDefault();
+            if (roots == null)
+            {
+                Note("no scene " + name + " in the table; the scene is empty");
+                return;
+            }
+
+            var objects = new List<GameObject>();
+            var components = new List<Component>();
+            foreach (string entry in roots)
+            {
+                string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                GameObject go = null;
+                foreach (string typeName in parts[0].Split('+'))
+                {
+                    Type type = FindType(typeName, true);
+                    if (type == null || type.IsAbstract)
+                    {
+                        Note(name + ": " + typeName + (type == null ? " is not in the build" : " is abstract") + ", skipped");
+                        continue;
+                    }
+                    if (go == null)
+                    {
+                        go = new GameObject(type.Name);
+                        go.SetActive(false);
+                        objects.Add(go);
+                    }
+                    Component component = go.AddComponent(type);
+                    components.Add(component);
+                    foreach (string pair in parts.Skip(1))
+                    {
+                        int eq = pair.IndexOf('=');
+                        Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
+                    }
+                }
+                if (go != null && go.GetComponent<Camera>() != null)
+                {
+                    go.tag = "MainCamera";
+                }
+            }
+
+            Share(components);
+            foreach (GameObject go in objects)
+            {
+                Placeholders.Fill(go);
+            }
+            foreach (GameObject go in objects)
+            {
+                go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// A scene holds one of each window: an empty serialized field of a root's exact game type
+        /// points at that root. (Placeholders.Fill looks only at live objects, and the scene is not
+        /// live until it is activated; a base type such as Window is never shared.)
+        /// </summary>
+        private static void Share(List<Component> roots)
+        {
+            foreach (Component c in roots)
+            {
+                for (Type t = c.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), true);
+                        Component other = roots.FirstOrDefault(r => r.GetType() == f.FieldType && !ReferenceEquals(r, c));
+                        if (serialized && other != null && !(f.GetValue(c) as UnityEngine.Object))
+                        {
+                            f.SetValue(c, other);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The game's types are only reached by name, so its assembly is loaded by hand.
+        /// </summary>
+        public static void LoadGameAssembly()
+        {
+            try
+            {
+                Assembly.Load(new AssemblyName("Game"));
+            }
+            catch (Exception e)
+            {
+                Note("the game assembly is not loaded: " + e.Message);
+            }
+        }
+
+        /// <summary>
+        /// A type by full or simple name over the loaded assemblies: an exact full name first, then a
+        /// simple name, preferring components and the global namespace (the game's own classes).
+        /// </summary>
+        public static Type FindType(string name, bool componentOnly)
+        {
+            var types = AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => !a.IsDynamic)
+                .SelectMany(a =>
+                {
+                    try
+                    {
+                        return a.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        return e.Types.Where(t => t != null).ToArray();
+                    }
+                })
+                .Where(t => !componentOnly || typeof(Component).IsAssignableFrom(t))
+                .ToList();
+            string plus = name.Replace('+', '.');
+            return types.FirstOrDefault(t => t.FullName != null && t.FullName.Replace('+', '.') == plus)
+                ?? types.Where(t => t.Name == name)
+                    .OrderBy(t => typeof(Component).IsAssignableFrom(t) ? 0 : 1)
+                    .ThenBy(t => string.IsNullOrEmpty(t.Namespace) ? 0 : 1)
+                    .FirstOrDefault();
+        }
+
+        private static void Note(string text)
+        {
+            if (noted.Add(text))
+            {
+                Console.Error.WriteLine("note: " + text);
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace JALNEDOR.Json
+{
+    /// <summary>
+    /// Hidden object that runs the JsonController coroutines.
+    /// </summary>
+    public class JsonThread : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The puzzle stages: master category 8 (one row per stage, id = stage number) flattened into Data,
+/// DataSize strings per stage, and the stage being played.
+/// </summary>
+public static class StageData
+{
+	/// <summary>
+	/// Strings per stage in Data (WorldManager.GetStageData reads stage * 17 + offset).
+	/// </summary>
+	private const int DataSize = 17;
+
+	public static int worldNumber = 1;
+	public static int stageNumber = 1;
+	public static int stageTotal = 0;
+
+	/// <summary>
+	/// Play without progress: the stage reads as 1 and results are not recorded.
+	/// </summary>
+	public static bool NotUpdateFlag = false;
+
+	/// <summary>
+	/// Stage n fills Data[(n - 1) * DataSize] to Data[n * DataSize - 1].
+	/// </summary>
+	public static List<string> Data = new List<string>();
+
+	/// <summary>
+	/// Rebuilds Data from the rows, DataSize fields a stage: missing fields (and stage numbers with
+	/// no row) are empty strings, fields past DataSize are dropped. stageTotal is the highest stage
+	/// number.
+	/// </summary>
+	public static void Load(SrvData data)
+	{
+		if (data == null ||
+			data.dataList == null)
+		{
+			return;
+		}
+
+		int total = 0;
+		for (int i = 0, iMax = data.dataList.Count; i < iMax; i++)
+		{
+			if (data.dataList[i].id > total)
+			{
+				total = data.dataList[i].id;
+			}
+		}
+
+		var stageData = new List<string>(new string[total * DataSize]);
+		for (int i = 0, iMax = stageData.Count; i < iMax; i++)
+		{
+			stageData[i] = string.Empty;
+		}
+
+		for (int i = 0, iMax = data.dataList.Count; i < iMax; i++)
+		{
+			int stage = data.dataList[i].id;
+			if (stage <= 0)
+			{
+				continue;
+			}
+
+			var splitData = data.dataList[i].GetSplitData();
+			for (int j = 0, jMax = System.Math.Min(splitData.Length, DataSize); j < jMax; j++)
+			{
+				stageData[(stage - 1) * DataSize + j] = splitData[j];
+			}
+		}
+
+		Data = stageData;
+		stageTotal = total;
+	}
+}

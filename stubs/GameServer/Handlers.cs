@@ -1,0 +1,117 @@
+// The game server stand-in: one handler per path; each takes the request form and returns the reply's extra fields.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        /// <summary>
+        /// Path -> handler. "/Section/*" answers every name in that section. To add a path, add a
+        /// line here and a method below; throw ServerError to answer with an error.
+        /// </summary>
+        private Dictionary<string, Func<Form, Dictionary<string, object>>> CreateHandlers()
+        {
+            return new Dictionary<string, Func<Form, Dictionary<string, object>>>
+            {
+                ["/Version/GetVersion"] = this.GetVersion,
+                ["/Version/GetMstData"] = this.GetMstData,
+                ["/User/Register"] = this.Register,
+                ["/User/Login"] = this.Login,
+                ["/Referrer/RegisterUser"] = this.RegisterReferrer,
+                ["/History/*"] = this.InsertHistory,
+            };
+        }
+
+        private static string Now()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        private Dictionary<string, object> GetVersion(Form form)
+        {
+            return new Dictionary<string, object> { ["versionList"] = this.ReadData("versions.json") ?? new JsonArray() };
+        }
+
+        private Dictionary<string, object> GetMstData(Form form)
+        {
+            return new Dictionary<string, object> { ["dataList"] = this.ReadData("mst/" + form.Int("type") + ".json") ?? new JsonArray() };
+        }
+
+        private Dictionary<string, object> Register(Form form)
+        {
+            // A new install sends no id: the server makes it.
+            string generateId = form["generateId"] ?? Guid.NewGuid().ToString("N");
+            UserRecord user = this.store.Users.Find(u => u.GenerateId == generateId);
+            if (user == null)
+            {
+                user = new UserRecord
+                {
+                    Id = this.store.Users.Count + 1,
+                    GenerateId = generateId,
+                    PublicId = NewDigits(u => u.PublicId),
+                    FriendId = NewDigits(u => u.FriendId),
+                    Language = form["language"],
+                    Name = string.Empty,
+                    AppVer = form["appVer"],
+                    Model = form["model"],
+                };
+                this.store.Users.Add(user);
+                this.Save();
+            }
+            return new Dictionary<string, object> { ["user"] = user };
+
+            string NewDigits(Func<UserRecord, string> taken)
+            {
+                while (true)
+                {
+                    string digits = Random.Shared.Next(100000000).ToString("D8", CultureInfo.InvariantCulture);
+                    if (!this.store.Users.Exists(u => taken(u) == digits))
+                    {
+                        return digits;
+                    }
+                }
+            }
+        }
+
+        private Dictionary<string, object> Login(Form form)
+        {
+            // A new install sends no id: the server makes it.
+            string generateId = form["generateId"] ?? Guid.NewGuid().ToString("N");
+            UserRecord user = this.store.Users.Find(u => u.GenerateId == generateId);
+            if (user == null)
+            {
+                throw new ServerError("user not found");
+            }
+            user.Language = form["language"] ?? user.Language;
+            user.AppVer = form["appVer"] ?? user.AppVer;
+            user.Model = form["model"] ?? user.Model;
+            this.Save();
+            return new Dictionary<string, object> { ["user"] = user };
+        }
+
+        /// <summary> Records the referrer; a numeric one also becomes the known user's referrerType. </summary>
+        private Dictionary<string, object> RegisterReferrer(Form form)
+        {
+            string generateId = form["generateId"];
+            this.store.Referrers.Add(new ReferrerRecord { ReferrerType = form["referrerType"], GenerateId = generateId, Time = Now() });
+            UserRecord user = this.store.Users.Find(u => u.GenerateId == generateId);
+            int referrerType;
+            if (user != null && int.TryParse(form["referrerType"], out referrerType))
+            {
+                user.ReferrerType = referrerType;
+            }
+            this.Save();
+            return null;
+        }
+
+        private Dictionary<string, object> InsertHistory(Form form)
+        {
+            this.store.History.Add(new HistoryRow { Path = form.Path, Fields = form.Fields, Time = Now() });
+            this.Save();
+            return null;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for Unity IAP's UnityEngine.Purchasing.Extension.IPurchasingModule, the store module a configuration is built for.
+namespace UnityEngine.Purchasing.Extension
+{
+    public interface IPurchasingModule
+    {
+    }
+}

@@ -1,0 +1,47 @@
+// Stands in for UnityEngine.Texture, Texture2D and TextureFormat: pixels held in memory, EncodeToPNG writes a real PNG.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+
+        public virtual int height { get; set; }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        Color32[] pixels;
+        TextureFormat textureFormat;
+
+        /// <summary>A blank placeholder texture (2x2, transparent).</summary>
+        public Texture2D() : this(2, 2)
+        {
+        }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            this.textureFormat = textureFormat;
+            pixels = new Color32[width * height];
+        }
+
+        public byte[] EncodeToPNG()
+        {
+            return Png.Encode(pixels, width, height, textureFormat != TextureFormat.RGB24);
+        }
+    }
+}

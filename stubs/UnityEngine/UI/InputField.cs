@@ -1,0 +1,15 @@
+// Stands in for UnityEngine.UI.InputField: holds the entered text.
+namespace UnityEngine.UI
+{
+    public class InputField : Selectable
+    {
+        [SerializeField]
+        protected string m_Text = string.Empty;
+
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? string.Empty; }
+        }
+    }
+}

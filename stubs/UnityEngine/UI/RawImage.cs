@@ -1,0 +1,23 @@
+// Stands in for UnityEngine.UI.RawImage: a texture shown in a rect.
+namespace UnityEngine.UI
+{
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField]
+        private Texture m_Texture;
+
+        public Texture texture
+        {
+            get { return m_Texture; }
+            set
+            {
+                if (m_Texture == value)
+                {
+                    return;
+                }
+                m_Texture = value;
+                SetVerticesDirty();
+            }
+        }
+    }
+}

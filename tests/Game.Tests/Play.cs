@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A fresh run of the game for one test: an empty data folder, the engine reset, the game server
+    /// stand-in started (or not), and the player's scenes.
+    /// </summary>
+    public sealed class Play : IDisposable
+    {
+        public readonly List<string> Log = new List<string>();
+        public readonly string DataFolder;
+        public GameServer.Server Server;
+
+        public Play(bool server = true)
+        {
+            DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            Engine.Reset();
+            Engine.Output = Log.Add;
+            Application.DataFolder = DataFolder;
+            NetworkSettings.LocalServer = null;
+            if (server)
+            {
+                Server = new GameServer.Server(null, Path.Combine(DataFolder, "server"));
+                Server.Start();
+                NetworkSettings.LocalServer = Server.BaseUrl;
+            }
+            Engine.SceneNames = Player.Scenes.Names;
+            Engine.BuildScene = Player.Scenes.Build;
+        }
+
+        /// <summary>
+        /// Starts the program again on the same data folder: objects gone, PlayerPrefs read from its file.
+        /// </summary>
+        public void Restart()
+        {
+            PlayerPrefs.Flush();
+            Engine.Reset();
+            Application.DataFolder = DataFolder + "-elsewhere";
+            PlayerPrefs.HasKey("");
+            Application.DataFolder = DataFolder;
+        }
+
+        public void Load(string scene)
+        {
+            Engine.LoadSceneNow(scene);
+            Engine.Frame();
+        }
+
+        public static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Engine.Output = Console.WriteLine;
+            if (Server != null)
+            {
+                Server.Dispose();
+            }
+            NetworkSettings.LocalServer = null;
+        }
+    }
+}
