@@ -94,7 +94,7 @@ public class StorageNode : MonoBehaviour {
 		}
 		favoriteObject.SetActive(userBuilding.favorite == 1);
 		// Lock shows only while selling, for items not priced in PadPoint or for favourites.
-		lockObject.SetActive(isSale && (mstBuilding.moneyType != BuyManager.CurrencyType.PadPoint || userBuilding.favorite == 1));
+		lockObject.SetActive(isSale && (mstBuilding.moneyType != (int)BuyManager.CurrencyType.PadPoint || userBuilding.favorite == 1));
 	}
 
 	public void ClickNode(){

@@ -22,6 +22,8 @@ namespace GameServer
                 ["/User/Login"] = this.Login,
                 ["/Referrer/RegisterUser"] = this.RegisterReferrer,
                 ["/History/*"] = this.InsertHistory,
+                ["/Sale/GetSale"] = this.GetSale,
+                ["/Sale/BuySale"] = this.BuySale,
             };
         }
 
@@ -112,6 +114,59 @@ namespace GameServer
             this.store.History.Add(new HistoryRow { Path = form.Path, Fields = form.Fields, Time = Now() });
             this.Save();
             return null;
+        }
+
+        /// <summary>
+        /// The sale of data/sale.json ({"sale_id":n,"saleDataList":[{id,name,item,price,discount,buy_limit}]};
+        /// none when absent), each offer with this user's buy_count counted from the BuySale history.
+        /// </summary>
+        private Dictionary<string, object> GetSale(Form form)
+        {
+            JsonNode sale = this.ReadData("sale.json");
+            if (sale == null)
+            {
+                return new Dictionary<string, object> { ["sale_id"] = 0, ["saleDataList"] = new JsonArray() };
+            }
+            string saleId = sale["sale_id"].ToString();
+            foreach (JsonNode data in sale["saleDataList"].AsArray())
+            {
+                data["buy_count"] = this.SaleBuyCount(form["generate_id"], saleId, data["id"].ToString());
+            }
+            return new Dictionary<string, object> { ["sale_id"] = sale["sale_id"], ["saleDataList"] = sale["saleDataList"] };
+        }
+
+        /// <summary> Counts one purchase of an offer, refused once its buy_limit (0: none) is reached. </summary>
+        private Dictionary<string, object> BuySale(Form form)
+        {
+            JsonNode sale = this.ReadData("sale.json");
+            if (sale == null || sale["sale_id"].ToString() != form.Required("sale_id"))
+            {
+                throw new ServerError("sale not held");
+            }
+            JsonNode data = null;
+            foreach (JsonNode node in sale["saleDataList"].AsArray())
+            {
+                if (node["id"].ToString() == form.Required("id"))
+                {
+                    data = node;
+                }
+            }
+            if (data == null)
+            {
+                throw new ServerError("no such offer");
+            }
+            int limit = (int?)data["buy_limit"] ?? 0;
+            if (limit > 0 && this.SaleBuyCount(form.Required("generate_id"), form["sale_id"], form["id"]) >= limit)
+            {
+                throw new ServerError("buy limit reached");
+            }
+            return this.InsertHistory(form);
+        }
+
+        private int SaleBuyCount(string generateId, string saleId, string id)
+        {
+            return this.store.History.FindAll(h => h.Path == "/Sale/BuySale" && h.Fields.ContainsKey("generate_id") && h.Fields["generate_id"][0] == generateId &&
+                h.Fields.ContainsKey("sale_id") && h.Fields["sale_id"][0] == saleId && h.Fields.ContainsKey("id") && h.Fields["id"][0] == id).Count;
         }
     }
 }
