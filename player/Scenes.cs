@@ -80,7 +80,6 @@ namespace Player
             }
 
             var objects = new List<GameObject>();
-            var components = new List<Component>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -100,7 +99,6 @@ namespace Player
                         objects.Add(go);
                     }
                     Component component = go.AddComponent(type);
-                    components.Add(component);
                     foreach (string pair in parts.Skip(1))
                     {
                         int eq = pair.IndexOf('=');
@@ -113,38 +111,13 @@ namespace Player
                 }
             }
 
-            Share(components);
             foreach (GameObject go in objects)
             {
-                Placeholders.Fill(go);
+                Placeholders.Fill(go, objects.ToArray());
             }
             foreach (GameObject go in objects)
             {
                 go.SetActive(true);
-            }
-        }
-
-        /// <summary>
-        /// A scene holds one of each window: an empty serialized field of a root's exact game type
-        /// points at that root. (Placeholders.Fill looks only at live objects, and the scene is not
-        /// live until it is activated; a base type such as Window is never shared.)
-        /// </summary>
-        private static void Share(List<Component> roots)
-        {
-            foreach (Component c in roots)
-            {
-                for (Type t = c.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
-                {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), true);
-                        Component other = roots.FirstOrDefault(r => r.GetType() == f.FieldType && !ReferenceEquals(r, c));
-                        if (serialized && other != null && !(f.GetValue(c) as UnityEngine.Object))
-                        {
-                            f.SetValue(c, other);
-                        }
-                    }
-                }
             }
         }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -10,14 +11,18 @@ namespace UnityEngine
     {
         const int MaxDepth = 3;
 
+        static GameObject[] sceneRoots = new GameObject[0];
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
-        /// an existing live object of a game component type, else a new child carrying the component
-        /// (up to 3 levels deep), a new child GameObject, a blank art asset or ScriptableObject; null
-        /// lists/arrays become empty, null strings "", null [Serializable] classes new instances.
+        /// the scene's one root object carrying exactly that game component type (a live root, or one of
+        /// `scene`, the roots of a scene being built), else a new child carrying the component (up to 3
+        /// levels deep), a new child GameObject, a blank art asset or ScriptableObject; null lists/arrays
+        /// become empty, null strings "", null [Serializable] classes new instances.
         /// </summary>
-        public static void Fill(GameObject root)
+        public static void Fill(GameObject root, params GameObject[] scene)
         {
+            sceneRoots = scene;
             Fill(root, 0);
         }
 
@@ -101,10 +106,13 @@ namespace UnityEngine
             {
                 if (!Cloner.IsEngineType(type))
                 {
-                    Object existing = Object.FindObjectOfType(type);
-                    if (existing)
+                    foreach (GameObject go in Engine.AllGameObjects().Concat(sceneRoots))
                     {
-                        return existing;
+                        Component existing = go.transformValue.parentValue == null ? go.components.Find(c => c.GetType() == type && !c.destroyed) : null;
+                        if (existing)
+                        {
+                            return existing;
+                        }
                     }
                 }
                 if (depth >= MaxDepth || type.IsAbstract || type.IsInterface)
