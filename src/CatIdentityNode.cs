@@ -64,7 +64,7 @@ public class CatIdentityNode : MonoBehaviour
 		if( !isContest )
 		{
 			// お家/かけ合わせ
-			putObject.gameObject.SetActive( userCat.useFlag == UseFlag.Out || userCat.useFlag == UseFlag.Put || userCat.mix == MainGameMode.Coupling );
+			putObject.gameObject.SetActive( userCat.useFlag == (int)UseFlag.Out || userCat.useFlag == (int)UseFlag.Put || userCat.mix == MainGameMode.Coupling );
 			if( putObject.gameObject.activeSelf )
 			{
 				if( userCat.mix == MainGameMode.Coupling )
@@ -118,7 +118,7 @@ public class CatIdentityNode : MonoBehaviour
 		InitializeCommon( userCat, sp );
 
 		// 配合状態
-		putObject.gameObject.SetActive( userCat.useFlag == UseFlag.Out || userCat.useFlag == UseFlag.Put || userCat.mix == MainGameMode.Coupling );
+		putObject.gameObject.SetActive( userCat.useFlag == (int)UseFlag.Out || userCat.useFlag == (int)UseFlag.Put || userCat.mix == MainGameMode.Coupling );
 		if( putObject.gameObject.activeSelf )
 		{
 			if( userCat.mix == MainGameMode.Coupling )
@@ -219,7 +219,7 @@ public class CatIdentityNode : MonoBehaviour
 	{
 		// Only a normal Win cat that is not placed out or put can show the coupling check mark.
 		// All others keep their current icon.
-		if( userCat.useFlag == UseFlag.Out || userCat.useFlag == UseFlag.Put || userCat.mix != MainGameMode.Win )
+		if( userCat.useFlag == (int)UseFlag.Out || userCat.useFlag == (int)UseFlag.Put || userCat.mix != MainGameMode.Win )
 		{
 			return;
 		}

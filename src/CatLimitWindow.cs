@@ -187,7 +187,7 @@ public class CatLimitWindow : MonoBehaviour
 		}
 
 		// 購入
-		if( BuyManager.BuyItem( isSelectHouse ? BuyManager.Category.HouseCatLimit : BuyManager.Category.StudioCatLimit, 0, 1, BuyManager.CurrencyType.Diamond, limitPrice.price, true ) )
+		if( BuyManager.BuyItem( isSelectHouse ? BuyManager.Category.CatCapacityHouse : BuyManager.Category.CatCapacityStudio, 0, 1, BuyManager.CurrencyType.Diamond, limitPrice.price, true ) )
 		{
 			confirmWindow.openFlag = false;
 			OpenResult( beforeNum );

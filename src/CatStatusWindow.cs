@@ -48,7 +48,7 @@ public class CatStatusWindow : MonoBehaviour
 		levelText.text					= "Lv." + level.level;
 		expText.text					= "exp " + userCat.stroke + "/" + nextLevel.exp;
 		charmText.text					= level.charm + " point";
-		putIcon.gameObject.SetActive( userCat.useFlag == UseFlag.Out || userCat.useFlag == UseFlag.Put );
+		putIcon.gameObject.SetActive( userCat.useFlag == (int)UseFlag.Out || userCat.useFlag == (int)UseFlag.Put );
 
 		if( putIcon.gameObject.activeSelf )
 		{

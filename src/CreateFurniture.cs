@@ -141,7 +141,7 @@ public class CreateFurniture : MonoBehaviour {
         } else {
             work.stationaryMove.SetStationary(true);
         }
-        work.stationaryMove.TileCheck();
+        work.stationaryMove.TileCheck(false);
     }
 
     public void AddFurnitureNum(FurnitureManager furnitureManager) {

@@ -5,6 +5,25 @@ using UnityEngine.UI;
 using JALNEDOR.Json;
 
 public class EventManager : MonoBehaviour {
+    /// <summary>1-based index into EventJson.valueList, read with GetValue.</summary>
+    public enum MasterType
+    {
+        Event = 1,
+        Stage,
+        Add,
+        Boost,
+        PointBefore,
+        PointAfter,
+        Ranking,
+    }
+
+    /// <summary>Value at MasterType.Event; 0 while the event runs.</summary>
+    public enum EventPhaseKind
+    {
+        NoOpen = 1,
+        FinishedEvent,
+    }
+
     public static EventJson Json = null;
     /// <summary>
     /// A null response or one without mstEvent keeps the previous Json.

@@ -40,7 +40,7 @@ public class EventPointRewardWindow : AutoOpenWindow
             {
                 return;
             }
-            var eventRewardList = result.GetEventRewardList((int)EventManager.EventRewardKind.PointReward);
+            var eventRewardList = result.GetEventRewardList((int)EventRewardManager.EventRewardType.Point);
             for (int i = 0, iMax = eventRewardList.Count; i < iMax; i++)
             {
                 // A reward is pending when the user's points reach its threshold and it has no
@@ -72,7 +72,7 @@ public class EventPointRewardWindow : AutoOpenWindow
         this.allCloseAction = allCloseAction;
         var json = EventManager.Json;
         unReceivedList.Clear();
-        var eventRewardList = json.GetEventRewardList((int)EventManager.EventRewardKind.PointReward);
+        var eventRewardList = json.GetEventRewardList((int)EventRewardManager.EventRewardType.Point);
         for (int i = 0, iMax = eventRewardList.Count; i < iMax; i++)
         {
             if (eventRewardList[i].value <= json.userEvent.point && json.userEvent.CheckReceiveInfo(eventRewardList[i].id) == 0)
@@ -187,7 +187,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                         }
                         change = true;
                         if (beforeList != null) { beforeList.Add(itemList[j]); }
-                        itemList[j] = new BuyManager.Item(BuyManager.Category.Diamond, (int)DiamondKind.Normal, (int)DiamondRewardFromCat.Normal);
+                        itemList[j] = new BuyManager.Item(BuyManager.Category.Diamond, (int)DiamondKind.Normal, MstData.CatConvertDiamond);
                         if (afterList != null) { afterList.Add(itemList[j]); }
                     }
                     else

@@ -56,6 +56,6 @@ public class EventRankingNode : MonoBehaviour
 		}
 
 		// The visit place tells FriendWindow whether this list was opened from the House scene.
-		FriendWindow.Visit(eventRank.user_id, (SceneManager.GetActiveScene().name == "House" ? FriendWindow.VisitPlace.EventRanking : FriendWindow.VisitPlace.EventRankingOutside));
+		FriendWindow.Visit(eventRank.user_id, (SceneManager.GetActiveScene().name == "House" ? FriendWindow.VisitPlace.House : FriendWindow.VisitPlace.Event));
 	}
 }

@@ -54,7 +54,7 @@ public class EventRankingRewardWindow : AutoOpenWindow
     protected override void OpenWindow()
     {
         var eventJson = EventManager.Json;
-        var rankingReward = eventJson.GetEventRewardList((int)EventManager.EventRewardKind.RankingReward);
+        var rankingReward = eventJson.GetEventRewardList((int)EventRewardManager.EventRewardType.Ranking);
         // Sorted by threshold ascending, then id, so each bracket's lower bound is the previous
         // threshold plus one.
         rankingReward.Sort((a, b) =>

@@ -1077,7 +1077,7 @@ public class FriendWindow : MonoBehaviour
         houseJson = json;
 
         // The history is sent before the scene change.
-        BuyManager.SendHst(1002, UserId);
+        BuyManager.SendHst(1002, UserId, 0, 0, 0, 0);
         SceneChange.FadeInOut("House", true);
     }
 
@@ -1190,7 +1190,7 @@ public class FriendWindow : MonoBehaviour
         }
         greetingWindow.openFlag = true;
 
-        BuyManager.SendHst(1006, UserId);
+        BuyManager.SendHst(1006, UserId, 0, 0, 0, 0);
     }
 
     /// <summary>

@@ -577,7 +577,7 @@ public class GachaWindow : MonoBehaviour
 		var drpList = currentMstGacha.dropData;
 		for (int i = 0, iMax = drpList.Count; i < iMax; ++i)
 		{
-			if (drpList[i].type != GachaManager.MstGachaDto.DropData.Type.Random ) continue;
+			if (drpList[i].type != GachaManager.MstGachaDto.DropData.Type.Gacha ) continue;
 
 			for (int j = 0, jMax = drpList[i].count; j < jMax; ++j)
 			{
@@ -620,11 +620,11 @@ public class GachaWindow : MonoBehaviour
 
 			current.possesion += getList[i].item_volume;
 			int limitOwn = 0;
-			if( current.catgory == (int)BuyManager.Category.Block )
+			if( current.catgory == (int)BuyManager.Category.Building )
 			{
 				MstBuilding mstBuilding = MstData.GetMstBuilding( current.id );
 
-				if( mstBuilding.category == (int)BuildingManager.BuildingCategory.Wall )
+				if( mstBuilding.category == (int)BuildingCategory.Unique )
 				{
 					limitOwn = 1;//WALL
 				}
@@ -634,9 +634,9 @@ public class GachaWindow : MonoBehaviour
 				}
 			}
 			//追加する分さきによっては 現在所持数が増えてもOWN上限数は減りアイテムを返却しなきゃいけない
-			if ( current.catgory == (int)BuyManager.Category.Block && limitOwn < current.possesion ||
-				 current.catgory == (int)BuyManager.Category.Cloth && 10 < current.possesion ||
-				 current.catgory == (int)BuyManager.Category.GalleryFurniture && 10 < current.possesion )
+			if ( current.catgory == (int)BuyManager.Category.Building && limitOwn < current.possesion ||
+				 current.catgory == (int)BuyManager.Category.Dress && 10 < current.possesion ||
+				 current.catgory == (int)BuyManager.Category.Cat && 10 < current.possesion )
 			{
                 var convertItem = currentMstGacha.ConvertToItem(getList[i].piece_id);
 				if (convertItem != null)

@@ -362,7 +362,7 @@ public class StudioTutorial : MonoBehaviour
         switch ((Phase)phase)
         {
             case Phase.Greeting:
-                var data = SaveData.Instance.GetUserCatDataFromTypeSort(UserCatDataType.Mongrel);
+                var data = SaveData.Instance.GetUserCatDataFromTypeSort(UserCatDataType.Mongrel, 0);
                 // At the greeting, the mongrel cat record gets useFlag -1, making it ready for the
                 // placement steps.
                 data.useFlag = -1;

@@ -6,6 +6,14 @@ using System;
 [Serializable]
 public class UserCatData : UserDataBase
 {
+	/// <summary>
+	/// Values of size: 0 is drawn at full scale, any other value at 0.75 (a kitten, or a cat grown small).
+	/// </summary>
+	public enum Size
+	{
+		Middle = 1,
+	}
+
 	public int catNo;
 	/// <summary>
 	/// The code comment marks this as unique.

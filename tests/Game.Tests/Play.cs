@@ -18,7 +18,7 @@ namespace Game.Tests
         public readonly string DataFolder;
         public GameServer.Server Server;
 
-        public Play(bool server = true)
+        public Play(bool server = true, string serverData = null)
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
@@ -28,12 +28,17 @@ namespace Game.Tests
             NetworkSettings.LocalServer = null;
             if (server)
             {
-                Server = new GameServer.Server(null, Path.Combine(DataFolder, "server"));
-                Server.Start();
-                NetworkSettings.LocalServer = Server.BaseUrl;
+                StartServer(serverData);
             }
             Engine.SceneNames = Player.Scenes.Names;
             Engine.BuildScene = Player.Scenes.Build;
+        }
+
+        public void StartServer(string serverData = null)
+        {
+            Server = new GameServer.Server(serverData, Path.Combine(DataFolder, "server"));
+            Server.Start();
+            NetworkSettings.LocalServer = Server.BaseUrl;
         }
 
         /// <summary>
