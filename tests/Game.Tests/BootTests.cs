@@ -25,6 +25,9 @@ namespace Game.Tests
                 MstCatLevel level = MstData.CatLevelList.Find(l => l.level == 31);
                 Assert.Equal(1850, level.exp);
                 Assert.Equal(530, level.charm);
+
+                SoundManager.PlaySe("Cry");
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.name == "Cry" && s.isPlaying);
             }
         }
 

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.AssetBundle and AssetBundleRequest: a placeholder bundle that names its assets and answers blank ones.
+// Stands in for UnityEngine.AssetBundle: a placeholder bundle that names its assets and answers blank ones.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -55,13 +55,15 @@ namespace UnityEngine
             return (T)LoadAsset(name, typeof(T));
         }
 
-        /// <summary>A blank asset of the asked type named name (the same one each time it is asked for); null once unloaded.</summary>
+        /// <summary>A blank asset of the asked type (the same one each time it is asked for), named as the bundle
+        /// names it (names match whatever their case, as in Unity), else as asked; null once unloaded.</summary>
         public Object LoadAsset(string name, Type type)
         {
             if (unloaded || string.IsNullOrEmpty(name))
             {
                 return null;
             }
+            name = assetNames.Find(a => string.Equals(a, name, StringComparison.OrdinalIgnoreCase)) ?? name;
             string key = name + "|" + type.FullName;
             Object asset;
             if (loaded.TryGetValue(key, out asset) && asset)
@@ -97,21 +99,6 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
-        }
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-        {
-            return LoadAssetAsync(name, typeof(T));
-        }
-
-        /// <summary>Loads at once: the request is done when returned.</summary>
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            AssetBundleRequest request = new AssetBundleRequest();
-            request.loadedAsset = LoadAsset(name, type);
-            request.isDone = true;
-            request.progress = 1f;
-            return request;
         }
 
         /// <summary>Frees the bundle; with true the assets loaded from it are destroyed too.</summary>
@@ -150,16 +137,6 @@ namespace UnityEngine
                 blank.name = name;
             }
             return blank;
-        }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        internal Object loadedAsset;
-
-        public Object asset
-        {
-            get { return loadedAsset; }
         }
     }
 }
