@@ -98,7 +98,7 @@ public class SecondRateDialog : MonoBehaviour
 		this.dialog3.gameObject.SetActive (true);
 
 		//項目を現時点でセットで送る
-		FeedBackManager.Send(
+		JALNEDOR.FeedBack.FeedBackManager.Send(
 			MainManager.User.GenerateId,
 			0,
 			this.inputField.text,

@@ -52,7 +52,7 @@ public class StudioManager : MonoBehaviour {
 		int num = 0;
 		List<UserCatData> list = SaveData.Instance.UserCat.data;
 		for(int i = 0, max = list.Count; i < max; i++) {
-			if(list[i].useFlag != UseFlag.Studio || MstData.GetMstCat(list[i].catNo) == null) {
+			if(list[i].useFlag != (int)UseFlag.Studio || MstData.GetMstCat(list[i].catNo) == null) {
 				continue;
 			}
 			catList[num].Initialize(list[i]);
@@ -87,7 +87,7 @@ public class StudioManager : MonoBehaviour {
 		for(int i = 0, max = catList.Count; i < max; i++) {
 			if(catList[i].gameObject.activeSelf && catList[i].userCat.catNo == userCat.catNo && catList[i].userCat.identity == userCat.identity) {
 				catList[i].gameObject.SetActive(false);
-				userCat.useFlag = UseFlag.NotPlacement;
+				userCat.useFlag = (int)UseFlag.NotPlacement;
 				SaveData.Instance.SaveCatData(true);
 				return true;
 			}
@@ -103,7 +103,7 @@ public class StudioManager : MonoBehaviour {
 				catList[i].transform.SetLocalPosition(GetRandomPos());
 				catList[i].gameObject.SetActive(true);
 
-				userCat.useFlag = UseFlag.Studio;
+				userCat.useFlag = (int)UseFlag.Studio;
 				SaveData.Instance.SaveCatData(true);
 				return true;
 			}
@@ -112,7 +112,7 @@ public class StudioManager : MonoBehaviour {
 	}
 
 	private void SetCatEffect(UserCatData userCat) {
-		if(userCat == null || userCat.useFlag != UseFlag.Studio) {
+		if(userCat == null || userCat.useFlag != (int)UseFlag.Studio) {
 			return;
 		}
 		for(int i = 0, max = catList.Count; i < max; i++) {
