@@ -8,13 +8,13 @@ namespace Player
 {
     public static class Program
     {
-        private const string Usage = "usage: Player [Scene] [--data DIR] [--no-server]   (env PLAYER_NO_SERVER=1 also leaves the server down)";
+        private const string Usage = "usage: Player [Scene] [--data DIR] [--no-server]";
 
         public static int Main(string[] args)
         {
             string startScene = "AssetLoad";
             string dataFolder = "player-data";
-            bool noServer = Environment.GetEnvironmentVariable("PLAYER_NO_SERVER") == "1";
+            bool noServer = false;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--no-server")
