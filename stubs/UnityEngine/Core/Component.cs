@@ -186,10 +186,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
     }
 }

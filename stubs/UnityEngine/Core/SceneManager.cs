@@ -1,12 +1,6 @@
 // Stands in for UnityEngine.SceneManagement: the active scene and scene loads, carried out by the host at the end of the frame.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1
-    }
-
     public struct Scene
     {
         internal string sceneName;
@@ -14,11 +8,6 @@ namespace UnityEngine.SceneManagement
         public string name
         {
             get { return sceneName; }
-        }
-
-        public int buildIndex
-        {
-            get { return Engine.SceneNames.IndexOf(sceneName); }
         }
     }
 

@@ -20,11 +20,6 @@ namespace UnityEngine
             Write("[Error] ", message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write("[Log] ", string.Format(format, args));
-        }
-
         public static void LogException(Exception exception)
         {
             Write("[Error] ", exception);

@@ -7,12 +7,6 @@ namespace UnityEngine
     {
         private static System.Random source = new System.Random();
 
-        /// <summary>Restarts the sequence from a seed (tests use it for repeatable runs).</summary>
-        public static void InitState(int seed)
-        {
-            source = new System.Random(seed);
-        }
-
         /// <summary>Integer in [min, max); min when they are equal; (max, min] when max is smaller.</summary>
         public static int Range(int min, int max)
         {

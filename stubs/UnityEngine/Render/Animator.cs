@@ -15,7 +15,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int fullPath;
-        internal int shortName;
         internal float time;
 
         public int fullPathHash
@@ -26,11 +25,6 @@ namespace UnityEngine
         public int nameHash
         {
             get { return fullPath; }
-        }
-
-        public int shortNameHash
-        {
-            get { return shortName; }
         }
 
         public float normalizedTime
@@ -113,7 +107,6 @@ namespace UnityEngine
             Settle(state);
             AnimatorStateInfo info = new AnimatorStateInfo();
             info.fullPath = state.fullPath;
-            info.shortName = state.shortName;
             info.time = state.normalizedTime;
             return info;
         }

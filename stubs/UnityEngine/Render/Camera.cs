@@ -9,9 +9,6 @@ namespace UnityEngine
         /// <summary>Half the view height in world units (Unity's default 5).</summary>
         public float orthographicSize { get; set; } = 5f;
 
-        /// <summary>The colour the screen is cleared to (Unity's default blue).</summary>
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-
         /// <summary>The first enabled camera tagged "MainCamera", as in Unity; null if there is none.</summary>
         public static Camera main
         {
