@@ -239,6 +239,18 @@ namespace Player
         private static void SetMember(object target, Type type, string name, string value)
         {
             MemberInfo member = FindMember(type, name);
+            switch (GetMember(target, type, name))
+            {
+                case InputField input:
+                    input.text = value;
+                    return;
+                case Text label:
+                    label.text = value;
+                    return;
+                case Toggle toggle:
+                    toggle.isOn = bool.Parse(value);
+                    return;
+            }
             if (member is FieldInfo field)
             {
                 field.SetValue(target, Convert(value, field.FieldType));

@@ -315,8 +315,8 @@ public class StationaryMove : MonoBehaviour
             return;
         }
 
-        // The item is marked as collected before its object is destroyed.
-        furnitureManager.UpdateUseFlag(UseFlag.Get);
+        // The item is marked as stored before its object is destroyed.
+        furnitureManager.UpdateUseFlag(UseFlag.Unused);
         Destroy(gameObject);
         TouchEventUp();
 

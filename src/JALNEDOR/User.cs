@@ -39,12 +39,12 @@ namespace JALNEDOR
             }
         }
 
-        public void Register(Action<UserJson> success, Action failure = null)
+        public void Register(Action<UserJson> success)
         {
             new JsonController<UserJson>(
                 Url.User("Register"),
                 (json) => Success(json, success),
-                failure,
+                null,
                 "generateId", string.IsNullOrEmpty(GenerateId) ? null : GenerateId,
                 "language", Application.systemLanguage.ToString(),
                 "appVer", Application.version,
@@ -52,12 +52,12 @@ namespace JALNEDOR
             );
         }
 
-        public void Login(Action<UserJson> success = null, Action failure = null)
+        public void Login(Action<UserJson> success = null)
         {
             new JsonController<UserJson>(
                 Url.User("Login"),
                 (json) => Success(json, success),
-                failure,
+                null,
                 "generateId", GenerateId,
                 "language", Application.systemLanguage.ToString(),
                 "appVer", Application.version,

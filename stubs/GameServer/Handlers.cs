@@ -22,6 +22,14 @@ namespace GameServer
                 ["/User/Login"] = this.Login,
                 ["/Referrer/RegisterUser"] = this.RegisterReferrer,
                 ["/History/*"] = this.InsertHistory,
+                ["/Takeover/InsertData"] = this.InsertTakeover,
+                ["/Takeover/LoadFromUid"] = this.LoadTakeover,
+                ["/Takeover/LoadFromNameAndPassword"] = this.TransferTakeover,
+                ["/Takeover/CheckName"] = this.CheckTakeoverName,
+                ["/Takeover/CheckPassword"] = this.CheckTakeoverPassword,
+                ["/Takeover/UpdateData"] = this.UpdateTakeover,
+                ["/Takeover/UpdateName"] = this.UpdateTakeover,
+                ["/Takeover/UpdatePassword"] = this.UpdateTakeover,
                 ["/Sale/GetSale"] = this.GetSale,
                 ["/Sale/BuySale"] = this.BuySale,
             };
@@ -80,8 +88,7 @@ namespace GameServer
 
         private Dictionary<string, object> Login(Form form)
         {
-            // A new install sends no id: the server makes it.
-            string generateId = form["generateId"] ?? Guid.NewGuid().ToString("N");
+            string generateId = form.Required("generateId");
             UserRecord user = this.store.Users.Find(u => u.GenerateId == generateId);
             if (user == null)
             {
@@ -114,6 +121,78 @@ namespace GameServer
             this.store.History.Add(new HistoryRow { Path = form.Path, Fields = form.Fields, Time = Now() });
             this.Save();
             return null;
+        }
+
+        /// <summary> A new takeover record under a name not yet taken (exists when it is). </summary>
+        private Dictionary<string, object> InsertTakeover(Form form)
+        {
+            string name = form.Required("name");
+            if (this.store.Takeovers.Exists(t => t.Name == name))
+            {
+                return new Dictionary<string, object> { ["exists"] = true };
+            }
+            var takeover = new TakeoverRecord
+            {
+                Uid = Guid.NewGuid().ToString("N"),
+                Name = name,
+                Password = form.Required("password"),
+                Data = form["data"],
+                GenerateId = form["generateId"],
+            };
+            this.store.Takeovers.Add(takeover);
+            this.Save();
+            return new Dictionary<string, object> { ["exists"] = false, ["takeover"] = takeover };
+        }
+
+        private Dictionary<string, object> LoadTakeover(Form form)
+        {
+            TakeoverRecord takeover = this.store.Takeovers.Find(t => t.Uid == form["uid"]);
+            return new Dictionary<string, object> { ["isUid"] = takeover != null, ["takeover"] = takeover };
+        }
+
+        /// <summary> The record of a name and password, handed to the device that asks (generateId). </summary>
+        private Dictionary<string, object> TransferTakeover(Form form)
+        {
+            TakeoverRecord takeover = this.store.Takeovers.Find(t => t.Name == form["name"] && t.Password == form["password"]);
+            if (takeover == null)
+            {
+                throw new ServerError("name or password is wrong");
+            }
+            takeover.GenerateId = form.Required("generateId");
+            this.Save();
+            return new Dictionary<string, object> { ["takeover"] = takeover };
+        }
+
+        private Dictionary<string, object> CheckTakeoverName(Form form)
+        {
+            return new Dictionary<string, object> { ["exists"] = this.store.Takeovers.Exists(t => t.Name == form["name"]) };
+        }
+
+        private Dictionary<string, object> CheckTakeoverPassword(Form form)
+        {
+            return new Dictionary<string, object> { ["isPassword"] = this.store.Takeovers.Exists(t => t.Uid == form["uid"] && t.Password == form["password"]) };
+        }
+
+        /// <summary>
+        /// UpdateData, UpdateName and UpdatePassword of the record with this uid: a name or password
+        /// change needs the current password.
+        /// </summary>
+        private Dictionary<string, object> UpdateTakeover(Form form)
+        {
+            TakeoverRecord takeover = this.store.Takeovers.Find(t => t.Uid == form["uid"]);
+            if (takeover == null)
+            {
+                return new Dictionary<string, object> { ["isUid"] = false };
+            }
+            if ((form["newName"] != null || form["newPassword"] != null) && takeover.Password != form["password"])
+            {
+                throw new ServerError("password is wrong");
+            }
+            takeover.Data = form["data"] ?? takeover.Data;
+            takeover.Name = form["newName"] ?? takeover.Name;
+            takeover.Password = form["newPassword"] ?? takeover.Password;
+            this.Save();
+            return new Dictionary<string, object> { ["isUid"] = true, ["takeover"] = takeover };
         }
 
         /// <summary>

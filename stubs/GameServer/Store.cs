@@ -10,6 +10,7 @@ namespace GameServer
         public List<UserRecord> Users { get; set; } = new List<UserRecord>();
         public List<ReferrerRecord> Referrers { get; set; } = new List<ReferrerRecord>();
         public List<HistoryRow> History { get; set; } = new List<HistoryRow>();
+        public List<TakeoverRecord> Takeovers { get; set; } = new List<TakeoverRecord>();
 
         public static Store Load(string path)
         {
@@ -49,5 +50,15 @@ namespace GameServer
         public string Path { get; set; }
         public Dictionary<string, List<string>> Fields { get; set; }
         public string Time { get; set; }
+    }
+
+    /// <summary> A takeover (account transfer) record as the client's TakeoverDto reads it. </summary>
+    public sealed class TakeoverRecord
+    {
+        public string Uid { get; set; }
+        public string Name { get; set; }
+        public string Password { get; set; }
+        public string Data { get; set; }
+        public string GenerateId { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -53,15 +54,26 @@ namespace Game.Tests
             Application.DataFolder = DataFolder;
         }
 
+        /// <summary>
+        /// Builds the scene and runs a few frames: Start, and the answers to what it asked the server.
+        /// </summary>
         public void Load(string scene)
         {
             Engine.LoadSceneNow(scene);
-            Engine.Frame();
+            Engine.Frames(3);
         }
 
         public static T Find<T>() where T : UnityEngine.Object
         {
             return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>
+        /// A serialized field of a component, as the scene wired it.
+        /// </summary>
+        public static T Get<T>(object component, string field)
+        {
+            return (T)component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
         }
 
         public void Dispose()

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.WWW: a real HTTP request (HttpClient) made synchronously in the constructor, so it is done at once.
+// Stands in for UnityEngine.WWW: a real HTTP request (HttpClient) made in the constructor; as in Unity, it is done from the next frame on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false, UseProxy = false });
 
         readonly string requestUrl;
+        readonly int startFrame = Time.frameCount;
         byte[] body = new byte[0];
         string failure;
         string bodyText;
@@ -37,20 +38,10 @@ namespace UnityEngine
             Send(postData, headers);
         }
 
-        /// <summary>Downloads the bundle at url. Nothing is cached here, so the version only names the build asked for;
-        /// a non-zero crc must match the CRC-32 of the downloaded data.</summary>
+        /// <summary>Downloads the bundle at url. Nothing is cached here, so the version only names the build asked for.</summary>
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            return LoadFromCacheOrDownload(url, version, 0u);
-        }
-
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
-        {
             WWW www = new WWW(url);
-            if (www.failure == null && crc != 0u && Crc32.Compute(www.body) != crc)
-            {
-                www.failure = "CRC Mismatch. Provided " + crc.ToString("x") + ", calculated " + Crc32.Compute(www.body).ToString("x") + " from data. Will not load AssetBundle '" + url + "'";
-            }
             if (www.failure == null && www.assetBundle == null)
             {
                 www.failure = "Failed to decompress data for the AssetBundle '" + url + "'.";
@@ -65,17 +56,17 @@ namespace UnityEngine
 
         public bool isDone
         {
-            get { return true; }
+            get { return Time.frameCount > startFrame; }
         }
 
         public float progress
         {
-            get { return 1f; }
+            get { return isDone ? 1f : 0f; }
         }
 
         public override bool keepWaiting
         {
-            get { return false; }
+            get { return !isDone; }
         }
 
         public string error
