@@ -9,10 +9,9 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly HashSet<Type> engineBases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Instantiate(Object original)
         {
             if (!original)
             {
@@ -25,8 +24,8 @@ namespace UnityEngine
             }
             if ((object)source == null)
             {
-                Object copy = (Object)memberwiseClone.Invoke(original, null);
-                copy.instanceId = Object.NextId();
+                Object copy = (Object)CreateFresh(original.GetType());
+                CopyFields(original, copy, original.GetType(), new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -45,21 +44,6 @@ namespace UnityEngine
             if (!source.InScene)
             {
                 Placeholders.Fill(root);
-            }
-            Transform t = root.transformValue;
-            if (parent != null)
-            {
-                t.SetParent(parent, false);
-                if (worldPositionStays)
-                {
-                    t.position = source.transformValue.position;
-                    t.rotation = source.transformValue.rotation;
-                }
-            }
-            if (position.HasValue)
-            {
-                t.position = position.Value;
-                t.rotation = rotation.Value;
             }
             root.isAsset = false;
             Engine.LiveChanged(root, false);

@@ -42,21 +42,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.unscaledTime + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.unscaledTime + Time.Epsilon < until; }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
@@ -72,26 +57,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>A running coroutine: a stack of enumerators (nested IEnumerators and custom yields) and what it waits for.</summary>
@@ -150,6 +118,14 @@ namespace UnityEngine
                     if (stack.Count == 0)
                     {
                         Stop();
+                        // As in Unity, a coroutine waiting on this one goes on in the same frame.
+                        foreach (Coroutine waiting in Engine.coroutines.ToArray())
+                        {
+                            if (!waiting.done && waiting.waitFor == this)
+                            {
+                                waiting.Step();
+                            }
+                        }
                         return;
                     }
                     continue;

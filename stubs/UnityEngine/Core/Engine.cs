@@ -438,16 +438,10 @@ namespace UnityEngine
             while (sceneLoads.Count > 0)
             {
                 KeyValuePair<string, AsyncOperation> load = sceneLoads[0];
-                if (load.Value != null && !load.Value.allowSceneActivation)
-                {
-                    load.Value.progress = 0.9f;
-                    return;
-                }
                 sceneLoads.RemoveAt(0);
                 LoadSceneNow(load.Key);
                 if (load.Value != null)
                 {
-                    load.Value.progress = 1f;
                     load.Value.isDone = true;
                 }
             }

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool isAsset;       // held outside the scene: a loaded asset, or a copy still being built
         internal bool dontDestroy;   // root kept across scene loads
-        internal bool destroyQueued;
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
@@ -20,11 +19,7 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name) : this(name, Type.EmptyTypes)
-        {
-        }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             Transform t = new Transform();
@@ -32,10 +27,6 @@ namespace UnityEngine
             this.components.Add(t);
             transformValue = t;
             Engine.Register(this);
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         // a bare object for the cloner: no transform, not registered yet
@@ -196,11 +187,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive)

@@ -23,11 +23,6 @@ namespace UnityEngine
             instanceId = ++lastId;
         }
 
-        internal static int NextId()
-        {
-            return ++lastId;
-        }
-
         public string name
         {
             get { return GetName(); }
@@ -57,7 +52,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (o == null && other != null)
+            if ((object)o == null && other != null)
             {
                 return false;
             }
@@ -102,27 +97,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Instantiate(original, null, true);
+            return Cloner.Instantiate(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, true);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, true, position, rotation);
+            return (T)Cloner.Instantiate(original);
         }
 
         #endregion
@@ -145,7 +125,7 @@ namespace UnityEngine
                 Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
                 return;
             }
-            Engine.QueueDestroy(obj, Time.time + t);
+            Engine.QueueDestroy(obj, Time.timeValue + t);
         }
 
         public static void DestroyImmediate(Object obj)

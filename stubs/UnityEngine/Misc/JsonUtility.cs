@@ -23,17 +23,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return string.Empty;
             }
             StringBuilder sb = new StringBuilder();
-            WriteObject(sb, obj, obj.GetType(), prettyPrint, 0);
+            WriteObject(sb, obj, obj.GetType(), 0);
             return sb.ToString();
         }
 
@@ -179,7 +174,7 @@ namespace UnityEngine
 
         #region Writing
 
-        private static void WriteObject(StringBuilder sb, object obj, Type type, bool pretty, int depth)
+        private static void WriteObject(StringBuilder sb, object obj, Type type, int depth)
         {
             List<FieldInfo> fields = depth > MaxDepth ? new List<FieldInfo>() : SerializedFields(type);
             if (fields.Count == 0)
@@ -194,16 +189,14 @@ namespace UnityEngine
                 {
                     sb.Append(',');
                 }
-                NewLine(sb, pretty, depth + 1);
                 WriteString(sb, fields[i].Name);
-                sb.Append(pretty ? ": " : ":");
-                WriteValue(sb, fields[i].GetValue(obj), fields[i].FieldType, pretty, depth + 1);
+                sb.Append(':');
+                WriteValue(sb, fields[i].GetValue(obj), fields[i].FieldType, depth + 1);
             }
-            NewLine(sb, pretty, depth);
             sb.Append('}');
         }
 
-        private static void WriteValue(StringBuilder sb, object value, Type type, bool pretty, int depth)
+        private static void WriteValue(StringBuilder sb, object value, Type type, int depth)
         {
             if (type == typeof(string))
             {
@@ -232,21 +225,21 @@ namespace UnityEngine
             else if (typeof(Object).IsAssignableFrom(type))
             {
                 Object o = value as Object;
-                sb.Append(pretty ? "{\"instanceID\": " : "{\"instanceID\":");
+                sb.Append("{\"instanceID\":");
                 sb.Append(o == null ? 0 : o.GetInstanceID());
                 sb.Append('}');
             }
             else if (ElementType(type) != null)
             {
-                WriteList(sb, (IList)value, ElementType(type), pretty, depth);
+                WriteList(sb, (IList)value, ElementType(type), depth);
             }
             else
             {
-                WriteObject(sb, value ?? CreateInstance(type), type, pretty, depth);
+                WriteObject(sb, value ?? CreateInstance(type), type, depth);
             }
         }
 
-        private static void WriteList(StringBuilder sb, IList list, Type element, bool pretty, int depth)
+        private static void WriteList(StringBuilder sb, IList list, Type element, int depth)
         {
             if (list == null || list.Count == 0)
             {
@@ -260,20 +253,9 @@ namespace UnityEngine
                 {
                     sb.Append(',');
                 }
-                NewLine(sb, pretty, depth + 1);
-                WriteValue(sb, list[i], element, pretty, depth + 1);
+                WriteValue(sb, list[i], element, depth + 1);
             }
-            NewLine(sb, pretty, depth);
             sb.Append(']');
-        }
-
-        private static void NewLine(StringBuilder sb, bool pretty, int depth)
-        {
-            if (pretty)
-            {
-                sb.Append('\n');
-                sb.Append(' ', depth * 4);
-            }
         }
 
         private static void WriteString(StringBuilder sb, string s)
