@@ -92,7 +92,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
     }
 
     public class Behaviour : Component
