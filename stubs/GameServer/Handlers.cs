@@ -9,12 +9,12 @@ namespace GameServer
     public sealed partial class Server
     {
         /// <summary>
-        /// Path -> handler. "/Section/*" answers every name in that section. To add a path, add a
-        /// line here and a method below; throw ServerError to answer with an error.
+        /// Path -> handler. "/Section/*" answers every name in that section. An area's paths are added
+        /// by its Add...Handlers, in a file of its own; throw ServerError to answer with an error.
         /// </summary>
         private Dictionary<string, Func<Form, Dictionary<string, object>>> CreateHandlers()
         {
-            return new Dictionary<string, Func<Form, Dictionary<string, object>>>
+            var handlers = new Dictionary<string, Func<Form, Dictionary<string, object>>>
             {
                 ["/Version/GetVersion"] = this.GetVersion,
                 ["/Version/GetMstData"] = this.GetMstData,
@@ -33,7 +33,21 @@ namespace GameServer
                 ["/Sale/GetSale"] = this.GetSale,
                 ["/Sale/BuySale"] = this.BuySale,
             };
+            this.AddAccountHandlers(handlers);
+            this.AddShopHandlers(handlers);
+            this.AddPuzzleHandlers(handlers);
+            this.AddHouseHandlers(handlers);
+            this.AddEventHandlers(handlers);
+            this.AddFriendHandlers(handlers);
+            return handlers;
         }
+
+        partial void AddAccountHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
+        partial void AddShopHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
+        partial void AddPuzzleHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
+        partial void AddHouseHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
+        partial void AddEventHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
+        partial void AddFriendHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
 
         private static string Now()
         {

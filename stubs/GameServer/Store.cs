@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace GameServer
 {
-    public sealed class Store
+    public sealed partial class Store
     {
         public List<UserRecord> Users { get; set; } = new List<UserRecord>();
         public List<ReferrerRecord> Referrers { get; set; } = new List<ReferrerRecord>();
