@@ -49,14 +49,20 @@ public class MainManager : MonoBehaviour
         {
             return;
         }
-        // A new install registers and gets its generate_id from the server; then the referrer is reported.
+        // A new install registers and gets its generate_id from the server; then the referrer is reported
+        // and the general settings are loaded, before Title reads them.
+        Action<UserJson> loggedIn = (json) =>
+        {
+            new Referrer().SendReferrerTypeUser(json.user.generateId);
+            GeneralController.Load();
+        };
         if (string.IsNullOrEmpty(User.GenerateId))
         {
-            User.Register((json) => new Referrer().SendReferrerTypeUser(json.user.generateId));
+            User.Register(loggedIn);
         }
         else
         {
-            User.Login((json) => new Referrer().SendReferrerTypeUser(json.user.generateId));
+            User.Login(loggedIn);
         }
     }
 
