@@ -34,7 +34,7 @@ namespace Player
         {
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
-                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "Text+LocalizationUGUI", "ButtonSound"),
+                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera", "HouseManager", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
@@ -53,6 +53,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
+            Scene("TakeoverSample", new[] { "TakeoverSample" }),
         };
 
         public static List<string> Names
