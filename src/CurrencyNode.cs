@@ -33,6 +33,6 @@ public class CurrencyNode : MonoBehaviour
     {
         // For prices paid in items, the item's own sprite takes the place of a currency icon.
         this.currencyImage.sprite = BuyManager.GetSprite(price);
-        this.priceText.text = price.ToString();
+        this.priceText.text = price.itemVolume.ToString();
     }
 }

@@ -1,4 +1,7 @@
-// Stands in for Unity IAP's store interfaces: IStoreListener, IStoreController, IExtensionProvider.
+// Stands in for Unity IAP's store interfaces: IStoreListener, IStoreController, IExtensionProvider, IAppleExtensions.
+using System;
+using UnityEngine.Purchasing.Extension;
+
 namespace UnityEngine.Purchasing
 {
     public interface IStoreListener
@@ -22,9 +25,15 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// The stand-in store offers no store-specific extensions.
+    /// The stand-in store offers one store-specific extension, the App Store's restore.
     /// </summary>
     public interface IExtensionProvider
     {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(Action<bool> callback);
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for Unity IAP's UnityPurchasing and its store controller: starts the store and carries out purchases.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Purchasing.Extension;
 
 namespace UnityEngine.Purchasing
 {
@@ -27,7 +28,7 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    internal class StoreController : IStoreController, IExtensionProvider
+    internal class StoreController : IStoreController, IExtensionProvider, IAppleExtensions
     {
         private readonly IStoreListener listener;
 
@@ -62,6 +63,30 @@ namespace UnityEngine.Purchasing
 
                 StandardPurchasingModule.Pay(product);
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
+            });
+        }
+
+        public T GetExtension<T>() where T : IStoreExtension
+        {
+            return (T)(IStoreExtension)this;
+        }
+
+        /// <summary>
+        /// On the next frame every product that holds a receipt goes to ProcessPurchase again, then
+        /// the callback hears true.
+        /// </summary>
+        public void RestoreTransactions(Action<bool> callback)
+        {
+            StoreRunner.Post(() =>
+            {
+                foreach (Product product in products.all)
+                {
+                    if (product.hasReceipt)
+                    {
+                        listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    }
+                }
+                callback(true);
             });
         }
 

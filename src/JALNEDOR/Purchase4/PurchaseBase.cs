@@ -351,6 +351,9 @@ namespace JALNEDOR.Purchase4
         /// </summary>
         public virtual void Restore(Action<bool> result)
         {
+            // Receipts the store replays while restoring go to ProcessPurchaseRestore.
+            _processPurchase = ProcessPurchaseRestore;
+            _extensionProvider.GetExtension<IAppleExtensions>().RestoreTransactions(result);
         }
 
         /// <summary>
