@@ -6,6 +6,8 @@ namespace GameServer
     public sealed partial class Store
     {
         public List<PurchaseRecord> Purchases { get; set; } = new List<PurchaseRecord>();
+        public List<LoginBonusRecord> LoginBonuses { get; set; } = new List<LoginBonusRecord>();
+        public List<NewsRecord> News { get; set; } = new List<NewsRecord>();
     }
 
     /// <summary> A store transaction the receipt check accepted; each is credited once. </summary>
@@ -15,5 +17,24 @@ namespace GameServer
         public string ProductId { get; set; }
         public string TransactionId { get; set; }
         public string Time { get; set; }
+    }
+
+    /// <summary> How many days of a login bonus (mst 13 row) a user received, and the last day. </summary>
+    public sealed class LoginBonusRecord
+    {
+        public string GenerateId { get; set; }
+        public int Id { get; set; }
+        public int Count { get; set; }
+        public string LastDate { get; set; }
+    }
+
+    /// <summary> A news (type 1) or present (type 2) a user read or deleted. </summary>
+    public sealed class NewsRecord
+    {
+        public string GenerateId { get; set; }
+        public int Type { get; set; }
+        public int Id { get; set; }
+        public bool Read { get; set; }
+        public bool Deleted { get; set; }
     }
 }
