@@ -719,7 +719,7 @@ public class GachaWindow : MonoBehaviour
 		{
 			if (obtainList[i].convert_volume > 0)
 			{
-				BuyManager.AddItem(BuyManager.Category.PadPoint, 0, obtainList[i].convert_volume);
+				BuyManager.AddItem((BuyManager.Category)obtainList[i].convert_category, obtainList[i].convert_id, obtainList[i].convert_volume);
 			}
 			else if (obtainList[i].convert_volume == 0)
 			{

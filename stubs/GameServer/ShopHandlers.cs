@@ -21,6 +21,9 @@ namespace GameServer
             handlers["/News/GetNews"] = this.GetNews;
             handlers["/News/SetRead"] = this.SetNewsRead;
             handlers["/News/SetDelete"] = this.SetNewsDelete;
+            handlers["/Gacha/LoadGachaDataList"] = this.LoadGachaDataList;
+            handlers["/Gacha/ExecuteGacha"] = this.ExecuteGacha;
+            handlers["/Gacha/ShorterWork"] = this.ShorterWork;
         }
 
         #region Purchase
@@ -221,6 +224,119 @@ namespace GameServer
             {
                 record = new NewsRecord { GenerateId = generateId, Type = type, Id = id };
                 this.store.News.Add(record);
+            }
+            return record;
+        }
+
+        #endregion
+    
+        #region Gacha
+
+        /// <summary> A time long past: a gacha with no cooldown. </summary>
+        private const string NoCooldown = "2000-01-01 00:00:00";
+
+        /// <summary>
+        /// The gacha tables and gachas of data/shops/gacha.json, each gacha with this user's step,
+        /// cycle and cooldown end, and the master versions.
+        /// </summary>
+        private Dictionary<string, object> LoadGachaDataList(Form form)
+        {
+            string generateId = form.Required("generate_id");
+            JsonNode data = this.ReadData("shops/gacha.json");
+            var mstList = new JsonArray();
+            foreach (JsonNode row in data?["mstGachaList"]?.AsArray() ?? new JsonArray())
+            {
+                GachaRecord record = this.GachaRecordOf(generateId, (int)row["group_id"], GachaType(row), false);
+                JsonNode mst = row.DeepClone();
+                mst["user_step"] = record.Step;
+                mst["user_cycle"] = record.Cycle;
+                mst["next_datetime"] = record.NextDatetime ?? NoCooldown;
+                mstList.Add(mst);
+            }
+            return new Dictionary<string, object>
+            {
+                ["gachaDataList"] = data?["gachaDataList"]?.DeepClone() ?? new JsonArray(),
+                ["mstGachaList"] = mstList,
+                ["versionList"] = this.ReadData("versions.json") ?? new JsonArray(),
+            };
+        }
+
+        /// <summary>
+        /// Records a draw (the client draws and sends obtain_data): refused while the gacha cools
+        /// down, for another step or cycle than the user's, or once a step-up's cycles are used up.
+        /// A step-up moves to its next step (after the last, the next cycle); a gacha with
+        /// interval_seconds starts its cooldown.
+        /// </summary>
+        private Dictionary<string, object> ExecuteGacha(Form form)
+        {
+            string generateId = form.Required("generate_id");
+            int groupId = form.Int("group_id");
+            int type = form.Int("type");
+            GachaRecord record = this.GachaRecordOf(generateId, groupId, type, true);
+            var rows = new List<JsonNode>();
+            foreach (JsonNode row in this.ReadData("shops/gacha.json")?["mstGachaList"]?.AsArray() ?? new JsonArray())
+            {
+                if ((int)row["group_id"] == groupId && GachaType(row) == type)
+                {
+                    rows.Add(row);
+                }
+            }
+            JsonNode mst = rows.Find(r => type != 0 || (int)r["step"] == record.Step);
+            if (mst == null)
+            {
+                throw new ServerError("no such gacha");
+            }
+            if (record.NextDatetime != null && DateTime.Parse(record.NextDatetime, System.Globalization.CultureInfo.InvariantCulture) > DateTime.Now)
+            {
+                throw new ServerError("gacha is cooling down");
+            }
+            if (form.Int("step") != record.Step || form.Int("cycle") != record.Cycle || ((int)mst["cycle"] > 0 && record.Cycle >= (int)mst["cycle"]))
+            {
+                throw new ServerError("step or cycle does not match");
+            }
+            if (type == 0)
+            {
+                record.Step++;
+                if (!rows.Exists(r => (int)r["step"] == record.Step))
+                {
+                    record.Step = 1;
+                    record.Cycle++;
+                }
+            }
+            int interval = (int?)mst["interval_seconds"] ?? 0;
+            if (interval > 0)
+            {
+                record.NextDatetime = DateTime.Now.AddSeconds(interval).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            }
+            this.InsertHistory(form);
+            return this.LoadGachaDataList(form);
+        }
+
+        /// <summary> Ends a gacha's cooldown (the client pays the diamonds). </summary>
+        private Dictionary<string, object> ShorterWork(Form form)
+        {
+            GachaRecord record = this.GachaRecordOf(form.Required("generate_id"), form.Int("group_id"), form.Int("type"), true);
+            record.NextDatetime = null;
+            this.Save();
+            return this.LoadGachaDataList(form);
+        }
+
+        /// <summary> The type the client sends for a gacha: 0 for a step-up, else its id. </summary>
+        private static int GachaType(JsonNode row)
+        {
+            return (int)row["step"] > 0 ? 0 : (int)row["id"];
+        }
+
+        private GachaRecord GachaRecordOf(string generateId, int groupId, int type, bool add)
+        {
+            GachaRecord record = this.store.Gachas.Find(r => r.GenerateId == generateId && r.GroupId == groupId && r.Type == type);
+            if (record == null)
+            {
+                record = new GachaRecord { GenerateId = generateId, GroupId = groupId, Type = type };
+                if (add)
+                {
+                    this.store.Gachas.Add(record);
+                }
             }
             return record;
         }

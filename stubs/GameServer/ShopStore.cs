@@ -8,6 +8,7 @@ namespace GameServer
         public List<PurchaseRecord> Purchases { get; set; } = new List<PurchaseRecord>();
         public List<LoginBonusRecord> LoginBonuses { get; set; } = new List<LoginBonusRecord>();
         public List<NewsRecord> News { get; set; } = new List<NewsRecord>();
+        public List<GachaRecord> Gachas { get; set; } = new List<GachaRecord>();
     }
 
     /// <summary> A store transaction the receipt check accepted; each is credited once. </summary>
@@ -36,5 +37,19 @@ namespace GameServer
         public int Id { get; set; }
         public bool Read { get; set; }
         public bool Deleted { get; set; }
+    }
+
+    /// <summary>
+    /// A user's state of one gacha: group_id and type as the client sends them (type 0 for a
+    /// step-up group, else the gacha's id), the 1-based step, the cycles done and the cooldown end.
+    /// </summary>
+    public sealed class GachaRecord
+    {
+        public string GenerateId { get; set; }
+        public int GroupId { get; set; }
+        public int Type { get; set; }
+        public int Step { get; set; } = 1;
+        public int Cycle { get; set; }
+        public string NextDatetime { get; set; }
     }
 }

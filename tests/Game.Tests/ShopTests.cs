@@ -1,7 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
 using JALNEDOR.Purchase4;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -11,7 +14,110 @@ namespace Game.Tests
         /// <summary> The active nodes a shop built from its template (the template itself stays inactive). </summary>
         private static T[] Clones<T>() where T : Component
         {
-            return Object.FindObjectsOfType<T>().Where(n => n.name.EndsWith("(Clone)")).ToArray();
+            return UnityEngine.Object.FindObjectsOfType<T>().Where(n => n.name.EndsWith("(Clone)")).ToArray();
+        }
+
+        /// <summary>
+        /// Boots (so the master versions the gacha checks are saved), goes to House and opens the gacha.
+        /// </summary>
+        private static GachaWindow OpenGacha(Play play)
+        {
+            play.Load("AssetLoad");
+            Engine.Wait(10f);
+            Assert.Equal("Title", SceneManager.GetActiveScene().name);
+            Play.Find<TitleManager>().NextScene();
+            Engine.Wait(3f);
+            var gacha = Play.Find<GachaWindow>();
+            gacha.Open();
+            gacha.CLickTab(0);
+            return gacha;
+        }
+
+        /// <summary> The server's data with one file replaced. </summary>
+        private static string ServerData(string file, string text)
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            string from = Path.Combine(AppContext.BaseDirectory, "GameServerData");
+            foreach (string path in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(data, Path.GetRelativePath(from, path));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(path, target);
+            }
+            File.WriteAllText(Path.Combine(data, file), text);
+            return data;
+        }
+
+        [Fact]
+        public void GachaDrawPaysAndGrantsTheCatAndConvertsItOverTheCapIntoTheGachasItem()
+        {
+            // One gacha of each type the list shows, all drawing cat 1 (a cap of 10) and turning it into 3 diamonds over the cap.
+            string mst = "\"group_id\":1,\"step\":0,\"cycle\":0,\"name\":\"g\",\"des_top\":\"\",\"des_window\":\"\",\"des_button\":\"\",\"price\":\"14_0_100\",\"data\":\"1_gacha_2\"," +
+                "\"bonus\":\"\",\"convert_rate\":\"3_6\",\"convert_item_rate\":\"1/2_0_3\"";
+            string gachaJson = "{\"mstGachaList\":[{\"id\":1,\"type\":1," + mst + "},{\"id\":2,\"type\":2," + mst + "},{\"id\":3,\"type\":3," + mst + "}]," +
+                "\"gachaDataList\":[{\"id\":1,\"gacha_id\":2,\"piece_id\":1,\"weight\":1,\"piece_weight\":1,\"item_category\":1,\"item_id\":1,\"item_volume\":1,\"rare\":3}]}";
+            using (var play = new Play(serverData: ServerData(Path.Combine("shops", "gacha.json"), gachaJson)))
+            {
+                GachaWindow gacha = OpenGacha(play);
+                SaveData.Instance.coin = 250;
+                int padPoint = SaveData.Instance.padPoint;
+                BuyManager.AddItem(BuyManager.Category.Cat, 1, 9 - BuyManager.GetPossesionNum(BuyManager.Category.Cat, 1));
+                GachaTypeNode coinNode = Play.Get<GachaTypeNode>(gacha, "coinNode");
+
+                coinNode.ClickPlay(0);
+                gacha.ClickConfirm();
+                Engine.Wait(5f);
+                Assert.Equal(150, SaveData.Instance.coin);
+                Assert.Equal(10, BuyManager.GetPossesionNum(BuyManager.Category.Cat, 1));
+
+                coinNode.ClickPlay(0);
+                gacha.ClickConfirm();
+                Engine.Wait(5f);
+                Assert.Equal(50, SaveData.Instance.coin);
+                Assert.Equal(10, BuyManager.GetPossesionNum(BuyManager.Category.Cat, 1));
+                Assert.Equal(3, SaveData.Instance.diamond);
+                Assert.Equal(padPoint, SaveData.Instance.padPoint);
+
+                // Too few coins: the lack window instead of a draw.
+                coinNode.ClickPlay(0);
+                Assert.True(Play.Get<Window>(Play.Get<LackWindow>(gacha, "lackWindow"), "window").openFlag);
+                Assert.False(Play.Get<Window>(gacha, "confirmWindow").openFlag);
+            }
+        }
+
+        [Fact]
+        public void FreeDrawAfterAVideoCoolsDownAndDiamondsSkipTheCooldown()
+        {
+            using (var play = new Play())
+            {
+                GachaWindow gacha = OpenGacha(play);
+                GachaTypeNode coinNode = Play.Get<GachaTypeNode>(gacha, "coinNode");
+                MainManager.Instance.VideoReadey();
+                Engine.Frames(2);
+                coinNode.ClickMovie();
+                Assert.True(Play.Get<Window>(gacha, "movieConfirmWindow").openFlag);
+                gacha.ClickMovieConfirm();
+                Engine.Wait(5f);
+                Assert.False(Play.Get<Window>(gacha, "movieConfirmWindow").openFlag);
+
+                // Cooling down: the skip window, 5 diamonds an hour begun (4 h: 20).
+                Play.Get<Window>(gacha, "movieConfirmWindow").openFlag = false;
+                coinNode.ClickMovie();
+                Assert.True(Play.Get<Window>(gacha, "shorterWindow").openFlag);
+                Assert.Equal("20", Play.Get<UnityEngine.UI.Text>(gacha, "shorterNeedText").text);
+                gacha.ClickShorterWork();
+                Assert.True(Play.Get<Window>(Play.Get<LackWindow>(gacha, "lackWindow"), "window").openFlag);
+
+                SaveData.Instance.diamond = 25;
+                gacha.ClickShorterWork();
+                Engine.Frames(3);
+                Assert.Equal(5, SaveData.Instance.diamond);
+                Assert.False(Play.Get<Window>(gacha, "shorterWindow").openFlag);
+                MainManager.Instance.VideoReadey();
+                Engine.Frames(2);
+                coinNode.ClickMovie();
+                Assert.True(Play.Get<Window>(gacha, "movieConfirmWindow").openFlag);
+            }
         }
 
         [Fact]
