@@ -272,6 +272,11 @@ namespace Player
             {
                 return Enum.Parse(type, text, true);
             }
+            if (type.IsArray && int.TryParse(text, out int count))
+            {
+                // An array of objects the scene holds that many of (filled with placeholders).
+                return Array.CreateInstance(type.GetElementType(), count);
+            }
             if (type == typeof(bool) && (text == "1" || text == "0"))
             {
                 return text == "1";

@@ -646,7 +646,7 @@ public class BuyManager : MonoBehaviour
     /// Unit price, with 9999999 as the fallback for unpriced items, a missing building or an
     /// EventBoost id other than 1 or 2.
     /// </summary>
-    public static int GetPrice(BuyManager.Category category, int itemId)
+    public static int GetPrice(BuyManager.Category category, int itemId = 0)
     {
         switch (category)
         {

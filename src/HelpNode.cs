@@ -3,6 +3,11 @@ using UnityEngine.UI;
 
 public class HelpNode : MonoBehaviour
 {
+    /// <summary>
+    /// The help category of the puzzle rules, opened from the stage's pause menu.
+    /// </summary>
+    public const int PuzzleTop = 1;
+
     [SerializeField] private HelpWindow helpWindow;
 
     [SerializeField] private Text nameTet;

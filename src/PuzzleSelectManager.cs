@@ -268,7 +268,7 @@ public class PuzzleSelectManager : MonoBehaviour {
 		ClickOpenJump ();
 
 		//ジャンプ位置を算出
-		PuzzleSelectStageNode stageNode = stageGroupList [stageIndex / 2].GetStageNode(stageId);
+		PuzzleSelectStageNode stageNode = stageGroupList [(stageIndex - 1) / 2].GetStageNode(stageId);
 		Vector3 stagePos = scrollContent.InverseTransformPoint (stageNode.transform.position);
 
 		Debug.Log (stagePos);

@@ -48,7 +48,7 @@ public class PuzzleSelectStageGroup : MonoBehaviour
 		{
 			// Without the rear half only the first stageDispSpan nodes are used, and nodes past
 			// the last master stage are hidden.
-			if(!isUseRear && i >= stageDispSpan	||	mstLastStage < i + (groupId - 1) * stageGroupIcon)
+			if(!isUseRear && i >= stageDispSpan	||	mstLastStage <= i + (groupId - 1) * stageGroupIcon)
 			{
 				stageNodes[i].gameObject.SetActive(false);
 			}

@@ -39,7 +39,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
 
     [SerializeField] private Window convertLimitWindow;
     [SerializeField] private Window lastStageClearWindow;
-    [SerializeField] private RateDialog rateDialog;
+    [SerializeField] private SecondRateDialog rateDialog;
 
     protected int stageNo;
     protected int star;
