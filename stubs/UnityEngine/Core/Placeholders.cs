@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -58,7 +59,7 @@ namespace UnityEngine
                     {
                         if (!(value as Object))
                         {
-                            f.SetValue(target, Blank(ft, f.Name, holder, depth));
+                            f.SetValue(target, Blank(ft, f.Name, holder, depth, IsTemplate(f)));
                         }
                     }
                     else if (ft == typeof(string))
@@ -82,7 +83,7 @@ namespace UnityEngine
                             {
                                 if (!(list[i] as Object))
                                 {
-                                    list[i] = Blank(element, f.Name + i, holder, depth);
+                                    list[i] = Blank(element, f.Name + i, holder, depth, false);
                                 }
                             }
                         }
@@ -100,11 +101,15 @@ namespace UnityEngine
             }
         }
 
-        static Object Blank(Type type, string name, GameObject holder, int depth)
+        /// <summary>
+        /// A template (`template`: a field the code hands to Instantiate) is held out of the scene as a
+        /// prefab is: no messages, no Update; only its clones run.
+        /// </summary>
+        static Object Blank(Type type, string name, GameObject holder, int depth, bool template)
         {
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (!Cloner.IsEngineType(type))
+                if (!Cloner.IsEngineType(type) && !template)
                 {
                     foreach (GameObject go in Engine.AllGameObjects().Concat(sceneRoots))
                     {
@@ -122,7 +127,10 @@ namespace UnityEngine
                 GameObject child = NewChild(name, holder);
                 Component c = child.AddComponent(type);
                 Fill(child, depth + 1);
-                Finish(child);
+                if (!template)
+                {
+                    Finish(child);
+                }
                 return c;
             }
             if (type == typeof(GameObject))
@@ -132,7 +140,10 @@ namespace UnityEngine
                     return null;
                 }
                 GameObject child = NewChild(name, holder);
-                Finish(child);
+                if (!template)
+                {
+                    Finish(child);
+                }
                 return child;
             }
             Object blank = null;
@@ -162,6 +173,97 @@ namespace UnityEngine
             }
             child.transformValue.SetParent(holder.transformValue, false);
             return child;
+        }
+
+        static readonly HashSet<FieldInfo> templates = new HashSet<FieldInfo>();
+        static readonly HashSet<Assembly> scanned = new HashSet<Assembly>();
+
+        /// <summary>The field is loaded right before a call to Object.Instantiate somewhere in its assembly's code.</summary>
+        static bool IsTemplate(FieldInfo field)
+        {
+            if (scanned.Add(field.DeclaringType.Assembly))
+            {
+                ScanInstantiateCalls(field.DeclaringType.Assembly);
+            }
+            return templates.Contains(field);
+        }
+
+        static readonly Dictionary<short, OpCode> opCodes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+
+        static void ScanInstantiateCalls(Assembly assembly)
+        {
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type type in types)
+            {
+                const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                foreach (MethodBase method in type.GetMethods(all).Cast<MethodBase>().Concat(type.GetConstructors(all)))
+                {
+                    byte[] il = method.GetMethodBody()?.GetILAsByteArray();
+                    FieldInfo lastField = null;
+                    for (int i = 0; il != null && i < il.Length;)
+                    {
+                        short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+                        if (!opCodes.TryGetValue(value, out OpCode op))
+                        {
+                            break;
+                        }
+                        i += op.Size;
+                        int token = op.OperandType == OperandType.InlineNone ? 0 : BitConverter.ToInt32(il, Math.Min(i, il.Length - 4));
+                        FieldInfo field = null;
+                        try
+                        {
+                            if (op == OpCodes.Ldfld)
+                            {
+                                field = method.Module.ResolveField(token);
+                            }
+                            else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && lastField != null)
+                            {
+                                MethodBase callee = method.Module.ResolveMethod(token);
+                                if (callee.Name == "Instantiate" && callee.DeclaringType == typeof(Object))
+                                {
+                                    templates.Add(lastField);
+                                }
+                            }
+                        }
+                        catch (ArgumentException)
+                        {
+                        }
+                        lastField = field;
+                        i += OperandSize(op, il, i);
+                    }
+                }
+            }
+        }
+
+        static int OperandSize(OpCode op, byte[] il, int at)
+        {
+            switch (op.OperandType)
+            {
+                case OperandType.InlineNone:
+                    return 0;
+                case OperandType.ShortInlineBrTarget:
+                case OperandType.ShortInlineI:
+                case OperandType.ShortInlineVar:
+                    return 1;
+                case OperandType.InlineVar:
+                    return 2;
+                case OperandType.InlineI8:
+                case OperandType.InlineR:
+                    return 8;
+                case OperandType.InlineSwitch:
+                    return 4 + 4 * BitConverter.ToInt32(il, at);
+                default:
+                    return 4;
+            }
         }
 
         static void Finish(GameObject child)
