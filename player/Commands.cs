@@ -383,8 +383,16 @@ namespace Player
 
         #endregion
 
+        /// <summary>
+        /// `X Y` in screen pixels, or `Type[#i]`: where the main camera shows that component's object.
+        /// </summary>
         private static Vector2 Point(List<string> args, int at)
         {
+            if (!float.TryParse(Arg(args, at), NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+            {
+                Target(Arg(args, at) + ".transform", out object target, out Type type, out string member);
+                return Camera.main.WorldToScreenPoint(((Component)target).transform.position);
+            }
             return new Vector2(float.Parse(Arg(args, at), CultureInfo.InvariantCulture), float.Parse(Arg(args, at + 1), CultureInfo.InvariantCulture));
         }
 

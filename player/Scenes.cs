@@ -25,8 +25,9 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values. Types are found by name at run time; a missing one is skipped with a note. Windows
-        /// that several roots' fields name are roots themselves, so those fields share one.
+        /// values; a component field's value names the type of the prefab it holds. Types are found
+        /// by name at run time; a missing one is skipped with a note. Windows that several roots'
+        /// fields name are roots themselves, so those fields share one.
         /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
         /// (StageModeManager retry/back), "GameSetting" and "StageSelect" (EscapeManager overrides).
         /// </summary>
@@ -35,7 +36,8 @@ namespace Player
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "Text+LocalizationUGUI", "ButtonSound"),
-            Scene("House", Common, "Camera+TouchEventCamera", "HouseManager", "HouseFooter", "HouseMenuWindow", "CommonFooter",
+            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
+                "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "UINoticeSupporter", "UINotice _uiNoticeType=All",
@@ -94,6 +96,7 @@ namespace Player
                         Note(name + ": " + typeName + (type == null ? " is not in the build" : " is abstract") + ", skipped");
                         continue;
                     }
+                    bool firstType = go == null;
                     if (go == null)
                     {
                         go = new GameObject(type.Name);
@@ -101,9 +104,16 @@ namespace Player
                         objects.Add(go);
                     }
                     Component component = go.AddComponent(type);
-                    foreach (string pair in parts.Skip(1))
+                    // The values are the first type's.
+                    foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        {
+                            Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
+                            continue;
+                        }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
                     }
                 }

@@ -14,6 +14,9 @@ namespace UnityEngine
 
         static GameObject[] sceneRoots = new GameObject[0];
 
+        /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
+        public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
         /// the scene's one root object carrying exactly that game component type (a live root, or one of
@@ -59,7 +62,7 @@ namespace UnityEngine
                     {
                         if (!(value as Object))
                         {
-                            f.SetValue(target, Blank(ft, f.Name, holder, depth, IsTemplate(f)));
+                            f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
                         }
                     }
                     else if (ft == typeof(string))
@@ -123,6 +126,11 @@ namespace UnityEngine
                 if (depth >= MaxDepth || type.IsAbstract || type.IsInterface)
                 {
                     return null;
+                }
+                // A collider routes touches and contacts to its own object: the first one sits there.
+                if (typeof(Collider).IsAssignableFrom(type) && holder.GetComponent(type) == null)
+                {
+                    return holder.AddComponent(type);
                 }
                 GameObject child = NewChild(name, holder);
                 Component c = child.AddComponent(type);
