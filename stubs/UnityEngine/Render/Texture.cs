@@ -39,6 +39,22 @@ namespace UnityEngine
             pixels = new Color32[width * height];
         }
 
+        /// <summary>Reads the screen; headless, the screen is blank (opaque black).</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height && destY + y < height; y++)
+            {
+                for (int x = 0; x < (int)source.width && destX + x < width; x++)
+                {
+                    pixels[(destY + y) * width + destX + x] = new Color32(0, 0, 0, 255);
+                }
+            }
+        }
+
+        public void Apply()
+        {
+        }
+
         public byte[] EncodeToPNG()
         {
             return Png.Encode(pixels, width, height, textureFormat != TextureFormat.RGB24);
