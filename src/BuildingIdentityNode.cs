@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class BuildingIdentityNode : MonoBehaviour
 {
     [SerializeField]
-    InventoryWindow inventoryWindow;
+    StorageWindow inventoryWindow;
 
     [SerializeField]
     Image buildingImage;

@@ -87,6 +87,7 @@ public class StudioScreenShotManager : ScreenShotManager {
 
 	private void Start() {
 		SetCameraModeText();
+		InitializeShareButton();
 	}
 
 	public void ClickCaptureMode() {
@@ -192,7 +193,7 @@ public class StudioScreenShotManager : ScreenShotManager {
 			}
 			StudioTutorial.SetData(StudioTutorial.Phase.OpenAlbum);
 			CloseCancel();
-			BuyManager.SendHst(HstManager.Category.Studio, 0, 0, 0, 0, 0, 0, 0, 0);
+			BuyManager.SendHst((int)BuyManager.Category.CaptureStudio, 0, 0, 0, 0, 0, 0, 0, 0);
 		};
 		CreateFolder();
 

@@ -55,6 +55,22 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>Loads a PNG (8-bit RGB or RGBA) in place of the texture's pixels and size.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            int w, h;
+            Color32[] loaded = Png.Decode(data, out w, out h);
+            if (loaded == null)
+            {
+                return false;
+            }
+            width = w;
+            height = h;
+            pixels = loaded;
+            textureFormat = TextureFormat.RGBA32;
+            return true;
+        }
+
         public byte[] EncodeToPNG()
         {
             return Png.Encode(pixels, width, height, textureFormat != TextureFormat.RGB24);
