@@ -474,6 +474,11 @@ public class StationaryMove : MonoBehaviour
         NowStationaryMove = this;
         count = 0.0f;
         catchFlag = true;
+        // The tiles cover the collider's footprint, one tile per TileScaleX by TileScaleY.
+        if (boxCollider != null)
+        {
+            InitTile(Mathf.Max(1, Mathf.RoundToInt(boxCollider.size.x / TileScaleX)), Mathf.Max(1, Mathf.RoundToInt(boxCollider.size.y / TileScaleY)));
+        }
         // While held, the body is dynamic with all axes frozen, so it still reports collisions
         // without being pushed around.
         SetKinematic(false);
@@ -871,7 +876,7 @@ public class StationaryMove : MonoBehaviour
                 renderer.transform.localScale = Vector3.one;
                 // Each step in x moves half a tile right and down, and each step in y moves half a
                 // tile left and down, which gives the isometric layout.
-                Vector3 localPos = new Vector3(startPos.x - y * 0.5f + x * 0.5f, startPos.y - y * 0.5f - x * 0.5f, tile.transform.localPosition.y);
+                Vector3 localPos = new Vector3(startPos.x - y * 0.5f + x * 0.5f, startPos.y - y * 0.5f - x * 0.5f, tile.transform.localPosition.z);
                 renderer.transform.localPosition = new Vector3(localPos.x * TileScaleX, localPos.y * TileScaleY, localPos.z);
                 tileList.Add(renderer);
             }
