@@ -181,10 +181,9 @@ public class ContestSelectManager : MonoBehaviour {
 		if (mstContest == null) {
 			return;
 		}
-		// Contest level values in levelList are one less than mstContest.level.
-		if (levelList [selectLevelIndex] != mstContest.level - 1) {
+		if (levelList [selectLevelIndex] != mstContest.level) {
 			for (int k = 0; k < levelList.Count; k++) {
-				if (levelList [k] == mstContest.level - 1) {
+				if (levelList [k] == mstContest.level) {
 					selectLevelIndex = k;
 					break;
 				}
@@ -432,7 +431,7 @@ public class ContestSelectManager : MonoBehaviour {
 		ContestStageManager.isFriend = isFriend;
 
 		if (profile != null) {
-			BuyManager.SendHst (Hst.StartPlayContest, profile.user_id, isFriend? 1 : 0, profile.cat_no, profile.GetCatLevel(), 0, 0, 0, 0);
+			BuyManager.SendHst ((int)BuyManager.Category.SelectAttendant, profile.user_id, isFriend? 1 : 0, profile.cat_no, profile.GetCatLevel(), 0, 0, 0, 0);
 		}
 
 		SceneChange.Curtain ("ContestStage");

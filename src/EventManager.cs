@@ -24,6 +24,14 @@ public class EventManager : MonoBehaviour {
         FinishedEvent,
     }
 
+    /// <summary>TblUserEventDto.ranking_reward: the ranking reward of the last event.</summary>
+    public enum EventUserRankingRewardKind
+    {
+        Unreceived = 0,
+        Received,
+        None,
+    }
+
     public static EventJson Json = null;
     /// <summary>
     /// A null response or one without mstEvent keeps the previous Json.

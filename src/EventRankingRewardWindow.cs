@@ -67,12 +67,12 @@ public class EventRankingRewardWindow : AutoOpenWindow
         });
         for (int i = 0, iMax = rankingReward.Count; i < iMax; i++)
         {
-            if (rankingReward[i].value > eventJson.userEvent.point)
+            if (rankingReward[i].value >= eventJson.userEvent.rank)
             {
                 // Brackets run from the previous value + 1 up to this value, e.g. thresholds 10
-                // and 50 give 1–10 and 11–50; a point of 30 selects the 50 entry.
+                // and 50 give 1–10 and 11–50; a rank of 30 selects the 50 entry.
                 var prevValue = i == 0 ? 1 : rankingReward[i - 1].value + 1;
-                if (prevValue <= eventJson.userEvent.point)
+                if (prevValue <= eventJson.userEvent.rank)
                 {
                     eventReward = rankingReward[i];
                     break;

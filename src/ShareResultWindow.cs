@@ -28,6 +28,15 @@ public class ElementBonus
 public class ShareResultWindow : MonoBehaviour 
 {
 	/// <summary>
+	/// The share's category in the share history (MainManager.SendShareHst), numbered as the share
+	/// texts s1_ to s7_ are.
+	/// </summary>
+	public enum ShareType
+	{
+		Contest = 7,
+	}
+
+	/// <summary>
 	/// Set in Start, so static calls made before Start are silently dropped; if two instances
 	/// exist, the last one started wins.
 	/// </summary>

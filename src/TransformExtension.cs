@@ -81,4 +81,12 @@ public static class TransformExtension
         angles.z = z;
         transform.localEulerAngles = angles;
     }
+
+    /// <summary>
+    /// Keeps x.
+    /// </summary>
+    public static void SetAnchoredPositionY(this RectTransform transform, float y)
+    {
+        transform.anchoredPosition = new Vector2(transform.anchoredPosition.x, y);
+    }
 }
