@@ -40,6 +40,7 @@ public class EventPointRewardWindow : AutoOpenWindow
             {
                 return;
             }
+            EventManager.SetEventJson(result);
             var eventRewardList = result.GetEventRewardList((int)EventRewardManager.EventRewardType.Point);
             for (int i = 0, iMax = eventRewardList.Count; i < iMax; i++)
             {

@@ -33,6 +33,7 @@ public class EventStageRewardWindow : AutoOpenWindow
             {
                 return;
             }
+            EventManager.SetEventJson(r);
 
             List<MstEventRewardDto> list = r.GetEventRewardList(3);
             for(int i = 0, max = list.Count; i < max; i++)
