@@ -43,6 +43,8 @@ public class HouseManager : MonoBehaviour {
 	[SerializeField]
 	private EventStageRewardWindow eventStageRewardWindow = null;
 	[SerializeField]
+	private EventRankingRewardWindow eventRankingRewardWindow = null;
+	[SerializeField]
 	private NewsManager newsManager = null;
 	[SerializeField]
 	private SaleWindow saleWindow = null;
@@ -71,13 +73,14 @@ public class HouseManager : MonoBehaviour {
 			GachaManager.LoadGachaData();
           
 			// Chains the auto-open windows in a fixed order: login bonus, support reward, cat
-			// sale, event point, event stage, news, sale. The links must be set before
+			// sale, event point, event stage, event ranking, news, sale. The links must be set before
 			// AutoOpenWindows, which starts the chain.
 			this.loginBonusWindow.nextWindow = this.supportRewardWindow;
 			this.supportRewardWindow.nextWindow = this.catSaleWindow;
 			this.catSaleWindow.nextWindow = this.eventPointRewardWindow;
 			this.eventPointRewardWindow.nextWindow = this.eventStageRewardWindow;
-			this.eventStageRewardWindow.nextWindow = this.newsManager;
+			this.eventStageRewardWindow.nextWindow = this.eventRankingRewardWindow;
+			this.eventRankingRewardWindow.nextWindow = this.newsManager;
 			this.newsManager.nextWindow = this.saleWindow;
 			AutoOpenWindows();
 		}
@@ -125,6 +128,7 @@ public class HouseManager : MonoBehaviour {
 		this.catSaleWindow.Initialize();
 		this.eventPointRewardWindow.Initialize();
 		this.eventStageRewardWindow.Initialize();
+		this.eventRankingRewardWindow.Initialize();
 		this.newsManager.Initialize();
 		this.saleWindow.Initialize();
 

@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EventTests
+    {
+        /// <summary>
+        /// The event top in the House: points, rank and the next reward, the reward tabs, the
+        /// ranking with a rival ahead.
+        /// </summary>
+        [Fact]
+        public void EventTopShowsPointsRankRewardsAndRanking()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                Engine.Wait(1f);
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                Clear(play, MainManager.User.GenerateId, 1, 2);
+                Clear(play, Rival(play), 1, 3);
+                play.Load("House");
+                Engine.Wait(1f);
+
+                var manager = Play.Find<EventManager>();
+                manager.Open();
+                Engine.Wait(1f);
+                Assert.Equal("200pt", Play.Get<Text>(manager, "topPointText").text);
+                Assert.Equal("2nd", Play.Get<Text>(manager, "topRankText").text);
+                // 100 more points to the reward at 300.
+                Assert.Equal("t513100t523", Play.Get<Text>(manager, "topRewardText").text);
+
+                manager.OpenReward();
+                Engine.Frames(2);
+                Assert.Equal(new[] { "100pt", "300pt", "1000pt" }, NodeTexts<EventRewardNode>(manager, "rewardNodeBase"));
+                manager.ClickRewardTab((int)EventRewardManager.EventRewardType.Ranking);
+                Engine.Frames(2);
+                Assert.Equal(new[] { "1st～1st", "2nd～10th", "11th～100th" }, NodeTexts<EventRewardNode>(manager, "rewardNodeBase"));
+
+                manager.OpenRanking();
+                Engine.Wait(1f);
+                Assert.Equal(new[] { "300pt", "200pt" }, NodeTexts<EventRankingNode>(manager, "rankingNodeBase", "pointText"));
+                Assert.Equal("2nd", Play.Get<Text>(manager, "rankingRankText").text);
+            }
+        }
+
+        /// <summary>
+        /// The House chain opens the point reward reached (not the one above the points), then the
+        /// stage reward; each is given once.
+        /// </summary>
+        [Fact]
+        public void PointAndStageRewardsAreClaimedOnceInTheHouseChain()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                Engine.Wait(1f);
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                Clear(play, MainManager.User.GenerateId, 1, 2);
+                int coin = SaveData.Instance.coin;
+                play.Load("House");
+                Engine.Wait(2f);
+
+                var pointWindow = Play.Find<EventPointRewardWindow>();
+                Assert.True(Play.Get<Window>(pointWindow, "rewardWindow").openFlag);
+                Assert.Equal(new[] { "100pt" }, NodeTexts<EventPointRewardGetNode>(pointWindow, "rewardNodeBase", "pointText"));
+                pointWindow.ClickReceive();
+                Engine.Wait(2f);
+                Assert.Equal(coin + 500, SaveData.Instance.coin);
+
+                var stageWindow = Play.Find<EventStageRewardWindow>();
+                Assert.True(Play.Get<Window>(stageWindow, "rewardWindow").openFlag);
+                stageWindow.ClickReceive();
+                Engine.Wait(2f);
+                Assert.Equal(coin + 800, SaveData.Instance.coin);
+                Assert.Equal("1_1,7_1", EventManager.Json.userEvent.get_info);
+
+                SaveData.Instance.SaveAllData();
+                play.Load("House");
+                Engine.Wait(2f);
+                Assert.False(Play.Get<Window>(Play.Find<EventPointRewardWindow>(), "rewardWindow").openFlag);
+                Assert.False(Play.Get<Window>(Play.Find<EventStageRewardWindow>(), "rewardWindow").openFlag);
+                Assert.Equal(coin + 800, SaveData.Instance.coin);
+            }
+        }
+
+        /// <summary>
+        /// The reward windows keep their own GetEvent reply: with no event fetched elsewhere the
+        /// pending reward still opens and the chain goes on.
+        /// </summary>
+        [Fact]
+        public void RewardWindowOpensOnItsOwnEventReply()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                Engine.Wait(1f);
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                Clear(play, MainManager.User.GenerateId, 1, 1);
+                play.Load("House");
+                Engine.Wait(2f);
+
+                EventManager.Json = null;
+                var pointWindow = Play.Find<EventPointRewardWindow>();
+                Play.Get<Window>(pointWindow, "rewardWindow").openFlag = false;
+                pointWindow.Initialize();
+                Engine.Wait(1f);
+                pointWindow.AutoOpen();
+                Engine.Frames(2);
+                Assert.True(Play.Get<Window>(pointWindow, "rewardWindow").openFlag);
+            }
+        }
+
+        /// <summary>
+        /// After the event, the House chain offers the ranking reward of the bracket holding the
+        /// rank (2nd: the 2nd to 10th bracket, whatever the points), once.
+        /// </summary>
+        [Fact]
+        public void RankingRewardIsTheBracketOfTheRank()
+        {
+            string data = FinishedEventData();
+            using (var play = new Play(serverData: data))
+            {
+                play.Load("Title");
+                Engine.Wait(1f);
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                Clear(play, MainManager.User.GenerateId, 1, 1);
+                Clear(play, Rival(play), 1, 3);
+                Post(play, "/Event/ReceivePointReward", "generate_id", MainManager.User.GenerateId, "reward_id", "1,7");
+                SetPhase(data, "2000-01-01 00:00:00");
+                int diamond = SaveData.Instance.diamond;
+                play.Load("House");
+                Engine.Wait(2f);
+
+                var window = Play.Find<EventRankingRewardWindow>();
+                Assert.True(Play.Get<Window>(window, "topWindow").openFlag);
+                Assert.Equal("2nd", Play.Get<Text>(window, "rankText").text);
+                window.ClickButton();
+                Engine.Wait(2f);
+                Assert.Equal(diamond + 50, SaveData.Instance.diamond);
+
+                SaveData.Instance.SaveAllData();
+                play.Load("House");
+                Engine.Wait(2f);
+                Assert.False(Play.Get<Window>(Play.Find<EventRankingRewardWindow>(), "topWindow").openFlag);
+            }
+        }
+
+        /// <summary> The server data with an event held now, whose finish SetPhase moves. </summary>
+        private static string FinishedEventData()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "GameServerData"), "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(data, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "GameServerData"), file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return data;
+        }
+
+        /// <summary> Ends the event (and opens its ranking rewards) at finish. </summary>
+        private static void SetPhase(string data, string finish)
+        {
+            string path = Path.Combine(data, "event.json");
+            JsonNode eventData = JsonNode.Parse(File.ReadAllText(path));
+            eventData["mstEvent"]["finish_datetime"] = finish;
+            eventData["mstEvent"]["reward_datetime"] = finish;
+            File.WriteAllText(path, eventData.ToJsonString());
+        }
+
+        /// <summary> Another registered player; returns its generate id. </summary>
+        private static string Rival(Play play)
+        {
+            Post(play, "/User/Register", "generateId", "rival");
+            return "rival";
+        }
+
+        /// <summary> Stage stage cleared with rank stars by a player, as the event stage reports it. </summary>
+        private static void Clear(Play play, string generateId, int stage, int rank)
+        {
+            Post(play, "/Event/ClearStage", "generate_id", generateId, "stage_id", stage.ToString(), "rank", rank.ToString());
+        }
+
+        private static void Post(Play play, string path, params string[] fields)
+        {
+            var form = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            }
+            using (var client = new HttpClient())
+            {
+                string reply = client.PostAsync(play.Server.BaseUrl + path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+                Assert.Equal(string.Empty, JsonNode.Parse(reply)["error"].ToString());
+            }
+        }
+
+        /// <summary> The texts of the live copies of a node template. </summary>
+        private static string[] NodeTexts<T>(Component owner, string template, string field = "valueText") where T : Component
+        {
+            var texts = new List<string>();
+            T nodeBase = Play.Get<T>(owner, template);
+            foreach (Transform child in nodeBase.transform.parent)
+            {
+                T node = child.GetComponent<T>();
+                if (node != null && node != nodeBase && node.gameObject.activeSelf)
+                {
+                    texts.Add(Play.Get<Text>(node, field).text);
+                }
+            }
+            return texts.ToArray();
+        }
+    }
+}
