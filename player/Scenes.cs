@@ -34,7 +34,7 @@ namespace Player
         {
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
-                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "Text+LocalizationUGUI", "ButtonSound"),
+                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera", "HouseManager", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
@@ -43,7 +43,8 @@ namespace Player
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true"),
             Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
+                "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
@@ -53,6 +54,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
+            Scene("TakeoverSample", new[] { "TakeoverSample" }),
         };
 
         public static List<string> Names
