@@ -251,6 +251,19 @@ namespace Player
                     toggle.isOn = bool.Parse(value);
                     return;
             }
+            if (member is FieldInfo placed && typeof(Component).IsAssignableFrom(placed.FieldType) && value.Contains('/'))
+            {
+                // A component down a path of new objects under the target's (a text inside its badge).
+                Transform parent = ((Component)target).transform;
+                foreach (string part in value.Split('/'))
+                {
+                    var child = new GameObject(part);
+                    child.transform.SetParent(parent, false);
+                    parent = child.transform;
+                }
+                placed.SetValue(target, parent.gameObject.AddComponent(placed.FieldType));
+                return;
+            }
             if (member is FieldInfo field)
             {
                 field.SetValue(target, Convert(value, field.FieldType));

@@ -8,12 +8,13 @@ namespace Player
 {
     public static class Program
     {
-        private const string Usage = "usage: Player [Scene] [--data DIR] [--no-server]";
+        private const string Usage = "usage: Player [Scene] [--data DIR] [--store DIR] [--no-server]";
 
         public static int Main(string[] args)
         {
             string startScene = "AssetLoad";
             string dataFolder = "player-data";
+            string storeFolder = null;
             bool noServer = false;
             for (int i = 0; i < args.Length; i++)
             {
@@ -24,6 +25,10 @@ namespace Player
                 else if (args[i] == "--data" && i + 1 < args.Length)
                 {
                     dataFolder = args[++i];
+                }
+                else if (args[i] == "--store" && i + 1 < args.Length)
+                {
+                    storeFolder = args[++i];
                 }
                 else if (args[i].StartsWith("-"))
                 {
@@ -49,7 +54,7 @@ namespace Player
             GameServer.Server server = null;
             if (!noServer)
             {
-                server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "GameServerData"), Path.Combine(Application.DataFolder, "server"));
+                server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "GameServerData"), storeFolder ?? Path.Combine(Application.DataFolder, "server"));
                 server.Start();
                 NetworkSettings.LocalServer = server.BaseUrl;
             }

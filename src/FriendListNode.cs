@@ -95,7 +95,7 @@ public class FriendListNode : MonoBehaviour
 
         // badge_select 0 means no badge. A negative value selects an event badge whose id is its
         // absolute value; for example, -7 is event badge 7.
-        badgeImage.gameObject.SetActive(profile.badge_select > 0);
+        badgeImage.gameObject.SetActive(profile.badge_select != 0);
         if (badgeImage.gameObject.activeSelf)
         {
             badgeImage.sprite = SpriteAtlasHolder.Instance.GetBadgeIcon( Mathf.Abs( profile.badge_select ),profile.badge_select < 0 );
