@@ -290,6 +290,11 @@ namespace Player
                 // An array of objects the scene holds that many of (filled with placeholders).
                 return Array.CreateInstance(type.GetElementType(), count);
             }
+            if (text.StartsWith("[") && typeof(IList).IsAssignableFrom(type))
+            {
+                // A list of [Serializable] entries, as JSON.
+                return System.Text.Json.JsonSerializer.Deserialize(text, type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+            }
             if (type == typeof(bool) && (text == "1" || text == "0"))
             {
                 return text == "1";

@@ -25,11 +25,12 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds. Types are found
-        /// by name at run time; a missing one is skipped with a note. Windows that several roots'
-        /// fields name are roots themselves, so those fields share one.
-        /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
-        /// (StageModeManager retry/back), "GameSetting" and "StageSelect" (EscapeManager overrides).
+        /// values; a component field's value names the type of the prefab it holds; `field/Child=Type`
+        /// gives the object in that field a child of that name carrying that component, as its prefab
+        /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
+        /// time; a missing one is skipped with a note. Windows that several roots' fields name are
+        /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
+        /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
         /// </summary>
         private static readonly List<KeyValuePair<string, string[]>> Table = new List<KeyValuePair<string, string[]>>
         {
@@ -50,7 +51,9 @@ namespace Player
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
-            Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
+            Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
+                + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
@@ -89,6 +92,7 @@ namespace Player
             }
 
             var objects = new List<GameObject>();
+            var children = new List<KeyValuePair<Component, string>>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -113,6 +117,11 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        if (pair.Substring(0, eq).Contains('/'))
+                        {
+                            children.Add(new KeyValuePair<Component, string>(component, pair));
+                            continue;
+                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
                         {
@@ -131,6 +140,24 @@ namespace Player
             foreach (GameObject go in objects)
             {
                 Placeholders.Fill(go, objects.ToArray());
+            }
+            foreach (KeyValuePair<Component, string> child in children)
+            {
+                // field/Child=Type: the object in that field holds a child of that name carrying that component;
+                // field/..=Name: it sits under a parent of its own of that name.
+                string[] pair = child.Value.Split('=', '/');
+                object holder = child.Key.GetType().GetField(pair[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(child.Key);
+                GameObject go = holder as GameObject ?? ((Component)holder).gameObject;
+                GameObject added = new GameObject(pair[pair[1] == ".." ? 2 : 1]);
+                added.transform.SetParent(pair[1] == ".." ? go.transform.parent : go.transform, false);
+                if (pair[1] == "..")
+                {
+                    go.transform.SetParent(added.transform, false);
+                }
+                else
+                {
+                    added.AddComponent(FindType(pair[2], true));
+                }
             }
             foreach (GameObject go in objects)
             {

@@ -1458,9 +1458,7 @@ public class Block : MonoBehaviour {
 				{
 					if(timeBombCount > 0)
 					{
-						// This renames the shared sprite object rather than loading a different
-						// sprite.
-						hideSprite.sprite.name 	= blockManager.GetTimeBombSprite(timeBombCount);
+						hideSprite.sprite		= SpriteAtlasHolder.Instance.GetPuzzleSprite(blockManager.GetTimeBombSprite(timeBombCount));
 					}
 					else
 					{

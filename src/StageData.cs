@@ -26,6 +26,28 @@ public static class StageData
 	public static List<string> Data = new List<string>();
 
 	/// <summary>
+	/// The fields of a stage's row, in order. ClearClorTotal starts the colour goals, one field per
+	/// colour (five); the block map and plate map hold rows split by '/', a map cell is "type" or
+	/// "type-colour" (colour from 1; none is random) split by ',', a plate row one digit (the plate's
+	/// life) per cell; Goals is "enemies,flowers,clovers,ribbons".
+	/// </summary>
+	public enum DataOffset
+	{
+		TouchTotal,
+		ScoreTotal,
+		Star1,
+		Star2,
+		TimeTotal,
+		ClearClorTotal,
+		BlockColorTotal = ClearClorTotal + 5,
+		BlockTotalX,
+		BlockTotalY,
+		BlockMap,
+		PlateMap,
+		Goals,
+	}
+
+	/// <summary>
 	/// Rebuilds Data from the rows, DataSize fields a stage: missing fields (and stage numbers with
 	/// no row) are empty strings, fields past DataSize are dropped. stageTotal is the highest stage
 	/// number.

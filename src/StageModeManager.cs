@@ -1355,11 +1355,11 @@ public class StageModeManager : GameManager
 		if (firstClearFlag)
 		{
 			firstClearFlag = false;
-			SceneChange.FadeInOut("Stage", true);
+			SceneChange.FadeInOut(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, true);
 		}
 		else
 		{
-			SceneChange.FadeInOut("Stage", true);
+			SceneChange.FadeInOut(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, true);
 		}
 	}
 
@@ -1369,7 +1369,7 @@ public class StageModeManager : GameManager
 			return;
 
 		retryFlag = true;
-		SceneChange.FadeInOut("Stage", true);
+		SceneChange.FadeInOut(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, true);
 	}
 
 	public void RetryCity()
@@ -1409,7 +1409,7 @@ public class StageModeManager : GameManager
 		retryFlag = true;
 
 		WorldManager.SetStageNumber(stageNo);
-		SceneChange.FadeInOut("Stage", true);
+		SceneChange.FadeInOut(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, true);
 		firstClearFlag = false;
 	}
 
@@ -1428,7 +1428,7 @@ public class StageModeManager : GameManager
 			firstClearFlag = false;
 		}
 
-		SceneChange.FadeInOut("Cage", true);
+		SceneChange.FadeInOut(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "PuzzleStage" ? "PuzzleSelect" : "EventSelect", true);
 	}
 
 	// クリアとゲームオーバーの場合の背景飾りの挙動.

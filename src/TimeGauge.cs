@@ -32,6 +32,26 @@ public class TimeGauge : MonoBehaviour
         restTime = maxTime;
     }
 
+    /// <summary>
+    /// Counts the time down while the gauge runs and no item animation holds it, and fades the
+    /// "+N" label of added time.
+    /// </summary>
+    void Update()
+    {
+        if (!stop && !stageModeManager.TimeGaugeStop())
+        {
+            restTime -= Time.deltaTime * speed;
+            if (restTime < 0.0f)
+                restTime = 0.0f;
+        }
+
+        if (addTimeLabel != null && addTimeLabelAlpha > 0.0f)
+        {
+            addTimeLabelAlpha -= labelFadeSpeed * Time.deltaTime;
+            addTimeLabel.color = new Color(1.0f, 1.0f, 1.0f, addTimeLabelAlpha);
+        }
+    }
+
     public float labelFadeSpeed = 0.5f;
 
     public UnityEngine.UI.Text addTimeLabel;

@@ -7,6 +7,17 @@ public class WorldManager : MonoBehaviour
 	{
 		Normal,
 	};
+	/// <summary>
+	/// The same mode under the names the result and tutorial read.
+	/// </summary>
+	public static class WorldMode
+	{
+		public const Mode Core = Mode.Normal;
+	}
+	public static class WorldID
+	{
+		public const Mode Puzzle_History = Mode.Normal;
+	}
 	public static Mode prevWorldMode = Mode.Normal;
 	public static Mode worldMode = Mode.Normal;
 

@@ -60,7 +60,8 @@ namespace UnityEngine
                     object value = f.GetValue(target);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        if (!(value as Object))
+                        // A field the inspector hides was never filled in the editor: the code sets it.
+                        if (!(value as Object) && !f.IsDefined(typeof(HideInInspector), true))
                         {
                             f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
                         }
