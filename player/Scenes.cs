@@ -27,7 +27,8 @@ namespace Player
         /// one object named after the first type, carrying those components, with those serialized
         /// values; a component field's value names the type of the prefab it holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
-        /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
+        /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
+        /// object off until the code turns it on. Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
         /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
         /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
@@ -53,7 +54,8 @@ namespace Player
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
                 + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
-                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
+                "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
@@ -93,6 +95,7 @@ namespace Player
 
             var objects = new List<GameObject>();
             var children = new List<KeyValuePair<Component, string>>();
+            var inactive = new List<GameObject>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -117,6 +120,11 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        if (pair == "active=false")
+                        {
+                            inactive.Add(go);
+                            continue;
+                        }
                         if (pair.Substring(0, eq).Contains('/'))
                         {
                             children.Add(new KeyValuePair<Component, string>(component, pair));
@@ -159,7 +167,7 @@ namespace Player
                     added.AddComponent(FindType(pair[2], true));
                 }
             }
-            foreach (GameObject go in objects)
+            foreach (GameObject go in objects.Except(inactive))
             {
                 go.SetActive(true);
             }

@@ -275,6 +275,7 @@ public class BlockManager : MonoBehaviour
 		PlaceStartBlocks();
 		stopFlag		= false;
 		swapEndFlag		= false;
+		judgeFlag		= true;
 		initialized		= true;
 		InitHint();
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -7,25 +8,76 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// The puzzle stage as the PuzzleStage scene joins StageModeManager and BlockManager: stage 1 is
+    /// move-limited (the tutorial's layout), stage 2 timed (mst/8.json).
+    /// </summary>
     public class PuzzleStageTests
     {
+        private const int Fields = 17;
+
         /// <summary>
-        /// Boots (master data from the server stand-in) and enters the stage as the ready window does.
+        /// Boots (master data from the server stand-in), lets the test change the stage's row and
+        /// save data, and enters the stage as the ready window does.
         /// </summary>
-        private static StageModeManager EnterStage(Play play, int stage)
+        private static StageModeManager EnterStage(Play play, int stage, Action setup = null)
         {
             play.Load("AssetLoad");
             Engine.Wait(10f);
             Assert.Equal("Title", SceneManager.GetActiveScene().name);
+            if (setup != null)
+            {
+                setup();
+            }
+            SaveData.Instance.SaveAllData();
             WorldManager.SetStageNumber(stage);
             play.Load("PuzzleStage");
             Engine.Frames(30);
             return Play.Find<StageModeManager>();
         }
 
+        private static void SetField(int stage, StageData.DataOffset offset, string value)
+        {
+            StageData.Data[(stage - 1) * Fields + (int)offset] = value;
+        }
+
         /// <summary>
-        /// Screen point of a cell: the board is centred, 80 px a cell on the 720x1280 screen.
+        /// Stage 1's board made whole: colour (x + 2y) % 5 has no line, and the tutorial's cells make
+        /// exactly one line of three when (5,4) moves down.
         /// </summary>
+        private static void FixedBoard()
+        {
+            var rows = new List<string>();
+            for (int y = 0; y < 9; y++)
+            {
+                // (4,5) takes the colour of its line neighbours (3,5) and (5,4).
+                rows.Add(string.Join(",", Enumerable.Range(0, 9).Select(x => "0-" + ((y == 5 && x == 4 ? 3 : (x + 2 * y) % 5) + 1))));
+            }
+            string map = string.Join("/", rows);
+            SetField(1, StageData.DataOffset.BlockMap, map);
+        }
+
+        /// <summary>
+        /// Past the tutorial stages: no forced swaps.
+        /// </summary>
+        private static void TutorialsDone()
+        {
+            SaveData.Instance.puzzleList = Enumerable.Repeat(1, 10).ToList();
+        }
+
+        /// <summary>
+        /// Runs the game until the condition holds (cascades take as long as the refills keep
+        /// making lines), at most a minute.
+        /// </summary>
+        private static void WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+            {
+                Engine.Wait(0.1f);
+            }
+            Assert.True(condition());
+        }
+
         private static string Cell(BlockManager board, int x, int y)
         {
             Vector3 p = board.eyeCamera.WorldToScreenPoint(board.blocks[y, x].transform.position);
@@ -37,16 +89,31 @@ namespace Game.Tests
             Player.Commands.Run(new StringReader("drag " + Cell(board, x1, y1) + " " + Cell(board, x2, y2)));
         }
 
+        private static void Tap(BlockManager board, int x, int y)
+        {
+            Player.Commands.Run(new StringReader("tap " + Cell(board, x, y)));
+        }
+
+        /// <summary>
+        /// Plays the board's hint: a swap that makes a line.
+        /// </summary>
+        private static void PlayHint(BlockManager board)
+        {
+            Engine.Wait(1f);
+            Assert.NotNull(board.hintBlockA);
+            Drag(board, board.hintBlockA.indexX, board.hintBlockA.indexY, board.hintBlockB.indexX, board.hintBlockB.indexY);
+        }
+
         [Fact]
         public void SwapMakingALineOfThreeReleasesItScoresAndRefills()
         {
             using (var play = new Play())
             {
-                StageModeManager stage = EnterStage(play, 1);
+                StageModeManager stage = EnterStage(play, 1, FixedBoard);
                 BlockManager board = stage.blockManager;
                 Block[] line = { board.blocks[5, 3], board.blocks[5, 4], board.blocks[4, 5] };
 
-                // Stage 1 lays out colour 1 at (3,5), (4,5) and (5,4): moving (5,4) down makes the line.
+                // Colour 4 at (3,5), (4,5) and (5,4): moving (5,4) down makes the line.
                 Drag(board, 5, 4, 5, 5);
                 Engine.Wait(0.6f);
 
@@ -63,6 +130,129 @@ namespace Game.Tests
                 Engine.Wait(3f);
                 Assert.True(board.CheckFree(true));
                 Assert.Equal(81, board.blocks.Cast<Block>().Distinct().Count(b => b.status == Block.Status.Wait && !b.releaseFlag));
+            }
+        }
+
+        [Fact]
+        public void MoveLimitedStageClearsWhenItsGoalIsMet()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () => SetField(1, StageData.DataOffset.ScoreTotal, "30"));
+                int clears = SaveData.Instance.puzzleClearTotal;
+
+                Drag(stage.blockManager, 5, 4, 5, 5);
+                WaitUntil(() => stage.resultWindow.isOpenResult);
+
+                // The cat's bonus and the moves left (3000 each) are paid before the result.
+                Assert.True(stage.resultWindow.isOpenResult);
+                Assert.Equal(0, stage.restTouch);
+                Assert.True(stage.score.currentValue >= 30 + 3000);
+                Assert.Equal(clears + 1, SaveData.Instance.puzzleClearTotal);
+                Assert.Equal(3, SaveData.Instance.GetPuzzleRank(1));
+                Assert.Equal(2, WorldManager.GetStageNumber());
+            }
+        }
+
+        [Fact]
+        public void MoveLimitedStageFailsAtZeroMovesAndGivingUpEndsIt()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    SetField(1, StageData.DataOffset.TouchTotal, "1");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                int overs = SaveData.Instance.puzzleGameOverTotal;
+
+                Drag(stage.blockManager, 5, 4, 5, 5);
+                WaitUntil(() => stage.continueWindow.openFlag);
+                Assert.Equal(0, stage.restTouch);
+                Assert.False(stage.resultWindow.isOpenResult);
+
+                stage.OpenGameOver();
+                WaitUntil(() => stage.resultWindow.isOpenResult);
+                Assert.Equal(overs + 1, SaveData.Instance.puzzleGameOverTotal);
+                Assert.Equal(1, WorldManager.GetStageNumber());
+            }
+        }
+
+        [Fact]
+        public void ContinueBuysMovesWithDiamondsOrOpensTheLackWindow()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    SetField(1, StageData.DataOffset.TouchTotal, "1");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                    SaveData.Instance.diamond = 10;
+                });
+                Drag(stage.blockManager, 5, 4, 5, 5);
+                WaitUntil(() => stage.continueWindow.openFlag);
+
+                // 15 diamonds a continue: short, the lack window opens and the stage stays over.
+                stage.Continue();
+                Engine.Frames(2);
+                Assert.True(Play.Get<LackWindow>(stage, "lackWindow").gameObject.activeSelf);
+                Assert.True(stage.resultFlag);
+                Assert.Equal(10, SaveData.Instance.diamond);
+
+                SaveData.Instance.diamond = 100;
+                stage.Continue();
+                Engine.Wait(1f);
+                Assert.False(stage.resultFlag);
+                Assert.False(stage.continueWindow.openFlag);
+                Assert.Equal(5, stage.restTouch);
+                Assert.Equal(85, SaveData.Instance.diamond);
+                Assert.Equal(1, SaveData.Instance.GetPlusContinue());
+
+                PlayHint(stage.blockManager);
+                WaitUntil(() => stage.blockManager.CheckFree(true));
+                Assert.Equal(4, stage.restTouch);
+            }
+        }
+
+        [Fact]
+        public void TimedStageEndsWhenItsTimeRunsOut()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 2, () =>
+                {
+                    TutorialsDone();
+                    SetField(2, StageData.DataOffset.TimeTotal, "3");
+                    SetField(2, StageData.DataOffset.ScoreTotal, "100000");
+                });
+
+                // The clock starts with the first move.
+                Engine.Wait(4f);
+                Assert.Equal(3f, stage.timeGauge.restTime);
+                PlayHint(stage.blockManager);
+                WaitUntil(() => stage.continueWindow.openFlag);
+                Assert.Equal(0f, stage.timeGauge.restTime);
+            }
+        }
+
+        [Fact]
+        public void TimedStageWithItsGoalMetClearsWhenTheTimeRunsOut()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 2, () =>
+                {
+                    TutorialsDone();
+                    SetField(2, StageData.DataOffset.TimeTotal, "3");
+                    SetField(2, StageData.DataOffset.ScoreTotal, "30");
+                });
+                PlayHint(stage.blockManager);
+                Engine.Wait(1f);
+                Assert.False(stage.resultFlag);
+
+                WaitUntil(() => stage.resultWindow.isOpenResult);
+                Assert.Equal(0f, stage.timeGauge.restTime);
+                Assert.InRange(SaveData.Instance.GetPuzzleRank(2), 1, 3);
             }
         }
     }
