@@ -1,5 +1,5 @@
 // Stand-in for the ad network SDK behind JALNEDOR.Ad.AdLauncher: nothing is fetched or shown. A load always
-// has a blank ad ready; showing it plays it to its end at once (opening, reward, closing).
+// has a blank ad ready; showing it plays it to its end at once (opening, reward, closing) and logs that it was shown.
 using System;
 
 namespace AdNetwork
@@ -26,6 +26,7 @@ namespace AdNetwork
                 return;
             }
             _ready = false;
+            UnityEngine.Debug.Log("AdNetwork: ad shown");
             Opening?.Invoke();
             Rewarded?.Invoke();
             Closed?.Invoke();

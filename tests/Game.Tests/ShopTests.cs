@@ -121,6 +121,127 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoginBonusGrantsTodaysEventAndNormalRewardsOnceADay()
+        {
+            using (var play = new Play())
+            {
+                // A registered player past the tutorial comes into House: the bonus windows open by themselves.
+                play.Load("House");
+                Engine.Wait(1f);
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                play.Load("House");
+                Engine.Wait(1f);
+                var bonus = Play.Find<LoginBonusWindow>();
+                Assert.True(Play.Get<Window>(bonus, "eventWindow").openFlag);
+                bonus.ClickEventButton();
+                Engine.Frames(3);
+                Assert.Equal(300, SaveData.Instance.coin);
+                bonus.ClickCloseGet();
+                Engine.Wait(2f);
+
+                Assert.True(Play.Get<Window>(bonus, "normalWindow").openFlag);
+                bonus.ClickNormalButton();
+                Engine.Frames(3);
+                Assert.Equal(800, SaveData.Instance.coin);
+                Assert.Equal(1, SaveData.Instance.totalLogin);
+
+                // The same day again: nothing to receive, the window stays shut.
+                play.Load("House");
+                Engine.Wait(1f);
+                bonus = Play.Find<LoginBonusWindow>();
+                Assert.False(Play.Get<Window>(bonus, "eventWindow").openFlag);
+                Assert.False(Play.Get<Window>(bonus, "normalWindow").openFlag);
+            }
+        }
+
+        [Fact]
+        public void NewsIsReadAndAPresentIsReceivedOnceThenBothAreDeleted()
+        {
+            using (var play = new Play())
+            {
+                play.Load("House");
+                var news = Play.Find<NewsManager>();
+                news.Open();
+                Engine.Frames(3);
+                NewsNode[] nodes = Clones<NewsNode>();
+                Assert.True(nodes[0].isUnread);
+                nodes[0].ClickNode();
+                Engine.Frames(3);
+                Assert.Equal(1, nodes[0].newsDto.read);
+                Assert.True(Play.Get<Window>(news, "detailWindow").openFlag);
+
+                int diamond = SaveData.Instance.diamond;
+                nodes[1].ClickNode();
+                news.ClickGetPresent();
+                Engine.Frames(3);
+                Assert.Equal(diamond + 10, SaveData.Instance.diamond);
+
+                news.ClickDeleteRead();
+                Engine.Frames(3);
+                Assert.True(Play.Get<GameObject>(news, "noNewsObject").activeSelf);
+            }
+        }
+
+        [Fact]
+        public void HelpPagesThroughACategoryAndOpensAPlacesHelpOnlyTheFirstTime()
+        {
+            using (var play = new Play())
+            {
+                play.Load("House");
+                var help = Play.Find<HelpWindow>();
+                help.Open();
+                HelpNode[] nodes = Clones<HelpNode>();
+                Assert.Equal("h1", Play.Get<UnityEngine.UI.Text>(nodes[0], "nameTet").text);
+                nodes[0].Click();
+                GameObject prev = Play.Get<GameObject>(help, "prevButton");
+                GameObject next = Play.Get<GameObject>(help, "nextButton");
+                Assert.False(prev.activeSelf);
+                help.ClickNext();
+                help.ClickNext();
+                help.ClickNext();
+                Assert.False(next.activeSelf);
+                Assert.True(prev.activeSelf);
+                Assert.Equal("help_45_jp", Play.Get<UnityEngine.UI.Image>(help, "detailImage").sprite.name);
+
+                Window detail = Play.Get<Window>(help, "detailWindow");
+                detail.openFlag = false;
+                help.CheckFirstOpenDetail(HelpWindow.DispPlace.Gacha);
+                Assert.True(detail.openFlag);
+                Assert.Equal("help_47_jp", Play.Get<UnityEngine.UI.Image>(help, "detailImage").sprite.name);
+                detail.openFlag = false;
+                help.CheckFirstOpenDetail(HelpWindow.DispPlace.Gacha);
+                Assert.False(detail.openFlag);
+            }
+        }
+
+        [Fact]
+        public void BannerAndInterstitialShowOverTheAdNetwork()
+        {
+            using (var play = new Play())
+            {
+                play.Load("House");
+                Engine.Wait(3.5f);
+                Assert.Contains("[Log] AdNetwork: ad shown", play.Log);
+                play.Log.Clear();
+
+                var ad = Play.Find<AdLoading>();
+                GameObject overlay = Play.Get<GameObject>(ad, "adloadingObject");
+                ad.ShowResultInterstitial();
+                Engine.Wait(2f);
+                Assert.DoesNotContain("[Log] AdNetwork: ad shown", play.Log);
+
+                ad.LoadResultInterstitial();
+                ad.ShowResultInterstitial();
+                Engine.Wait(1f);
+                Assert.True(overlay.activeSelf);
+                Engine.Wait(1f);
+                Assert.Contains("[Log] AdNetwork: ad shown", play.Log);
+                Assert.False(overlay.activeSelf);
+            }
+        }
+
+        [Fact]
         public void CoinPurchaseTurnsDiamondsIntoCoinsAndShortDiamondsOpenTheDiamondShop()
         {
             using (var play = new Play())
