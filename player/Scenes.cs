@@ -25,7 +25,8 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds. Types are found
+        /// values; a component field's value names the type of the prefab it holds; `Type.field=N` gives
+        /// an array the code indexes by a fixed count N placeholders wherever Type is. Types are found
         /// by name at run time; a missing one is skipped with a note. Windows that several roots'
         /// fields name are roots themselves, so those fields share one.
         /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
@@ -38,7 +39,8 @@ namespace Player
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
-                "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
+                "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
+                "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
                 "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
@@ -114,6 +116,14 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        int dot = pair.IndexOf('.');
+                        if (dot > 0 && dot < eq)
+                        {
+                            // `Type.field=N`: that array field of every placeholder of that type holds N.
+                            FieldInfo array = FindType(pair.Substring(0, dot), false).GetField(pair.Substring(dot + 1, eq - dot - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                            Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
+                            continue;
+                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
                         {

@@ -86,6 +86,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StepUpGoesThroughItsStepsWithAChosenDropAndLocksWhenItsCyclesAreUsed()
+        {
+            using (var play = new Play())
+            {
+                GachaWindow gacha = OpenGacha(play);
+                gacha.CLickTab(2);
+                GachaTypeNode stepUp = Play.Get<GachaTypeNode>(gacha, "stepUpNode");
+                SaveData.Instance.diamond = 300;
+                for (int cycle = 0; cycle < 2; cycle++)
+                {
+                    stepUp.ClickPlay(0);
+                    gacha.ClickConfirm();
+                    Engine.Wait(5f);
+
+                    // Step 2 adds a drop the player picks.
+                    int cats = BuyManager.GetPossesionNum(BuyManager.Category.Cat, 3);
+                    stepUp.ClickPlay(0);
+                    gacha.ClickConfirm();
+                    Assert.True(Play.Get<Window>(gacha, "selectWindow").openFlag);
+                    Clones<GachaSelectNode>().First(n => n.gachaData.item_id == 3).Click();
+                    gacha.ClickDecideSelect();
+                    Engine.Wait(5f);
+                    Assert.Equal(cats + 1, BuyManager.GetPossesionNum(BuyManager.Category.Cat, 3));
+                }
+                Assert.Equal(0, SaveData.Instance.diamond);
+                Assert.True(Play.Get<GameObject>(stepUp, "lockObject").activeSelf);
+            }
+        }
+
+        [Fact]
         public void FreeDrawAfterAVideoCoolsDownAndDiamondsSkipTheCooldown()
         {
             using (var play = new Play())
@@ -176,6 +206,7 @@ namespace Game.Tests
                 news.ClickGetPresent();
                 Engine.Frames(3);
                 Assert.Equal(diamond + 10, SaveData.Instance.diamond);
+                Assert.False(Play.Get<GameObject>(news, "presentButton").activeSelf);
 
                 news.ClickDeleteRead();
                 Engine.Frames(3);

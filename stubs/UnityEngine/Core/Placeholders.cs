@@ -17,6 +17,9 @@ namespace UnityEngine
         /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
         public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
 
+        /// <summary>An array field the code indexes by a fixed count: that many placeholders.</summary>
+        public static readonly Dictionary<FieldInfo, int> Counts = new Dictionary<FieldInfo, int>();
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
         /// the scene's one root object carrying exactly that game component type (a live root, or one of
@@ -77,9 +80,10 @@ namespace UnityEngine
                         Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         if (value == null)
                         {
-                            f.SetValue(target, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
+                            value = ft.IsArray ? Array.CreateInstance(element, Counts.TryGetValue(f, out int count) ? count : 0) : Activator.CreateInstance(ft);
+                            f.SetValue(target, value);
                         }
-                        else if (typeof(Object).IsAssignableFrom(element))
+                        if (typeof(Object).IsAssignableFrom(element))
                         {
                             IList list = (IList)value;
                             for (int i = 0; i < list.Count; i++)
