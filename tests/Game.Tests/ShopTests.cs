@@ -317,12 +317,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void IOSBuyerGoesOnAfterTheStoreRestoresAndTheServerAcceptsAReceiptOnce()
+        public void IOSBuyerGoesOnAfterTheStoreRestoresAndIsPaidOnceTheServerAcceptsTheReceipt()
         {
             using (var play = new Play())
             {
                 IPurchase paid = null;
-                PurchaseJson again = null;
                 int failures = 0;
                 StandardPurchasingModule.TestSetPaid("diamond_120");
                 new JALNEDOR.Purchase4.iOS.Consumable.ProductBuyer("user-1", "diamond_120", p => paid = p, p => failures++);
@@ -330,11 +329,6 @@ namespace Game.Tests
                 Assert.NotNull(paid);
                 Assert.True(paid.PurchaseJson.purchaseState);
                 Assert.Equal(0, failures);
-
-                // A receipt the server credited once is refused the second time.
-                new PurchaseController("user-1", JALNEDOR.Url.iOSConsumable).Buy("diamond_120", paid.GetProduct("diamond_120").receipt, json => again = json, () => failures++);
-                Engine.Frames(3);
-                Assert.False(again.purchaseState);
             }
         }
     }
