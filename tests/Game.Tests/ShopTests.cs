@@ -327,7 +327,7 @@ namespace Game.Tests
                 new JALNEDOR.Purchase4.iOS.Consumable.ProductBuyer("user-1", "diamond_120", p => paid = p, p => failures++);
                 Engine.Frames(5);
                 Assert.NotNull(paid);
-                Assert.True(paid.PurchaseJson.purchaseState);
+                Assert.True(((PurchaseBase)paid).PurchaseJson.purchaseState);
                 Assert.Equal(0, failures);
             }
         }

@@ -8,11 +8,6 @@ namespace JALNEDOR.Purchase4
     public interface IPurchase
     {
         /// <summary>
-        /// 購入レシート情報
-        /// </summary>
-        PurchaseJson PurchaseJson { get; }
-
-        /// <summary>
         /// 購入状態から渡されてきた文字列をもとに購入状態を返します
         /// </summary>
         Product GetProduct(string productId);
