@@ -48,7 +48,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager stageGroupBase.stageNodes=100",
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
@@ -113,6 +113,14 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        string[] path = pair.Substring(0, eq).Split('.');
+                        if (path.Length == 2)
+                        {
+                            // `field.array=N`: the prefab or window that field holds has N of that array (a group's stage icons).
+                            Type held = type.GetField(path[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FieldType;
+                            Placeholders.Sizes[held.GetField(path[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = int.Parse(pair.Substring(eq + 1));
+                            continue;
+                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
                         {

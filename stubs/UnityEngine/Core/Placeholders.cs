@@ -17,6 +17,9 @@ namespace UnityEngine
         /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
         public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
 
+        /// <summary>An array field the scene's objects hold that many of (a prefab's icons): its placeholders get that many.</summary>
+        public static readonly Dictionary<FieldInfo, int> Sizes = new Dictionary<FieldInfo, int>();
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
         /// the scene's one root object carrying exactly that game component type (a live root, or one of
@@ -75,6 +78,11 @@ namespace UnityEngine
                     else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
                     {
                         Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                        if (value == null && ft.IsArray && Sizes.TryGetValue(f, out int size))
+                        {
+                            value = Array.CreateInstance(element, size);
+                            f.SetValue(target, value);
+                        }
                         if (value == null)
                         {
                             f.SetValue(target, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
