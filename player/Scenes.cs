@@ -51,7 +51,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100",
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
