@@ -120,6 +120,8 @@ namespace Player
                 if (go != null && go.GetComponent<Camera>() != null)
                 {
                     go.tag = "MainCamera";
+                    // In front of the sprites it looks at, whose z follows their height (-30 to 30).
+                    go.transform.position = new Vector3(0f, 0f, -100f);
                 }
             }
 
