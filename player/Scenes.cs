@@ -23,7 +23,7 @@ namespace Player
         };
 
         /// <summary>
-        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
+        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
         /// values. Types are found by name at run time; a missing one is skipped with a note. Windows
         /// that several roots' fields name are roots themselves, so those fields share one.
@@ -40,10 +40,11 @@ namespace Player
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
-                "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true"),
+                "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
+                "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
             Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
-                "StudioTutorial", "CreateFurniture useFlag=Studio", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
+                "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
@@ -56,6 +57,11 @@ namespace Player
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
         };
+
+        /// <summary>
+        /// Parts that a prefab carries on its own object rather than on a child (Placeholders.OnHolder).
+        /// </summary>
+        private static readonly string[] PrefabParts = { "FurnitureManager.stationaryMove" };
 
         public static List<string> Names
         {
@@ -83,7 +89,9 @@ namespace Player
                 return;
             }
 
+            Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();
+            var inner = new List<Tuple<Component, string, string, string>>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -106,6 +114,11 @@ namespace Player
                     foreach (string pair in parts.Skip(1))
                     {
                         int eq = pair.IndexOf('=');
+                        if (pair.IndexOf('.') is int dot && dot >= 0 && dot < eq)
+                        {
+                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
                     }
                 }
@@ -118,6 +131,12 @@ namespace Player
             foreach (GameObject go in objects)
             {
                 Placeholders.Fill(go, objects.ToArray());
+            }
+            // `field.member=value`: a value of the prefab a root's field holds, set once the placeholders exist.
+            foreach (var value in inner)
+            {
+                object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
+                Commands.SetMember(prefab, value.Item3, value.Item4);
             }
             foreach (GameObject go in objects)
             {

@@ -13,9 +13,12 @@ namespace UnityEngine
 
         static GameObject[] sceneRoots = new GameObject[0];
 
+        /// <summary>Host setting: fields ("Type.field") whose component sits on the holder's own object, as in the prefab.</summary>
+        public static readonly HashSet<string> OnHolder = new HashSet<string>();
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
-        /// the scene's one root object carrying exactly that game component type (a live root, or one of
+        /// the nearest of the holder and its parents carrying exactly that game component type, else the scene's one root object carrying it (a live root, or one of
         /// `scene`, the roots of a scene being built), else a new child carrying the component (up to 3
         /// levels deep), a new child GameObject, a blank art asset or ScriptableObject; null lists/arrays
         /// become empty, null strings "", null [Serializable] classes new instances.
@@ -56,7 +59,13 @@ namespace UnityEngine
                     object value = f.GetValue(target);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        if (!(value as Object))
+                        if (!(value as Object) && OnHolder.Contains(t.Name + "." + f.Name))
+                        {
+                            Component part = holder.AddComponent(ft);
+                            f.SetValue(target, part);
+                            FillFields(part, ft, holder, depth, 0);
+                        }
+                        else if (!(value as Object))
                         {
                             f.SetValue(target, Blank(ft, f.Name, holder, depth));
                         }
@@ -106,6 +115,15 @@ namespace UnityEngine
             {
                 if (!Cloner.IsEngineType(type))
                 {
+                    // A prefab's part points back at the prefab that holds it.
+                    for (Transform t = holder.transformValue; t != null; t = t.parentValue)
+                    {
+                        Component owner = t.go.components.Find(c => c.GetType() == type && !c.destroyed);
+                        if (owner)
+                        {
+                            return owner;
+                        }
+                    }
                     foreach (GameObject go in Engine.AllGameObjects().Concat(sceneRoots))
                     {
                         Component existing = go.transformValue.parentValue == null ? go.components.Find(c => c.GetType() == type && !c.destroyed) : null;
