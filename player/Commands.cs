@@ -251,6 +251,19 @@ namespace Player
                     toggle.isOn = bool.Parse(value);
                     return;
             }
+            if (member is FieldInfo placed && typeof(Component).IsAssignableFrom(placed.FieldType) && value.Contains('/'))
+            {
+                // A component down a path of new objects under the target's (a text inside its badge).
+                Transform parent = ((Component)target).transform;
+                foreach (string part in value.Split('/'))
+                {
+                    var child = new GameObject(part);
+                    child.transform.SetParent(parent, false);
+                    parent = child.transform;
+                }
+                placed.SetValue(target, parent.gameObject.AddComponent(placed.FieldType));
+                return;
+            }
             if (member is FieldInfo field)
             {
                 field.SetValue(target, Convert(value, field.FieldType));
@@ -271,6 +284,11 @@ namespace Player
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text, true);
+            }
+            if (type.IsArray && int.TryParse(text, out int count))
+            {
+                // An array of objects the scene holds that many of (filled with placeholders).
+                return Array.CreateInstance(type.GetElementType(), count);
             }
             if (type == typeof(bool) && (text == "1" || text == "0"))
             {
@@ -383,8 +401,16 @@ namespace Player
 
         #endregion
 
+        /// <summary>
+        /// `X Y` in screen pixels, or `Type[#i]`: where the main camera shows that component's object.
+        /// </summary>
         private static Vector2 Point(List<string> args, int at)
         {
+            if (!float.TryParse(Arg(args, at), NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+            {
+                Target(Arg(args, at) + ".transform", out object target, out Type type, out string member);
+                return Camera.main.WorldToScreenPoint(((Component)target).transform.position);
+            }
             return new Vector2(float.Parse(Arg(args, at), CultureInfo.InvariantCulture), float.Parse(Arg(args, at + 1), CultureInfo.InvariantCulture));
         }
 

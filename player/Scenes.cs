@@ -25,8 +25,9 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values. Types are found by name at run time; a missing one is skipped with a note. Windows
-        /// that several roots' fields name are roots themselves, so those fields share one.
+        /// values; a component field's value names the type of the prefab it holds. Types are found
+        /// by name at run time; a missing one is skipped with a note. Windows that several roots'
+        /// fields name are roots themselves, so those fields share one.
         /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
         /// (StageModeManager retry/back), "GameSetting" and "StageSelect" (EscapeManager overrides).
         /// </summary>
@@ -34,19 +35,22 @@ namespace Player
         {
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
-                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "Text+LocalizationUGUI", "ButtonSound"),
-            Scene("House", Common, "Camera+TouchEventCamera", "HouseManager", "HouseFooter", "HouseMenuWindow", "CommonFooter",
+                "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
+            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
+                "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
-                "CatNameInputWindow", "ConvertWindow", "NewsManager", "UINoticeSupporter", "UINotice _uiNoticeType=All",
+                "CatNameInputWindow", "ConvertWindow", "NewsManager", "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
+                "ProfileWindow", "BadgeChangeWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
                 "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
+                "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
@@ -56,6 +60,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
+            Scene("TakeoverSample", new[] { "TakeoverSample" }),
         };
 
         /// <summary>
@@ -104,6 +109,7 @@ namespace Player
                         Note(name + ": " + typeName + (type == null ? " is not in the build" : " is abstract") + ", skipped");
                         continue;
                     }
+                    bool firstType = go == null;
                     if (go == null)
                     {
                         go = new GameObject(type.Name);
@@ -111,12 +117,19 @@ namespace Player
                         objects.Add(go);
                     }
                     Component component = go.AddComponent(type);
-                    foreach (string pair in parts.Skip(1))
+                    // The values are the first type's.
+                    foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
                         if (pair.IndexOf('.') is int dot && dot >= 0 && dot < eq)
                         {
                             inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
+                        FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        {
+                            Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
                             continue;
                         }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
