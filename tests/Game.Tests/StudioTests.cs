@@ -269,6 +269,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StudioTutorialPlacesTheMongrelTakesAPhotoAndEnds()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                play.Load("Studio");
+                var tutorial = Play.Find<StudioTutorial>();
+                var book = Play.Find<CatVisualDictionaryWindow>();
+                var studio = Play.Find<StudioScreenShotManager>();
+                Assert.True(StudioTutorial.IsTutorial);
+
+                tutorial.NextPhase();
+                book.OpenAllList(false);
+                Live<CatTypeNode>().First(n => n.gameObject.activeSelf).Click();
+                Live<CatIdentityNode>().First(n => n.gameObject.activeSelf).Click();
+                Assert.Equal((int)UseFlag.Studio, SaveData.Instance.GetUserCatDataFromTypeSort(1, 0).useFlag);
+                book.CloseTypeWindow();
+                book.CloseAllListWindow();
+                Assert.Equal((int)StudioTutorial.Phase.CaptureReady, SaveData.Instance.studioTutorial);
+
+                studio.ClickCaptureMode();
+                studio.ClickCapture();
+                Engine.Wait(0.5f);
+                int padPoint = SaveData.Instance.padPoint;
+                tutorial.NextPhase();
+                Assert.Equal((int)StudioTutorial.Phase.SaveImage, SaveData.Instance.studioTutorial);
+                Assert.Equal(padPoint + 3, SaveData.Instance.padPoint);
+                studio.ClickOK();
+                Engine.Frames(3);
+                studio.OpenAlbum();
+                tutorial.NextPhase();
+                tutorial.NextPhase();
+                Assert.True(StudioTutorial.IsEnd);
+            }
+        }
+
+        [Fact]
         public void CaptureShareNeedsACatAndAPieceInTheStudio()
         {
             using (var play = new Play())
