@@ -17,6 +17,13 @@ public class StorageWindow : MonoBehaviour
     [SerializeField]
     private CreateFurniture createFurniture;
 
+    /// <summary>
+    /// Shown instead of taking a piece out when the room already holds as many toys and furniture
+    /// as its capacity.
+    /// </summary>
+    [SerializeField]
+    private Window limitWindow;
+
     [SerializeField, Header("コンテスト")]
     private bool isContest;
     public ContestStageThemeWindow contestThemeWindow;
@@ -79,6 +86,12 @@ public class StorageWindow : MonoBehaviour
             return;
         }
 
+        if (!isContest && !isBack && GetPlacedNum() >= GetCapacity())
+        {
+            limitWindow.openFlag = true;
+            return;
+        }
+
         window.openFlag = false;
         if (isBack)
         {
@@ -88,5 +101,24 @@ public class StorageWindow : MonoBehaviour
         {
             createFurniture.Create(mstBuilding, userBuilding, false);
         }
+    }
+
+    /// <summary>
+    /// Toys and furniture (not walls and floors) placed in this scene's room.
+    /// </summary>
+    private int GetPlacedNum()
+    {
+        UseFlag useFlag = GetUseFlag();
+        return SaveData.Instance.UserBuilding.data.FindAll(b => b.useFlag == (int)useFlag && MstData.GetMstBuilding(b.itemNo) != null && MstData.GetMstBuilding(b.itemNo).category < (int)BuildingCategory.Unique).Count;
+    }
+
+    private int GetCapacity()
+    {
+        return GetUseFlag() == UseFlag.House ? SaveData.Instance.furnitureCapacityHouse : SaveData.Instance.furnitureCapacityStudio;
+    }
+
+    private UseFlag GetUseFlag()
+    {
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "House" ? UseFlag.House : UseFlag.Studio;
     }
 }

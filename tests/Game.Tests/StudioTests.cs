@@ -60,7 +60,7 @@ namespace Game.Tests
                 Assert.True(Play.Get<System.Collections.Generic.List<SpriteRenderer>>(piece, "tileList").All(t => t.gameObject.activeSelf));
                 select.BuildingReverse();
                 select.BuildingMoveFinish();
-                Assert.Null(StationaryMove.NowStationaryMove);
+                Assert.True(StationaryMove.NowStationaryMove == null);
                 Assert.Equal((int)UseFlag.House, Saved(49).useFlag);
                 Assert.Equal(1, Saved(49).r);
 
@@ -94,12 +94,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APieceStaysInsideTheWallsAndIsNotSetDownOnAnother()
+        public void FurnitureStaysInsideTheWallsOffOtherPiecesAndWithinTheRoomCapacity()
         {
             using (var play = new Play())
             {
-                Own(play, (49, UseFlag.House));
+                Own(play, (49, UseFlag.House), (50, UseFlag.Unused), (241, UseFlag.House), (242, UseFlag.Unused));
+                SaveData.Instance.furnitureCapacityHouse = 1;
+                SaveData.Instance.SaveAllData();
                 play.Load("House");
+
+                // The room is full: no more furniture comes out of storage, a wall still does.
+                var storage = Play.Find<StorageWindow>();
+                storage.Open();
+                Live<StorageNode>().Single(n => Play.Get<MstBuilding>(n, "mstBuilding").id == 50).ClickNode();
+                Assert.True(StationaryMove.NowStationaryMove == null);
+                Assert.True(Play.Get<Window>(storage, "limitWindow").openFlag);
+                Live<StorageNode>().Single(n => Play.Get<MstBuilding>(n, "mstBuilding").id == 242).ClickNode();
+                Assert.True(CreateFurniture.IsChangingBack);
+                Play.Find<SelectBack>().ClickCancel();
+
                 var piece = Object.FindObjectsOfType<FurnitureManager>().Single(f => f.useItem != null).stationaryMove;
                 piece.SetStationary();
                 Touch(piece, new Vector2(-100000, 100000));
@@ -111,7 +124,7 @@ namespace Game.Tests
                 Assert.Same(piece, StationaryMove.NowStationaryMove);
                 piece.OnCollisionExit2D(null);
                 Play.Find<SelectBuilding>().BuildingMoveFinish();
-                Assert.Null(StationaryMove.NowStationaryMove);
+                Assert.True(StationaryMove.NowStationaryMove == null);
                 Assert.Equal(Mathf.RoundToInt(piece.transform.localPosition.y), Saved(49).y);
             }
         }
