@@ -7,7 +7,6 @@ using UnityEngine.UI;
 /// radius m_EffectDistance, under the graphic itself.
 /// </summary>
 [AddComponentMenu("UI/Effects/Circle Outline")]
-[RequireComponent(typeof(Graphic))]
 public class CircleOutline : uGUI.BaseMeshEffectHelper
 {
 	public Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
