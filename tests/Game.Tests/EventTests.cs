@@ -24,6 +24,7 @@ namespace Game.Tests
                 Engine.Wait(1f);
                 SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
                 SaveData.Instance.SaveAllData();
+                ReceiveLoginBonuses(play);
                 Clear(play, MainManager.User.GenerateId, 1, 2);
                 Clear(play, Rival(play), 1, 3);
                 play.Load("House");
@@ -64,6 +65,7 @@ namespace Game.Tests
                 Engine.Wait(1f);
                 SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
                 SaveData.Instance.SaveAllData();
+                ReceiveLoginBonuses(play);
                 Clear(play, MainManager.User.GenerateId, 1, 2);
                 int coin = SaveData.Instance.coin;
                 play.Load("House");
@@ -105,6 +107,7 @@ namespace Game.Tests
                 Engine.Wait(1f);
                 SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
                 SaveData.Instance.SaveAllData();
+                ReceiveLoginBonuses(play);
                 Clear(play, MainManager.User.GenerateId, 1, 1);
                 play.Load("House");
                 Engine.Wait(2f);
@@ -134,6 +137,7 @@ namespace Game.Tests
                 Engine.Wait(1f);
                 SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
                 SaveData.Instance.SaveAllData();
+                ReceiveLoginBonuses(play);
                 Clear(play, MainManager.User.GenerateId, 1, 1);
                 Clear(play, Rival(play), 1, 3);
                 Post(play, "/Event/ReceivePointReward", "generate_id", MainManager.User.GenerateId, "reward_id", "1,7");
@@ -179,6 +183,16 @@ namespace Game.Tests
             File.WriteAllText(path, eventData.ToJsonString());
         }
 
+        /// <summary> Today's login bonuses taken, so the House chain goes on to the event windows. </summary>
+        private static void ReceiveLoginBonuses(Play play)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "GameServerData", "mst", "13.json");
+            foreach (JsonNode row in File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsArray() : new JsonArray())
+            {
+                Post(play, "/LoginBonus/ReceiveLoginBonus", false, "generate_id", MainManager.User.GenerateId, "id", row["id"].ToString());
+            }
+        }
+
         /// <summary> Another registered player; returns its generate id. </summary>
         private static string Rival(Play play)
         {
@@ -194,6 +208,11 @@ namespace Game.Tests
 
         private static void Post(Play play, string path, params string[] fields)
         {
+            Post(play, path, true, fields);
+        }
+
+        private static void Post(Play play, string path, bool check, params string[] fields)
+        {
             var form = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < fields.Length; i += 2)
             {
@@ -202,7 +221,10 @@ namespace Game.Tests
             using (var client = new HttpClient())
             {
                 string reply = client.PostAsync(play.Server.BaseUrl + path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-                Assert.Equal(string.Empty, JsonNode.Parse(reply)["error"].ToString());
+                if (check)
+                {
+                    Assert.Equal(string.Empty, JsonNode.Parse(reply)["error"].ToString());
+                }
             }
         }
 
