@@ -39,7 +39,7 @@ namespace Player
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
-                "ProfileWindow", "BadgeChangeWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
+                "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true"),
             Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",

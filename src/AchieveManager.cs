@@ -60,6 +60,45 @@ public static class AchieveManager
     private const int StepMax = 5;
 
     /// <summary>
+    /// The total each type needs for its steps 1 to StepMax, in type order.
+    /// </summary>
+    private static readonly int[][] StepCounts =
+    {
+        new[] { 3, 7, 30, 100, 365 },       // TotalLogin
+        new[] { 10, 50, 100, 200, 300 },    // PuzzleStar
+        new[] { 10, 50, 100, 300, 500 },    // PuzzleClear
+        new[] { 10, 50, 100, 300, 500 },    // PuzzleGameOver
+        new[] { 10, 50, 100, 300, 500 },    // ItemUse
+        new[] { 5, 10, 20, 30, 50 },        // CatType
+        new[] { 10, 30, 50, 100, 200 },     // BuildingType
+        new[] { 5, 10, 30, 50, 80 },        // DressType
+        new[] { 10, 50, 100, 200, 500 },    // CatCharmLevel
+        new[] { 1, 5, 10, 30, 50 },         // ClearContestEasy
+        new[] { 1, 5, 10, 30, 50 },         // ClearContestNormal
+        new[] { 1, 5, 10, 30, 50 },         // ClearContestHard
+        new[] { 1, 5, 10, 30, 50 },         // ClearContestVeryHard
+        new[] { 10, 50, 100, 300, 500 },    // PolishSpring
+        new[] { 10, 50, 100, 300, 500 },    // PolishSummer
+        new[] { 10, 50, 100, 300, 500 },    // PolishAutumn
+        new[] { 10, 50, 100, 300, 500 },    // PolishWinter
+        new[] { 1, 10, 50, 100, 300 },      // TotalCapture
+    };
+
+    /// <summary>
+    /// The step a total of the type has reached: how many of its StepCounts it has passed.
+    /// </summary>
+    public static int GetStep(AchieveType achieveType, int count)
+    {
+        int[] counts = StepCounts[(int)achieveType - 1];
+        int step = 0;
+        while (step < counts.Length && counts[step] <= count)
+        {
+            step++;
+        }
+        return step;
+    }
+
+    /// <summary>
     /// Every achievement badge, in badge id order.
     /// </summary>
     public static readonly List<Achieve> AchieveList = CreateAchieveList();

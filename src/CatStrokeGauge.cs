@@ -316,6 +316,7 @@ public class CatStrokeGauge : MonoBehaviour
         {
             expText.text = "+" + add;
         }
+        SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.CatCharmLevel, AchieveManager.GetStep(AchieveManager.AchieveType.CatCharmLevel, SaveData.GetCatTotalCharmLevel()));
 
         // before is the value from before the gain, so the window can detect a level-up.
         charmUpWindow.Check(catManager.userCat, before);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -984,6 +985,11 @@ public class SaveData : MonoBehaviour
 				polishWinter += num;
 				break;
 		}
+		if (1 <= element && element <= 4)
+		{
+			AchieveManager.AchieveType achieveType = AchieveManager.AchieveType.PolishSpring + (element - 1);
+			SetAchieveStep(achieveType, AchieveManager.GetStep(achieveType, GetPolishCount(element)));
+		}
 	}
 
 	/// <summary>
@@ -1029,6 +1035,11 @@ public class SaveData : MonoBehaviour
 				clearContestVeryHard++;
 				break;
 		}
+		if (1 <= level && level <= 4)
+		{
+			AchieveManager.AchieveType achieveType = AchieveManager.AchieveType.ClearContestEasy + (level - 1);
+			SetAchieveStep(achieveType, AchieveManager.GetStep(achieveType, GetClearContest(level)));
+		}
 	}
 
 	/// <summary>
@@ -1063,6 +1074,7 @@ public class SaveData : MonoBehaviour
 	public void LoginBonusAction()
 	{
 		totalLogin++;
+		SetAchieveStep(AchieveManager.AchieveType.TotalLogin, AchieveManager.GetStep(AchieveManager.AchieveType.TotalLogin, totalLogin));
 		captureStudioCount = 0;
 		shareStudioRewardCount = 0;
 		shareAlbumRewardCount = 0;
@@ -1290,6 +1302,7 @@ public class SaveData : MonoBehaviour
 
 		// ユーザーデータ
 		UserBuilding.data.Add(new UserBuildingData(id, identity, (int)UseFlag.Unused, GetUserBuildingDataList(id).Count));
+		SetAchieveStep(AchieveManager.AchieveType.BuildingType, AchieveManager.GetStep(AchieveManager.AchieveType.BuildingType, GetBuildingTypeNum()));
 		// Flushes to disk at once, so the new building survives even if SaveAllData never runs.
 		SaveBuildingData(true);
 	}
@@ -1970,6 +1983,7 @@ public class SaveData : MonoBehaviour
 		
 		// ユーザーデータ
 		UserCat.data.Add(new UserCatData(id, identity, (int)UseFlag.Unused, GetUserCatDataFromCatNo(id).Count));
+		SetAchieveStep(AchieveManager.AchieveType.CatType, AchieveManager.GetStep(AchieveManager.AchieveType.CatType, GetCatTypeNum()));
 		SaveCatData(true);
 	}
 
@@ -2651,6 +2665,7 @@ public class SaveData : MonoBehaviour
 		if (puzzleList[id - 1] < rank)
 		{
 			puzzleList[id - 1] = rank;
+			SetAchieveStep(AchieveManager.AchieveType.PuzzleStar, AchieveManager.GetStep(AchieveManager.AchieveType.PuzzleStar, puzzleList.Sum()));
 			return true;
 		}
 
@@ -2919,6 +2934,7 @@ public class SaveData : MonoBehaviour
 
 		// ユーザーデータ
 		UserDress.data.Add(new UserDressData(id, identity, (int)UseFlag.Unused, GetUserDressDataList(id).Count));
+		SetAchieveStep(AchieveManager.AchieveType.DressType, AchieveManager.GetStep(AchieveManager.AchieveType.DressType, GetDressTypeNum()));
 		SaveDressData(true);
 	}
 

@@ -33,6 +33,23 @@ public class ShareResultWindow : MonoBehaviour
 	/// </summary>
 	private static ShareResultWindow instance = null;
 
+	/// <summary>
+	/// The share's category in the share history (MainManager.SendShareHst), numbered as the share
+	/// texts s1_ to s7_ are: the profile's are s5_.
+	/// </summary>
+	public enum ResultType
+	{
+		Profile = 5,
+	}
+
+	/// <summary>
+	/// The outcome sent with a share to the share history (MainManager.SendShareHst).
+	/// </summary>
+	public enum Result
+	{
+		Success = 1,
+	}
+
     [SerializeField]
     private Window sharingWindow;    //共有中ウィンドウ
     [SerializeField]

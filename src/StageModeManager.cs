@@ -1019,6 +1019,7 @@ public class StageModeManager : GameManager
 
 		if (!StageData.NotUpdateFlag)
 			SaveData.Instance.puzzleGameOverTotal++;
+		SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.PuzzleGameOver, AchieveManager.GetStep(AchieveManager.AchieveType.PuzzleGameOver, SaveData.Instance.puzzleGameOverTotal));
 
 		gameOver = true;
 	}
@@ -1908,6 +1909,7 @@ public class StageModeManager : GameManager
 
 		// 使用回数加算(実績用).
 		SaveData.Instance.itemUseTotal++;
+		SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.ItemUse, AchieveManager.GetStep(AchieveManager.AchieveType.ItemUse, SaveData.Instance.itemUseTotal));
 
 		// アイテムを使う時、有料分があったら無料分を削ってから、無料分がなくなるとwebに送る.
 		if (SaveData.Instance.puzzleHammer > 0)
@@ -2289,6 +2291,7 @@ public class StageModeManager : GameManager
 
 		// 使用回数加算(実績用).
 		SaveData.Instance.itemUseTotal++;
+		SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.ItemUse, AchieveManager.GetStep(AchieveManager.AchieveType.ItemUse, SaveData.Instance.itemUseTotal));
 
 		// アイテムを使う時、有料分があったら無料分を削ってから、無料分がなくなるとwebに送る.
 		if (SaveData.Instance.puzzleColorHammer > 0)
@@ -2419,6 +2422,7 @@ public class StageModeManager : GameManager
 		// ステージ挑戦回数.
 		if (!StageData.NotUpdateFlag)
 			SaveData.Instance.puzzleClearTotal++;
+		SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.PuzzleClear, AchieveManager.GetStep(AchieveManager.AchieveType.PuzzleClear, SaveData.Instance.puzzleClearTotal));
 
 		// 星の個数(スコアの個数で決まる).
 		if (score.currentValue >= int.Parse(WorldManager.GetStageData(WorldManager.GetStageNumber() - 1, StageData.DataOffset.Star2)))
@@ -2912,6 +2916,7 @@ public class StageModeManager : GameManager
 
 		// 使用回数加算(実績用).
 		SaveData.Instance.itemUseTotal++;
+		SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.ItemUse, AchieveManager.GetStep(AchieveManager.AchieveType.ItemUse, SaveData.Instance.itemUseTotal));
 
 		// アイテムを使う時、有料分があったら無料分を削ってから、無料分がなくなるとwebに送る.
 		if (SaveData.Instance.puzzleShuffle > 0)

@@ -186,6 +186,7 @@ public class StudioScreenShotManager : ScreenShotManager {
 		// captures, while totalCaptureCount always counts.
 		finishCaptureAction = () => {
 			SaveData.Instance.totalCaptureCount++;
+			SaveData.Instance.SetAchieveStep(AchieveManager.AchieveType.TotalCapture, AchieveManager.GetStep(AchieveManager.AchieveType.TotalCapture, SaveData.Instance.totalCaptureCount));
 			if(SaveData.Instance.captureStudioCount < 5) {
 				GetPadPointWindow.Open(1);
 				SaveData.Instance.captureStudioCount++;
