@@ -4,6 +4,8 @@
 /// </summary>
 public enum BuildingCategory
 {
+    Toy = 1,
+    Furniture = 2,
     /// <summary>
     /// Wall and floor: one of each kind is enough.
     /// </summary>

@@ -556,6 +556,37 @@ public class SaveData : MonoBehaviour
 
 		// Flushes everything staged above in one write.
 		PlayerPrefs.Save();
+		SendSaveData();
+	}
+
+	/// <summary>
+	/// ユーザーデータをサーバーに保存: the profile and the house that friends see (their friend
+	/// lists and visits), once the user is registered.
+	/// </summary>
+	private void SendSaveData()
+	{
+		if (string.IsNullOrEmpty(MainManager.User.GenerateId))
+		{
+			return;
+		}
+		UserCatData favorite = GetUserCatData(favoriteNo, favoriteIdentity);
+		UserDressData dress = favorite == null ? null : GetDressDataFromCatData(favorite.catNo, favorite.identity);
+		new JALNEDOR.Json.JsonController<JALNEDOR.Json.JsonBase>(JALNEDOR.Url.Save("SaveData"), (r) => { }, null,
+			Post.GenerateId, MainManager.User.GenerateId,
+			Post.UserName, userName,
+			Post.Comment, comment,
+			Post.CatNo, favoriteNo,
+			Post.CatSize, favorite == null ? 0 : favorite.size,
+			Post.CatExp, favorite == null ? 0 : favorite.stroke,
+			Post.CatDress, dress != null && dress.CheckUseCatData(favorite) ? dress.itemNo : 0,
+			Post.BadgeAll, Achieve,
+			Post.BadgeSelect, selectBadge,
+			Post.EventBadge, EventBadge,
+			Post.Toy, GetUserBuildingString(BuildingCategory.Toy),
+			Post.Furniture, GetUserBuildingString(BuildingCategory.Furniture),
+			Post.Interior, GetUserBuildingString(BuildingCategory.Unique),
+			Post.Cat, GetUserCatString(),
+			Post.Dress, GetUserDressString());
 	}
 
 	#region -- int -------------------------

@@ -1,4 +1,5 @@
-// The game server stand-in: the Friend paths (friend list, requests, search, recommendations, visits, greetings, rewards).
+// The game server stand-in: the Friend paths (friend list, requests, search, recommendations, visits, greetings, rewards)
+// and Save/SaveData, the profile and house they show.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,6 +30,7 @@ namespace GameServer
 
         partial void AddFriendHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers)
         {
+            handlers["/Save/SaveData"] = this.SaveProfile;
             handlers["/Friend/GetFriendList"] = this.GetFriendList;
             handlers["/Friend/ProcessCancel"] = this.ProcessCancel;
             handlers["/Friend/ProcessRejection"] = this.ProcessRejection;
@@ -83,10 +85,87 @@ namespace GameServer
             return this.store.Friends.Count(f => f.Approved && (f.From == userId || f.To == userId));
         }
 
-        /// <summary> The last time a user did anything with friends (its requests, visits, greetings). </summary>
+        /// <summary> Keeps the profile and house the user sent (SaveData.SendSaveData). </summary>
+        private Dictionary<string, object> SaveProfile(Form form)
+        {
+            UserRecord user = this.FriendUser(form);
+            this.store.Profiles.RemoveAll(p => p.UserId == user.Id);
+            this.store.Profiles.Add(new ProfileRecord
+            {
+                UserId = user.Id,
+                Name = form["name"] ?? string.Empty,
+                Comment = form["comment"] ?? string.Empty,
+                CatNo = form.Int("cat_no"),
+                CatSize = form.Int("cat_size"),
+                CatExp = form.Int("cat_exp"),
+                CatDress = form.Int("cat_dress"),
+                BadgeAll = form["badge_all"] ?? string.Empty,
+                BadgeSelect = form.Int("badge_select"),
+                EventBadge = form["event_badge"] ?? string.Empty,
+                Toy = form["toy"] ?? string.Empty,
+                Furniture = form["furniture"] ?? string.Empty,
+                Interior = form["interior"] ?? string.Empty,
+                Cat = form["cat"] ?? string.Empty,
+                Dress = form["dress"] ?? string.Empty,
+                Time = Now(),
+            });
+            this.Save();
+            return null;
+        }
+
+        /// <summary> The profile a user last sent, or a blank one (the starter cat, no name) before it has. </summary>
+        private ProfileRecord ProfileOf(int userId)
+        {
+            return this.store.Profiles.Find(p => p.UserId == userId) ?? new ProfileRecord
+            {
+                UserId = userId,
+                Name = string.Empty,
+                Comment = string.Empty,
+                CatNo = 1,
+                BadgeAll = string.Empty,
+                EventBadge = string.Empty,
+                Toy = string.Empty,
+                Furniture = string.Empty,
+                Interior = string.Empty,
+                Cat = string.Empty,
+                Dress = string.Empty,
+            };
+        }
+
+        /// <summary>
+        /// The records of a list as SaveData writes it, each an object of the field names (in the
+        /// order UserDataBase.ConvertToString writes them; a cat's name may hold "_").
+        /// </summary>
+        private static List<Dictionary<string, object>> Records(string text, params string[] names)
+        {
+            var records = new List<Dictionary<string, object>>();
+            foreach (string line in text.Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                List<string> fields = line.Split('_').ToList();
+                int nameAt = Array.IndexOf(names, "name");
+                while (nameAt >= 0 && fields.Count > names.Length)
+                {
+                    fields[nameAt] += "_" + fields[nameAt + 1];
+                    fields.RemoveAt(nameAt + 1);
+                }
+                var record = new Dictionary<string, object>();
+                for (int i = 0; i < names.Length && i < fields.Count; i++)
+                {
+                    int number;
+                    record[names[i]] = names[i] != "name" && int.TryParse(fields[i], out number) ? number : (object)fields[i];
+                }
+                records.Add(record);
+            }
+            return records;
+        }
+
+        private static readonly string[] BuildingFields = { "itemNo", "identity", "useFlag", "x", "y", "r", "charm", "favorite", "typeSort", "value1", "value2" };
+
+        /// <summary> The last time a user did anything with friends (its saves, requests, visits, greetings). </summary>
         private string LastSeen(int userId)
         {
             var times = new List<string>();
+            times.AddRange(this.store.Profiles.Where(p => p.UserId == userId).Select(p => p.Time));
             times.AddRange(this.store.Friends.Where(f => f.From == userId).Select(f => f.Time));
             times.AddRange(this.store.Visits.Where(v => v.Visitor == userId).Select(v => v.Time));
             times.AddRange(this.store.Greetings.Where(g => g.From == userId).Select(g => g.Time));
@@ -96,18 +175,19 @@ namespace GameServer
         /// <summary> A user as FriendWindow.TblUserProfileDto reads it, seen by viewer. </summary>
         private Dictionary<string, object> Profile(UserRecord user, int viewer)
         {
+            ProfileRecord profile = this.ProfileOf(user.Id);
             return new Dictionary<string, object>
             {
                 ["user_id"] = user.Id,
-                ["name"] = user.Name ?? string.Empty,
-                ["cat_no"] = 1,
-                ["cat_size"] = 0,
-                ["cat_exp"] = 0,
-                ["cat_dress"] = 0,
-                ["badge_all"] = string.Empty,
-                ["badge_select"] = 0,
-                ["comment"] = string.Empty,
-                ["event_badge"] = string.Empty,
+                ["name"] = profile.Name,
+                ["cat_no"] = profile.CatNo,
+                ["cat_size"] = profile.CatSize,
+                ["cat_exp"] = profile.CatExp,
+                ["cat_dress"] = profile.CatDress,
+                ["badge_all"] = profile.BadgeAll,
+                ["badge_select"] = profile.BadgeSelect,
+                ["comment"] = profile.Comment,
+                ["event_badge"] = profile.EventBadge,
                 ["update_datetime"] = this.LastSeen(user.Id),
                 ["isFriend"] = this.IsFriend(user.Id, viewer),
             };
@@ -295,15 +375,16 @@ namespace GameServer
             }
             this.store.Visits.Add(new VisitRecord { Visitor = user.Id, Host = host.Id, Time = Now() });
             this.Save();
+            ProfileRecord house = this.ProfileOf(host.Id);
             return new Dictionary<string, object>
             {
-                ["name"] = host.Name ?? string.Empty,
-                ["comment"] = string.Empty,
-                ["toyList"] = new List<object>(),
-                ["furnitureList"] = new List<object>(),
-                ["interiorList"] = new List<object>(),
-                ["catList"] = new List<object>(),
-                ["dressList"] = new List<object>(),
+                ["name"] = house.Name,
+                ["comment"] = house.Comment,
+                ["toyList"] = Records(house.Toy, BuildingFields),
+                ["furnitureList"] = Records(house.Furniture, BuildingFields),
+                ["interiorList"] = Records(house.Interior, BuildingFields),
+                ["catList"] = Records(house.Cat, "catNo", "identity", "name", "useFlag", "stroke", "charm", "size", "mix", "wait", "effectId", "effectIdentity", "typeSort", "value1", "value2"),
+                ["dressList"] = Records(house.Dress, "itemNo", "identity", "useFlag", "catNo", "catIdentity", "typeSort", "value1", "value2"),
                 ["greeting"] = this.GreetedToday(user.Id, host.Id) ? -1 : status == 1 ? GreetingCoin : 0,
                 ["status"] = status,
             };
@@ -336,7 +417,7 @@ namespace GameServer
         private string UserName(string generateId)
         {
             UserRecord user = this.store.Users.Find(u => u.GenerateId == generateId);
-            return user == null ? string.Empty : user.Name ?? string.Empty;
+            return user == null ? string.Empty : this.ProfileOf(user.Id).Name;
         }
 
         /// <summary>
@@ -363,7 +444,7 @@ namespace GameServer
             var greet = new Dictionary<string, object>
             {
                 ["isReward"] = greetings.Count > 0,
-                ["userName"] = greeter == null ? string.Empty : greeter.Name ?? string.Empty,
+                ["userName"] = greeter == null ? string.Empty : this.ProfileOf(greeter.Id).Name,
                 ["userNum"] = greetings.Count,
                 ["valueList"] = new List<int> { greetings.Count * GreetPadPoint },
             };

@@ -10,7 +10,8 @@ namespace Game.Tests
     {
         /// <summary>
         /// Another player's device against the same server: the program started again on a data
-        /// folder of that name (as the player's --data with a shared --store).
+        /// folder of that name (as the player's --data with a shared --store), the player named so,
+        /// past the tutorial, saved (which sends its profile and house to the server).
         /// </summary>
         private static void Device(Play play, string name)
         {
@@ -18,6 +19,7 @@ namespace Game.Tests
             Engine.Reset();
             Application.DataFolder = Path.Combine(play.DataFolder, name);
             play.Load("Title");
+            SaveData.Instance.userName = name;
             SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
             SaveData.Instance.SaveAllData();
         }
@@ -82,6 +84,7 @@ namespace Game.Tests
                 Device(play, "b");
                 FriendWindow friend = House(play);
                 Request(friend, aFriendId);
+                Assert.Equal("a", Play.Get<Text>(Nodes("searchResultFriend")[0], "nameText").text);
                 Assert.Equal("t191", Information(friend));
                 friend.OpenApploval(true);
                 Assert.Single(Nodes("applovalFriendNodeBase(Clone)"));
@@ -198,6 +201,8 @@ namespace Game.Tests
             {
                 Device(play, "a");
                 string aFriendId = SaveData.FriendId;
+                SaveData.Instance.UserCat.data[0].useFlag = (int)UseFlag.Placement;
+                SaveData.Instance.SaveAllData();
                 Device(play, "b");
                 Request(House(play), aFriendId);
                 Device(play, "a");
@@ -211,6 +216,8 @@ namespace Game.Tests
                 Engine.Wait(3);
                 Assert.True(FriendWindow.IsVisit);
                 friend = Play.Find<FriendWindow>();
+                Assert.Equal("a", Play.Get<Text>(friend, "visitNameText").text);
+                Assert.Single(Object.FindObjectsOfType<CatManager>(), c => c.userCat != null && c.userCat.catNo == 1);
                 Assert.True(Play.Get<GameObject>(friend, "greetingButtonObject").activeSelf);
                 Assert.True(Play.Get<GameObject>(friend, "greetingRewardObject").activeSelf);
                 int coin = SaveData.Instance.coin;
