@@ -44,7 +44,7 @@ namespace Player
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
                 "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
-                "ProfileWindow", "BadgeChangeWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
+                "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
                 "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
