@@ -144,15 +144,9 @@ namespace GameServer
             foreach (EventUserRecord entry in this.store.EventUsers.Where(e => e.EventId == record.EventId && e.Point > 0).OrderByDescending(e => e.Point).Take(100))
             {
                 UserRecord user = this.store.Users.Find(u => u.GenerateId == entry.GenerateId);
-                rankingList.Add(new Dictionary<string, object>
-                {
-                    ["user_id"] = user?.Id ?? 0,
-                    ["name"] = user?.Name ?? string.Empty,
-                    ["cat_no"] = 1,
-                    ["cat_size"] = 0,
-                    ["cat_dress"] = 0,
-                    ["point"] = entry.Point,
-                });
+                Dictionary<string, object> row = user != null ? this.Profile(user, 0) : new Dictionary<string, object> { ["user_id"] = 0 };
+                row["point"] = entry.Point;
+                rankingList.Add(row);
             }
             return new Dictionary<string, object> { ["rankingList"] = rankingList, ["rank"] = this.EventRank(record) };
         }
@@ -294,35 +288,22 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Partners for a contest: the other users (value_1 1: a partner can be chosen), as
-        /// requestList profiles.
+        /// Partners for a contest: the user's friends, and the other users as requestList (value_1
+        /// 1: a partner can be chosen), as the friend list shows them.
         /// </summary>
         private Dictionary<string, object> GetAttendant(Form form)
         {
             string generateId = form.Required("generate_id");
-            var requestList = new List<Dictionary<string, object>>();
-            foreach (UserRecord user in this.store.Users.Where(u => u.GenerateId != generateId).Take(10))
+            UserRecord me = this.store.Users.Find(u => u.GenerateId == generateId);
+            if (me == null)
             {
-                requestList.Add(new Dictionary<string, object>
-                {
-                    ["user_id"] = user.Id,
-                    ["name"] = user.Name ?? string.Empty,
-                    ["cat_no"] = 1,
-                    ["cat_size"] = 0,
-                    ["cat_exp"] = 0,
-                    ["cat_dress"] = 0,
-                    ["badge_all"] = string.Empty,
-                    ["badge_select"] = 0,
-                    ["comment"] = string.Empty,
-                    ["event_badge"] = string.Empty,
-                    ["update_datetime"] = Now(),
-                    ["isFriend"] = false,
-                });
+                throw new ServerError("user not found");
             }
+            List<int> friends = this.store.Friends.Where(f => f.Approved && (f.From == me.Id || f.To == me.Id)).Select(f => f.From == me.Id ? f.To : f.From).ToList();
             return new Dictionary<string, object>
             {
-                ["friendList"] = new List<object>(),
-                ["requestList"] = requestList,
+                ["friendList"] = this.Profiles(friends, me.Id),
+                ["requestList"] = this.Profiles(this.store.Users.Where(u => u.Id != me.Id && !friends.Contains(u.Id)).Select(u => u.Id).Take(10), me.Id),
                 ["value_1"] = 1,
             };
         }
