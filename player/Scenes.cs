@@ -23,9 +23,10 @@ namespace Player
         };
 
         /// <summary>
-        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
+        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds. Types are found
+        /// values; a component field's value names the type of the prefab it holds; `Type.field=N` gives
+        /// an array the code indexes by a fixed count N placeholders wherever Type is. Types are found
         /// by name at run time; a missing one is skipped with a note. Windows that several roots'
         /// fields name are roots themselves, so those fields share one.
         /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
@@ -38,17 +39,20 @@ namespace Player
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
-                "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
+                "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
+                "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
-                "CatNameInputWindow", "ConvertWindow", "NewsManager", "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
+                "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
+                "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
                 "ProfileWindow", "BadgeChangeWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
-                "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true"),
-            Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+                "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
+                "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
-                "StudioTutorial", "CreateFurniture useFlag=Studio", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
+                "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100",
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
@@ -61,6 +65,11 @@ namespace Player
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
             Scene("TakeoverSample", new[] { "TakeoverSample" }),
         };
+
+        /// <summary>
+        /// Parts that a prefab carries on its own object rather than on a child (Placeholders.OnHolder).
+        /// </summary>
+        private static readonly string[] PrefabParts = { "FurnitureManager.stationaryMove" };
 
         public static List<string> Names
         {
@@ -88,7 +97,9 @@ namespace Player
                 return;
             }
 
+            Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();
+            var inner = new List<Tuple<Component, string, string, string>>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -113,6 +124,20 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        int dot = pair.IndexOf('.');
+                        if (dot > 0 && dot < eq && char.IsUpper(pair[0]))
+                        {
+                            // `Type.field=N`: that array field of every placeholder of that type holds N.
+                            FieldInfo array = FindType(pair.Substring(0, dot), false).GetField(pair.Substring(dot + 1, eq - dot - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                            Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
+                            continue;
+                        }
+                        if (dot > 0 && dot < eq)
+                        {
+                            // `field.member=value`: a member of the prefab that field holds.
+                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
                         {
@@ -125,12 +150,20 @@ namespace Player
                 if (go != null && go.GetComponent<Camera>() != null)
                 {
                     go.tag = "MainCamera";
+                    // In front of the sprites it looks at, whose z follows their height (-30 to 30).
+                    go.transform.position = new Vector3(0f, 0f, -100f);
                 }
             }
 
             foreach (GameObject go in objects)
             {
                 Placeholders.Fill(go, objects.ToArray());
+            }
+            // `field.member=value`: a value of the prefab a root's field holds, set once the placeholders exist.
+            foreach (var value in inner)
+            {
+                object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
+                Commands.SetMember(prefab, value.Item3, value.Item4);
             }
             foreach (GameObject go in objects)
             {
