@@ -26,11 +26,12 @@ namespace Player
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
         /// values; a component field's value names the type of the prefab it holds; `Type.field=N` gives
-        /// an array the code indexes by a fixed count N placeholders wherever Type is. Types are found
-        /// by name at run time; a missing one is skipped with a note. Windows that several roots'
-        /// fields name are roots themselves, so those fields share one.
-        /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
-        /// (StageModeManager retry/back), "GameSetting" and "StageSelect" (EscapeManager overrides).
+        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field/Child=Type`
+        /// gives the object in that field a child of that name carrying that component, as its prefab
+        /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
+        /// time; a missing one is skipped with a note. Windows that several roots' fields name are
+        /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
+        /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
         /// </summary>
         private static readonly List<KeyValuePair<string, string[]>> Table = new List<KeyValuePair<string, string[]>>
         {
@@ -54,7 +55,9 @@ namespace Player
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100",
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
-            Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
+            Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
+                + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
@@ -100,6 +103,7 @@ namespace Player
             Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();
             var inner = new List<Tuple<Component, string, string, string>>();
+            var children = new List<KeyValuePair<Component, string>>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -124,6 +128,11 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        if (pair.Substring(0, eq).Contains('/'))
+                        {
+                            children.Add(new KeyValuePair<Component, string>(component, pair));
+                            continue;
+                        }
                         int dot = pair.IndexOf('.');
                         if (dot > 0 && dot < eq && char.IsUpper(pair[0]))
                         {
@@ -164,6 +173,24 @@ namespace Player
             {
                 object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
                 Commands.SetMember(prefab, value.Item3, value.Item4);
+            }
+            foreach (KeyValuePair<Component, string> child in children)
+            {
+                // field/Child=Type: the object in that field holds a child of that name carrying that component;
+                // field/..=Name: it sits under a parent of its own of that name.
+                string[] pair = child.Value.Split('=', '/');
+                object holder = child.Key.GetType().GetField(pair[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(child.Key);
+                GameObject go = holder as GameObject ?? ((Component)holder).gameObject;
+                GameObject added = new GameObject(pair[pair[1] == ".." ? 2 : 1]);
+                added.transform.SetParent(pair[1] == ".." ? go.transform.parent : go.transform, false);
+                if (pair[1] == "..")
+                {
+                    go.transform.SetParent(added.transform, false);
+                }
+                else
+                {
+                    added.AddComponent(FindType(pair[2], true));
+                }
             }
             foreach (GameObject go in objects)
             {
