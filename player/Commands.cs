@@ -106,8 +106,12 @@ namespace Player
                     Engine.Frame();
                     break;
                 case "tap":
-                    Tap(Point(args, 0));
+                {
+                    // `tap X Y [SECONDS]` or `tap Type[#i] [SECONDS]`: the finger stays down that long.
+                    int held = float.TryParse(Arg(args, 0), NumberStyles.Float, CultureInfo.InvariantCulture, out float x) ? 2 : 1;
+                    Tap(Point(args, 0), args.Count > held ? float.Parse(args[held], CultureInfo.InvariantCulture) : 0f);
                     break;
+                }
                 case "drag":
                     Drag(Point(args, 0), Point(args, 2));
                     break;
@@ -374,9 +378,13 @@ namespace Player
 
         #region Touch
 
-        private static void Tap(Vector2 position)
+        private static void Tap(Vector2 position, float seconds)
         {
             Touch(position, TouchPhase.Began);
+            for (double until = Time.unscaledTime + seconds; Time.unscaledTime < until;)
+            {
+                Touch(position, TouchPhase.Stationary);
+            }
             Touch(position, TouchPhase.Ended);
         }
 

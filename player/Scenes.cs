@@ -25,9 +25,10 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds. Types are found
-        /// by name at run time; a missing one is skipped with a note. Windows that several roots'
-        /// fields name are roots themselves, so those fields share one.
+        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// `Type.Method` listeners wired to it. Types are found by name at run time; a missing one is
+        /// skipped with a note. Windows that several roots' fields name are roots themselves, so
+        /// those fields share one.
         /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
         /// (StageModeManager retry/back), "GameSetting" and "StageSelect" (EscapeManager overrides).
         /// </summary>
@@ -37,6 +38,7 @@ namespace Player
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
+                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
@@ -119,6 +121,14 @@ namespace Player
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
                             continue;
                         }
+                        if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
+                        {
+                            foreach (string call in pair.Substring(eq + 1).Split(','))
+                            {
+                                ((UnityEngine.Events.UnityEvent)prefab.GetValue(component)).AddListener(() => Call(call));
+                            }
+                            continue;
+                        }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
                     }
                 }
@@ -137,6 +147,19 @@ namespace Player
             foreach (GameObject go in objects)
             {
                 go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// A listener the inspector wires to an event: `Type.Method` on the scene's live object of that type.
+        /// </summary>
+        private static void Call(string call)
+        {
+            int dot = call.LastIndexOf('.');
+            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(FindType(call.Substring(0, dot), true));
+            if (target != null)
+            {
+                target.GetType().GetMethod(call.Substring(dot + 1), Type.EmptyTypes).Invoke(target, null);
             }
         }
 
