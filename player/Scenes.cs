@@ -25,7 +25,8 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds; `Type.field=N` gives
+        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// `Type.Method` listeners wired to it; `Type.field=N` gives
         /// an array the code indexes by a fixed count N placeholders wherever Type is; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
@@ -39,6 +40,7 @@ namespace Player
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
+                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
@@ -153,6 +155,14 @@ namespace Player
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
                             continue;
                         }
+                        if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
+                        {
+                            foreach (string call in pair.Substring(eq + 1).Split(','))
+                            {
+                                ((UnityEngine.Events.UnityEvent)prefab.GetValue(component)).AddListener(() => Call(call));
+                            }
+                            continue;
+                        }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
                     }
                 }
@@ -195,6 +205,19 @@ namespace Player
             foreach (GameObject go in objects)
             {
                 go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// A listener the inspector wires to an event: `Type.Method` on the scene's live object of that type.
+        /// </summary>
+        private static void Call(string call)
+        {
+            int dot = call.LastIndexOf('.');
+            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(FindType(call.Substring(0, dot), true));
+            if (target != null)
+            {
+                target.GetType().GetMethod(call.Substring(dot + 1), Type.EmptyTypes).Invoke(target, null);
             }
         }
 
