@@ -23,9 +23,11 @@ namespace Player
         };
 
         /// <summary>
-        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
+        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds. Types are found
+        /// values; a component field's value names the type of the prefab it holds; `Type.field=N` gives
+        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
+        /// (field one of the root's) sets a value of the prefab that field holds. Types are found
         /// by name at run time; a missing one is skipped with a note. Windows that several roots'
         /// fields name are roots themselves, so those fields share one.
         /// Named in the code but left out, as nothing of theirs exists: "Stage" and "Cage"
@@ -38,9 +40,11 @@ namespace Player
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
-                "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
+                "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
+                "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
-                "CatNameInputWindow", "ConvertWindow", "NewsManager", "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
+                "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
+                "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
                 "ProfileWindow", "BadgeChangeWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
@@ -49,7 +53,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100",
                 "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
@@ -121,9 +125,17 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
-                        if (pair.IndexOf('.') is int dot && dot >= 0 && dot < eq)
+                        int dot = pair.IndexOf('.');
+                        if (dot > 0 && dot < eq && type.GetField(pair.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
                         {
                             inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
+                        if (dot > 0 && dot < eq)
+                        {
+                            // `Type.field=N`: that array field of every placeholder of that type holds N.
+                            FieldInfo array = FindType(pair.Substring(0, dot), false).GetField(pair.Substring(dot + 1, eq - dot - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                            Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -138,6 +150,8 @@ namespace Player
                 if (go != null && go.GetComponent<Camera>() != null)
                 {
                     go.tag = "MainCamera";
+                    // In front of the sprites it looks at, whose z follows their height (-30 to 30).
+                    go.transform.position = new Vector3(0f, 0f, -100f);
                 }
             }
 
@@ -145,7 +159,7 @@ namespace Player
             {
                 Placeholders.Fill(go, objects.ToArray());
             }
-            // `field.member=value`: a value of the prefab a root's field holds, set once the placeholders exist.
+            // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist.
             foreach (var value in inner)
             {
                 object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
