@@ -33,7 +33,7 @@ public class ToyPolishWindow : MonoBehaviour
     public void Open()
     {
         baseUserBuilding = null;
-        CreateNode(baseNodeBase, baseNodeList, false);
+        CreateNode(false);
         baseWindow.openFlag = true;
     }
 
@@ -54,7 +54,7 @@ public class ToyPolishWindow : MonoBehaviour
         baseMstBuilding = mstBuilding;
         baseUserBuilding = userBuilding;
         selectBaseNode.InitializeSelectBase(mstBuilding, userBuilding, true);
-        CreateNode(materialNodeBase, materialNodeList, true);
+        CreateNode(true);
         UpdateCharm();
         materialWindow.openFlag = true;
     }
@@ -92,7 +92,7 @@ public class ToyPolishWindow : MonoBehaviour
         SaveData.Instance.SaveBuildingData(true);
 
         materialWindow.openFlag = false;
-        CreateNode(baseNodeBase, baseNodeList, false);
+        CreateNode(false);
     }
 
     /// <summary>
@@ -127,8 +127,10 @@ public class ToyPolishWindow : MonoBehaviour
     /// Base mode lists every toy copy not thrown away; material mode lists the stored toy copies
     /// other than the base. Nodes are reused and extra ones hidden.
     /// </summary>
-    private void CreateNode(ToyPolishNode nodeBase, List<ToyPolishNode> nodeList, bool isMaterial)
+    private void CreateNode(bool isMaterial)
     {
+        ToyPolishNode nodeBase = isMaterial ? materialNodeBase : baseNodeBase;
+        List<ToyPolishNode> nodeList = isMaterial ? materialNodeList : baseNodeList;
         List<UserBuildingData> list = SaveData.Instance.UserBuilding.data;
         int num = 0;
         nodeBase.gameObject.SetActive(true);
@@ -145,7 +147,7 @@ public class ToyPolishWindow : MonoBehaviour
             }
             if (nodeList.Count <= num)
             {
-                ToyPolishNode node = Instantiate(nodeBase);
+                ToyPolishNode node = isMaterial ? Instantiate(materialNodeBase) : Instantiate(baseNodeBase);
                 node.transform.SetParent(nodeBase.transform.parent, false);
                 nodeList.Add(node);
             }
