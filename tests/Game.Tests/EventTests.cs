@@ -49,6 +49,15 @@ namespace Game.Tests
                 Engine.Wait(1f);
                 Assert.Equal(new[] { "300pt", "200pt" }, NodeTexts<EventRankingNode>(manager, "rankingNodeBase", "pointText"));
                 Assert.Equal("2nd", Play.Get<Text>(manager, "rankingRankText").text);
+
+                // The leader's row visits the leader's house.
+                var leader = Array.Find(UnityEngine.Object.FindObjectsOfType<EventRankingNode>(), n => Play.Get<Text>(n, "pointText").text == "300pt");
+                leader.ClickVisit();
+                Engine.Wait(3f);
+                Assert.True(FriendWindow.IsVisit);
+                Assert.Contains("\"visitor\":1,\"host\":2", File.ReadAllText(Path.Combine(play.DataFolder, "server", "store.json")));
+                Assert.Equal("House", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                FriendWindow.IsVisit = false;
             }
         }
 
