@@ -77,9 +77,6 @@ namespace Game.Tests
                 ReceiveLoginBonuses(play);
                 Clear(play, MainManager.User.GenerateId, 1, 2);
                 int coin = SaveData.Instance.coin;
-                // Today's login bonuses, first in the chain, are taken already.
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "1");
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "2");
                 play.Load("House");
                 Engine.Wait(2f);
 
@@ -155,9 +152,6 @@ namespace Game.Tests
                 Post(play, "/Event/ReceivePointReward", "generate_id", MainManager.User.GenerateId, "reward_id", "1,7");
                 SetPhase(data, "2000-01-01 00:00:00");
                 int diamond = SaveData.Instance.diamond;
-                // Today's login bonuses, first in the chain, are taken already.
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "1");
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "2");
                 play.Load("House");
                 Engine.Wait(2f);
 
