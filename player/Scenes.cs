@@ -139,7 +139,7 @@ namespace Player
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
                         {
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
                             continue;

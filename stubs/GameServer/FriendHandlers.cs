@@ -113,13 +113,13 @@ namespace GameServer
             return null;
         }
 
-        /// <summary> The profile a user last sent, or a blank one (the starter cat, no name) before it has. </summary>
+        /// <summary> The profile a user last sent, or a blank one (the account's name, the starter cat) before it has. </summary>
         private ProfileRecord ProfileOf(int userId)
         {
             return this.store.Profiles.Find(p => p.UserId == userId) ?? new ProfileRecord
             {
                 UserId = userId,
-                Name = string.Empty,
+                Name = this.store.Users.Find(u => u.Id == userId)?.Name ?? string.Empty,
                 Comment = string.Empty,
                 CatNo = 1,
                 BadgeAll = string.Empty,

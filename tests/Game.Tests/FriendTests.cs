@@ -68,6 +68,30 @@ namespace Game.Tests
             Engine.Frames(3);
         }
 
+        /// <summary> Takes the day's login bonuses, the House chain's first windows. </summary>
+        private static void TakeLoginBonuses()
+        {
+            var bonus = Play.Find<LoginBonusWindow>();
+            for (int i = 0; i < 5; i++)
+            {
+                if (Play.Get<Window>(bonus, "eventWindow").openFlag)
+                {
+                    bonus.ClickEventButton();
+                }
+                else if (Play.Get<Window>(bonus, "normalWindow").openFlag)
+                {
+                    bonus.ClickNormalButton();
+                }
+                else
+                {
+                    return;
+                }
+                Engine.Frames(3);
+                bonus.ClickCloseGet();
+                Engine.Wait(1);
+            }
+        }
+
         private static int FriendNum()
         {
             return Nodes("friendListNodeBase(Clone)").Length;
@@ -250,6 +274,7 @@ namespace Game.Tests
                 Engine.Frames(3);
                 friend.OpenVisitor();
                 Assert.Single(Nodes("applovalFriendNodeBase(Clone)"));
+                TakeLoginBonuses();
                 var support = Play.Find<SupportRewardWindow>();
                 Assert.True(Play.Get<Window>(support, "window").openFlag);
                 int padPoint = SaveData.Instance.padPoint;
