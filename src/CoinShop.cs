@@ -18,12 +18,12 @@ public class CoinShop : MonoBehaviour
 	// 商品リスト
 	public static readonly List<Product> ProductList = new List<Product>()
 	{
-		new Product( 1, 10,        2500 ),
-		new Product( 2, 20,        5250 ),
-		new Product( 3, 40,        11250 ),
-		new Product( 4, 80,        26000 ),
-		new Product( 5, 160,       60000 ),
-		new Product( 6, 320,       135000 ),
+		new Product( 1, -2525,     2500 ),
+		new Product( 2, -2525,     5250 ),
+		new Product( 3, -2525,     11250 ),
+		new Product( 4, -2525,     26000 ),
+		new Product( 5, -2525,     60000 ),
+		new Product( 6, -2525,     135000 ),
 	};
 
 	/// <summary>

@@ -280,13 +280,15 @@ namespace Game.Tests
                 play.Load("House");
                 var shop = Play.Find<CoinShop>();
                 shop.Open();
-                SaveData.Instance.diamond = 30;
+                CoinShop.Product product = CoinShop.ProductList[1];
+                SaveData.Instance.diamond = Math.Max(product.price, 0);
                 CoinShopNode[] nodes = Clones<CoinShopNode>();
                 nodes[1].Click();
                 shop.Buy();
-                Assert.Equal(10, SaveData.Instance.diamond);
-                Assert.Equal(5250, SaveData.Instance.coin);
+                Assert.Equal(Math.Max(product.price, 0) - product.price, SaveData.Instance.diamond);
+                Assert.Equal(product.volume, SaveData.Instance.coin);
 
+                SaveData.Instance.diamond = product.price - 1;
                 nodes[1].Click();
                 Assert.True(Play.Get<Window>(Play.Find<DiamondShop>(), "listWindow").openFlag);
             }
