@@ -25,7 +25,10 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds; `field/Child=Type`
+        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// `Type.Method` listeners wired to it; `Type.field=N` gives
+        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
+        /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
         /// object off until the code turns it on. Types are found by name at run
@@ -39,33 +42,43 @@ namespace Player
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
+                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
-                "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
+                "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
+                "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
-                "CatNameInputWindow", "ConvertWindow", "NewsManager", "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
-                "ProfileWindow", "BadgeChangeWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
+                "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
+                "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
+                "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
-                "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true"),
-            Scene("Studio", Common, "Camera+TouchEventCamera", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+                "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
+                "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
-                "StudioTutorial", "CreateFurniture useFlag=Studio", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
+                "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager", "PuzzleSelectStageGroup stageNodes=100",
-                "PuzzleSelectReadyWindow bombCheckObjects=1 crossCheckObjects=1 rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100 PuzzleSelectReadyWindow.bombCheckObjects=1"
+                + " PuzzleSelectReadyWindow.crossCheckObjects=1 PuzzleSelectReadyWindow.rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
                 + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
                 "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
-            Scene("ContestSelect", Common, "Camera", "ContestSelectManager", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
+            Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
                 "EscapeManager sceneName=House"),
             Scene("ContestStage", Common, "Camera+TouchEventCamera", "ContestStageManager", "ContestStageFooterList",
-                "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
+                "ContestStageThemeWindow catNodes=3 toyNodes=3", "ContestStageResultWindow rankImages=3", "CreateFurniture isContest=true buildingBase.posUpdateFlag=true",
+                "StorageWindow isContest=true", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow", "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
             Scene("TakeoverSample", new[] { "TakeoverSample" }),
         };
+
+        /// <summary>
+        /// Parts that a prefab carries on its own object rather than on a child (Placeholders.OnHolder).
+        /// </summary>
+        private static readonly string[] PrefabParts = { "FurnitureManager.stationaryMove" };
 
         public static List<string> Names
         {
@@ -93,7 +106,9 @@ namespace Player
                 return;
             }
 
+            Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();
+            var inner = new List<Tuple<Component, string, string, string>>();
             var children = new List<KeyValuePair<Component, string>>();
             var inactive = new List<GameObject>();
             foreach (string entry in roots)
@@ -130,10 +145,31 @@ namespace Player
                             children.Add(new KeyValuePair<Component, string>(component, pair));
                             continue;
                         }
+                        int dot = pair.IndexOf('.');
+                        if (dot > 0 && dot < eq && type.GetField(pair.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                        {
+                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
+                        if (dot > 0 && dot < eq)
+                        {
+                            // `Type.field=N`: that array field of every placeholder of that type holds N.
+                            FieldInfo array = FindType(pair.Substring(0, dot), false).GetField(pair.Substring(dot + 1, eq - dot - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                            Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
+                            continue;
+                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
                         {
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
+                            continue;
+                        }
+                        if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
+                        {
+                            foreach (string call in pair.Substring(eq + 1).Split(','))
+                            {
+                                ((UnityEngine.Events.UnityEvent)prefab.GetValue(component)).AddListener(() => Call(call));
+                            }
                             continue;
                         }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
@@ -142,12 +178,20 @@ namespace Player
                 if (go != null && go.GetComponent<Camera>() != null)
                 {
                     go.tag = "MainCamera";
+                    // In front of the sprites it looks at, whose z follows their height (-30 to 30).
+                    go.transform.position = new Vector3(0f, 0f, -100f);
                 }
             }
 
             foreach (GameObject go in objects)
             {
                 Placeholders.Fill(go, objects.ToArray());
+            }
+            // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist.
+            foreach (var value in inner)
+            {
+                object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
+                Commands.SetMember(prefab, value.Item3, value.Item4);
             }
             foreach (KeyValuePair<Component, string> child in children)
             {
@@ -170,6 +214,19 @@ namespace Player
             foreach (GameObject go in objects.Except(inactive))
             {
                 go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// A listener the inspector wires to an event: `Type.Method` on the scene's live object of that type.
+        /// </summary>
+        private static void Call(string call)
+        {
+            int dot = call.LastIndexOf('.');
+            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(FindType(call.Substring(0, dot), true));
+            if (target != null)
+            {
+                target.GetType().GetMethod(call.Substring(dot + 1), Type.EmptyTypes).Invoke(target, null);
             }
         }
 

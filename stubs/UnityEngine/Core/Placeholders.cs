@@ -14,12 +14,18 @@ namespace UnityEngine
 
         static GameObject[] sceneRoots = new GameObject[0];
 
+        /// <summary>Host setting: fields ("Type.field") whose component sits on the holder's own object, as in the prefab.</summary>
+        public static readonly HashSet<string> OnHolder = new HashSet<string>();
+
         /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
         public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
 
+        /// <summary>An array field the code indexes by a fixed count: that many placeholders.</summary>
+        public static readonly Dictionary<FieldInfo, int> Counts = new Dictionary<FieldInfo, int>();
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
-        /// the scene's one root object carrying exactly that game component type (a live root, or one of
+        /// the nearest of the holder and its parents carrying exactly that game component type, else the scene's one root object carrying it (a live root, or one of
         /// `scene`, the roots of a scene being built), else a new child carrying the component (up to 3
         /// levels deep), a new child GameObject, a blank art asset or ScriptableObject; null lists/arrays
         /// become empty, null strings "", null [Serializable] classes new instances.
@@ -60,8 +66,14 @@ namespace UnityEngine
                     object value = f.GetValue(target);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
+                        if (!(value as Object) && OnHolder.Contains(t.Name + "." + f.Name))
+                        {
+                            Component part = holder.AddComponent(ft);
+                            f.SetValue(target, part);
+                            FillFields(part, ft, holder, depth, 0);
+                        }
                         // A field the inspector hides was never filled in the editor: the code sets it.
-                        if (!(value as Object) && !f.IsDefined(typeof(HideInInspector), true))
+                        else if (!(value as Object) && !f.IsDefined(typeof(HideInInspector), true))
                         {
                             f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
                         }
@@ -78,9 +90,10 @@ namespace UnityEngine
                         Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         if (value == null)
                         {
-                            f.SetValue(target, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
+                            value = ft.IsArray ? Array.CreateInstance(element, Counts.TryGetValue(f, out int count) ? count : 0) : Activator.CreateInstance(ft);
+                            f.SetValue(target, value);
                         }
-                        else if (typeof(Object).IsAssignableFrom(element))
+                        if (typeof(Object).IsAssignableFrom(element))
                         {
                             IList list = (IList)value;
                             for (int i = 0; i < list.Count; i++)
@@ -115,6 +128,15 @@ namespace UnityEngine
             {
                 if (!Cloner.IsEngineType(type) && !template)
                 {
+                    // A prefab's part points back at the prefab that holds it.
+                    for (Transform t = holder.transformValue; t != null; t = t.parentValue)
+                    {
+                        Component owner = t.go.components.Find(c => c.GetType() == type && !c.destroyed);
+                        if (owner)
+                        {
+                            return owner;
+                        }
+                    }
                     foreach (GameObject go in Engine.AllGameObjects().Concat(sceneRoots))
                     {
                         Component existing = go.transformValue.parentValue == null ? go.components.Find(c => c.GetType() == type && !c.destroyed) : null;
