@@ -81,6 +81,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Engine: a new run starts with no key, button or touch held.</summary>
+        public static void Reset()
+        {
+            keysDown.Clear();
+            mouseHeld = mouseDown = mouseUp = false;
+            currentTouches = new Touch[0];
+        }
+
         /// <summary>Engine: called at the end of every frame to clear the one-frame state.</summary>
         public static void NextFrame()
         {
