@@ -195,7 +195,7 @@ namespace Game.Tests
                 // 15 diamonds a continue: short, the lack window opens and the stage stays over.
                 stage.Continue();
                 Engine.Frames(2);
-                Assert.True(Play.Get<LackWindow>(stage, "lackWindow").gameObject.activeSelf);
+                Assert.True(Play.Get<Window>(Play.Get<LackWindow>(stage, "lackWindow"), "window").openFlag);
                 Assert.True(stage.resultFlag);
                 Assert.Equal(10, SaveData.Instance.diamond);
 
@@ -253,6 +253,176 @@ namespace Game.Tests
                 WaitUntil(() => stage.resultWindow.isOpenResult);
                 Assert.Equal(0f, stage.timeGauge.restTime);
                 Assert.InRange(SaveData.Instance.GetPuzzleRank(2), 1, 3);
+            }
+        }
+
+        [Fact]
+        public void ItemsUseTheStockFirstThenDiamondsAndTheLackWindowWhenShort()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                    SaveData.Instance.puzzleHammer = 1;
+                    SaveData.Instance.puzzleShuffle = 1;
+                    SaveData.Instance.puzzleColorHammer = 0;
+                    SaveData.Instance.diamond = 100;
+                });
+                BlockManager board = stage.blockManager;
+                WaitUntil(() => board.CheckFree(true));
+
+                // Hammer from the stock: the tapped block is released.
+                Block hit = board.blocks[2, 2];
+                stage.OnClickHammerButton();
+                Assert.True(board.stopFlag);
+                Tap(board, 2, 2);
+                WaitUntil(() => SaveData.Instance.puzzleHammer == 0 && !board.stopFlag && board.CheckFree(true));
+                Assert.NotSame(hit, board.blocks[2, 2]);
+                Assert.Equal(100, SaveData.Instance.diamond);
+
+                // Colour hammer bought with diamonds: every block of the tapped colour is released.
+                int color = board.blocks[3, 3].blockColor;
+                int ofColor = board.blocks.Cast<Block>().Count(b => b.type == 0 && b.blockColor == color);
+                int released = board.colorReleaseCounts[color];
+                stage.OnClickColorHammerButton();
+                Tap(board, 3, 3);
+                WaitUntil(() => !board.stopFlag && board.CheckFree(true) && !stage.useColorHammerFlagValue);
+                Assert.True(board.colorReleaseCounts[color] - released >= ofColor);
+                Assert.Equal(100 - BuyManager.GetPrice(BuyManager.Category.PuzzleColorHammer), SaveData.Instance.diamond);
+                Assert.Equal(0, SaveData.Instance.puzzleColorHammer);
+
+                // Shuffle from the stock deals the board again.
+                stage.OnClickShuffleButton();
+                stage.CheckYesShuffle();
+                WaitUntil(() => !stage.shuffleAnime);
+                Assert.Equal(0, SaveData.Instance.puzzleShuffle);
+                Assert.False(board.stopFlag);
+
+                // No stock and no diamonds: the lack window, and the board holds.
+                SaveData.Instance.diamond = 0;
+                stage.OnClickShuffleButton();
+                Assert.True(Play.Get<Window>(Play.Get<LackWindow>(stage, "lackWindow"), "window").openFlag);
+                Assert.True(board.stopFlag);
+            }
+        }
+
+        [Fact]
+        public void EscapeOpensThePauseMenuWhichStopsTheBoardAndReturnsToTheMap()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 2, TutorialsDone);
+                PlayHint(stage.blockManager);
+                WaitUntil(() => stage.blockManager.CheckFree(true));
+                Assert.False(stage.timeGauge.stop);
+
+                Player.Commands.Run(new StringReader("key Escape\nframes 2"));
+                Assert.True(stage.menuWindow.openFlag);
+                Assert.True(stage.blockManager.stopFlag);
+                float rest = stage.timeGauge.restTime;
+                Engine.Wait(2f);
+                Assert.Equal(rest, stage.timeGauge.restTime);
+
+                Player.Commands.Run(new StringReader("frames 6\nkey Escape\nframes 2"));
+                Assert.False(stage.menuWindow.openFlag);
+
+                Play.Find<PuzzleStageMenuWindow>().ClickReturn();
+                Engine.Wait(3f);
+                Assert.Equal("PuzzleSelect", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void SwapMakingNoLineBouncesBackAndCostsNoMove()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                });
+                BlockManager board = stage.blockManager;
+                Block first = board.blocks[0, 0];
+
+                // Colours 1 and 2 side by side: exchanged they line up with nothing.
+                Drag(board, 0, 0, 1, 0);
+                Engine.Wait(1f);
+
+                Assert.Same(first, board.blocks[0, 0]);
+                Assert.Equal(10, stage.restTouch);
+                Assert.Equal(0, stage.score.currentValue);
+                Assert.True(board.CheckFree(false));
+            }
+        }
+
+        [Fact]
+        public void LineOfFourLeavesALineBlockWhereTheSwappedBlockWent()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    FixedBoard();
+                    string[] rows = StageData.Data[(int)StageData.DataOffset.BlockMap].Split('/');
+                    string[] cells = rows[5].Split(',');
+                    cells[6] = "0-4";
+                    rows[5] = string.Join(",", cells);
+                    SetField(1, StageData.DataOffset.BlockMap, string.Join("/", rows));
+                });
+                BlockManager board = stage.blockManager;
+                Block moved = board.blocks[4, 5];
+
+                Drag(board, 5, 4, 5, 5);
+                Engine.Wait(0.6f);
+
+                Assert.Same(moved, board.blocks[5, 5]);
+                Assert.Equal((int)BlockManager.Type.LineYRelease, moved.type);
+                Assert.Equal(40, stage.score.currentValue);
+            }
+        }
+
+        [Fact]
+        public void BoardWithNoSwapLeftEndsTheStageWithoutAContinue()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    SetField(1, StageData.DataOffset.BlockMap, string.Join("/", Enumerable.Repeat(string.Join(",", Enumerable.Repeat("49", 9)), 9)));
+                });
+                int overs = SaveData.Instance.puzzleGameOverTotal;
+
+                WaitUntil(() => stage.resultWindow.isOpenResult);
+                Assert.True(stage.blockManager.stalemateFlag);
+                Assert.False(stage.continueWindow.openFlag);
+                Assert.Equal(overs + 1, SaveData.Instance.puzzleGameOverTotal);
+            }
+        }
+
+        [Fact]
+        public void BoostersPickedInTheReadyWindowAreOnTheBoardAndLeaveTheStock()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    SaveData.Instance.puzzleBomb = 1;
+                    SaveData.Instance.puzzleCross = 2;
+                    BlockManager.startCreateBlocks.Add(BlockManager.Type.Bomb);
+                    BlockManager.startCreateBlocks.Add(BlockManager.Type.CrossRelease);
+                });
+                Block[] blocks = stage.blockManager.blocks.Cast<Block>().ToArray();
+
+                Assert.Single(blocks, b => b.type == (int)BlockManager.Type.Bomb);
+                Assert.Single(blocks, b => b.type == (int)BlockManager.Type.CrossRelease);
+                Assert.Equal(0, SaveData.Instance.puzzleBomb);
+                Assert.Equal(1, SaveData.Instance.puzzleCross);
+                Assert.Empty(BlockManager.startCreateBlocks);
             }
         }
     }
