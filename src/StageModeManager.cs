@@ -165,6 +165,7 @@ public class StageModeManager : GameManager
 	protected override void Start()
 	{
 		base.Start();
+		menuWindow.closeCompleteEvent.AddListener(StopFinishWindowClose);
 
 		InitRestTouch();
 		InitResult();

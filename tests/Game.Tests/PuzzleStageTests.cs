@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The puzzle stage as the PuzzleStage scene joins StageModeManager and BlockManager: stage 1 is
-    /// move-limited (the tutorial's layout), stage 2 timed (mst/8.json).
+    /// move-limited (the tutorial's layout, a score of 30 to clear), stage 2 timed (mst/8.json).
     /// </summary>
     public class PuzzleStageTests
     {
@@ -109,7 +109,11 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                StageModeManager stage = EnterStage(play, 1, FixedBoard);
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    FixedBoard();
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
                 BlockManager board = stage.blockManager;
                 Block[] line = { board.blocks[5, 3], board.blocks[5, 4], board.blocks[4, 5] };
 
@@ -138,7 +142,7 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                StageModeManager stage = EnterStage(play, 1, () => SetField(1, StageData.DataOffset.ScoreTotal, "30"));
+                StageModeManager stage = EnterStage(play, 1);
                 int clears = SaveData.Instance.puzzleClearTotal;
 
                 Drag(stage.blockManager, 5, 4, 5, 5);
@@ -325,8 +329,11 @@ namespace Game.Tests
                 Engine.Wait(2f);
                 Assert.Equal(rest, stage.timeGauge.restTime);
 
-                Player.Commands.Run(new StringReader("frames 6\nkey Escape\nframes 2"));
+                Player.Commands.Run(new StringReader("frames 6\nkey Escape\nframes 20"));
                 Assert.False(stage.menuWindow.openFlag);
+                Assert.False(stage.blockManager.stopFlag);
+                Engine.Wait(1f);
+                Assert.True(stage.timeGauge.restTime < rest);
 
                 Play.Find<PuzzleStageMenuWindow>().ClickReturn();
                 Engine.Wait(3f);
@@ -366,6 +373,7 @@ namespace Game.Tests
                 StageModeManager stage = EnterStage(play, 1, () =>
                 {
                     FixedBoard();
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
                     string[] rows = StageData.Data[(int)StageData.DataOffset.BlockMap].Split('/');
                     string[] cells = rows[5].Split(',');
                     cells[6] = "0-4";
