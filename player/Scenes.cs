@@ -23,10 +23,12 @@ namespace Player
         };
 
         /// <summary>
-        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
+        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds; `Type.field=N` gives
-        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field/Child=Type`
+        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// `Type.Method` listeners wired to it; `Type.field=N` gives
+        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
+        /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
@@ -39,6 +41,7 @@ namespace Player
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
+                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
                 "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
@@ -63,7 +66,8 @@ namespace Player
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
                 "EscapeManager sceneName=House"),
             Scene("ContestStage", Common, "Camera+TouchEventCamera", "ContestStageManager", "ContestStageFooterList",
-                "ContestStageThemeWindow catNodes=3 toyNodes=3", "ContestStageResultWindow rankImages=3", "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
+                "ContestStageThemeWindow catNodes=3 toyNodes=3", "ContestStageResultWindow rankImages=3", "CreateFurniture isContest=true buildingBase.posUpdateFlag=true",
+                "StorageWindow isContest=true", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow", "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
             Scene("TakeoverSample", new[] { "TakeoverSample" }),
@@ -134,23 +138,30 @@ namespace Player
                             continue;
                         }
                         int dot = pair.IndexOf('.');
-                        if (dot > 0 && dot < eq && char.IsUpper(pair[0]))
+                        if (dot > 0 && dot < eq && type.GetField(pair.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                        {
+                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
+                        if (dot > 0 && dot < eq)
                         {
                             // `Type.field=N`: that array field of every placeholder of that type holds N.
                             FieldInfo array = FindType(pair.Substring(0, dot), false).GetField(pair.Substring(dot + 1, eq - dot - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                             Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
                             continue;
                         }
-                        if (dot > 0 && dot < eq)
-                        {
-                            // `field.member=value`: a member of the prefab that field holds.
-                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
-                            continue;
-                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
                         {
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
+                            continue;
+                        }
+                        if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
+                        {
+                            foreach (string call in pair.Substring(eq + 1).Split(','))
+                            {
+                                ((UnityEngine.Events.UnityEvent)prefab.GetValue(component)).AddListener(() => Call(call));
+                            }
                             continue;
                         }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
@@ -168,7 +179,7 @@ namespace Player
             {
                 Placeholders.Fill(go, objects.ToArray());
             }
-            // `field.member=value`: a value of the prefab a root's field holds, set once the placeholders exist.
+            // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist.
             foreach (var value in inner)
             {
                 object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
@@ -195,6 +206,19 @@ namespace Player
             foreach (GameObject go in objects)
             {
                 go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// A listener the inspector wires to an event: `Type.Method` on the scene's live object of that type.
+        /// </summary>
+        private static void Call(string call)
+        {
+            int dot = call.LastIndexOf('.');
+            UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(FindType(call.Substring(0, dot), true));
+            if (target != null)
+            {
+                target.GetType().GetMethod(call.Substring(dot + 1), Type.EmptyTypes).Invoke(target, null);
             }
         }
 

@@ -49,6 +49,15 @@ namespace Game.Tests
                 Engine.Wait(1f);
                 Assert.Equal(new[] { "300pt", "200pt" }, NodeTexts<EventRankingNode>(manager, "rankingNodeBase", "pointText"));
                 Assert.Equal("2nd", Play.Get<Text>(manager, "rankingRankText").text);
+
+                // The leader's row visits the leader's house.
+                var leader = Array.Find(UnityEngine.Object.FindObjectsOfType<EventRankingNode>(), n => Play.Get<Text>(n, "pointText").text == "300pt");
+                leader.ClickVisit();
+                Engine.Wait(3f);
+                Assert.True(FriendWindow.IsVisit);
+                Assert.Contains("\"visitor\":1,\"host\":2", File.ReadAllText(Path.Combine(play.DataFolder, "server", "store.json")));
+                Assert.Equal("House", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                FriendWindow.IsVisit = false;
             }
         }
 
@@ -68,9 +77,6 @@ namespace Game.Tests
                 ReceiveLoginBonuses(play);
                 Clear(play, MainManager.User.GenerateId, 1, 2);
                 int coin = SaveData.Instance.coin;
-                // Today's login bonuses, first in the chain, are taken already.
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "1");
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "2");
                 play.Load("House");
                 Engine.Wait(2f);
 
@@ -146,9 +152,6 @@ namespace Game.Tests
                 Post(play, "/Event/ReceivePointReward", "generate_id", MainManager.User.GenerateId, "reward_id", "1,7");
                 SetPhase(data, "2000-01-01 00:00:00");
                 int diamond = SaveData.Instance.diamond;
-                // Today's login bonuses, first in the chain, are taken already.
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "1");
-                Post(play, "/LoginBonus/ReceiveLoginBonus", "generate_id", MainManager.User.GenerateId, "id", "2");
                 play.Load("House");
                 Engine.Wait(2f);
 
