@@ -84,6 +84,8 @@ namespace Game.Tests
                 Assert.Equal(2, StageData.stageNumber);
                 Engine.Wait(3f);
                 Assert.Equal("PuzzleStage", SceneManager.GetActiveScene().name);
+                // Stage 2 has no rows here, so no board took the boosters: later tests start with none.
+                BlockManager.startCreateBlocks.Clear();
             }
         }
 
@@ -143,6 +145,8 @@ namespace Game.Tests
             }
             SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
             SaveData.Instance.SaveAllData();
+            // No boosters picked (the ready window's Open clears them).
+            BlockManager.startCreateBlocks.Clear();
             WorldManager.SetStageNumber(stage);
             PuzzleSelectManager.StageNo = stage;
             play.Load("PuzzleStage");
@@ -162,12 +166,13 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                // Stage 1 asking 30 points: the first line clears it, the 9 moves left pay 3000 each.
+                // Stage 1 asking 30 points: the first line (the one the hint shows) clears it.
                 StageModeManager stage = EnterStage(play, 1, "30");
                 SaveData.Instance.coin = 0;
                 SaveData.Instance.diamond = 0;
                 SaveData.Instance.heart = 5;
-                Drag(stage.blockManager, stage.blockManager.blocks[4, 5], stage.blockManager.blocks[5, 5]);
+                Engine.Wait(6f);
+                Drag(stage.blockManager, stage.blockManager.hintBlockA, stage.blockManager.hintBlockB);
                 Engine.Wait(20f);
 
                 ResultWindow result = stage.resultWindow;
@@ -198,7 +203,7 @@ namespace Game.Tests
                 StageModeManager stage = EnterStage(play, 2);
                 int coin = SaveData.Instance.coin;
                 int heart = SaveData.Instance.heart;
-                // The clock starts with the first swap: the one the hint shows.
+                // The clock starts with the first swap.
                 Engine.Wait(6f);
                 Drag(stage.blockManager, stage.blockManager.hintBlockA, stage.blockManager.hintBlockB);
                 Engine.Wait(65f);
