@@ -113,7 +113,7 @@ namespace Player
                     break;
                 }
                 case "drag":
-                    Drag(Point(args, 0), Point(args, 2));
+                    Drag(Point(args, 0), Point(args, float.TryParse(Arg(args, 0), NumberStyles.Float, CultureInfo.InvariantCulture, out float x1) ? 2 : 1));
                     break;
                 case "texts":
                     Texts();
@@ -415,14 +415,15 @@ namespace Player
         #endregion
 
         /// <summary>
-        /// `X Y` in screen pixels, or `Type[#i]`: where the main camera shows that component's object.
+        /// `X Y` in screen pixels, `Type[#i]` or `Type[#i].field` holding a component (the board's hinted
+        /// block): where the main camera shows that component's object.
         /// </summary>
         private static Vector2 Point(List<string> args, int at)
         {
             if (!float.TryParse(Arg(args, at), NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
             {
-                Target(Arg(args, at) + ".transform", out object target, out Type type, out string member);
-                return Camera.main.WorldToScreenPoint(((Component)target).transform.position);
+                Target(Arg(args, at).Contains('.') ? Arg(args, at) : Arg(args, at) + ".transform", out object target, out Type type, out string member);
+                return Camera.main.WorldToScreenPoint(((Component)GetMember(target, type, member)).transform.position);
             }
             return new Vector2(float.Parse(Arg(args, at), CultureInfo.InvariantCulture), float.Parse(Arg(args, at + 1), CultureInfo.InvariantCulture));
         }
