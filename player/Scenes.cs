@@ -39,7 +39,7 @@ namespace Player
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
                 "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
-                "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
+                "EmptyCollision+BoxCollider", "CreateFurniture", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow", "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",

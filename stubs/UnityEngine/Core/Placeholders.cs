@@ -19,10 +19,11 @@ namespace UnityEngine
 
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
-        /// the scene's one root object carrying exactly that game component type (a live root, or one of
-        /// `scene`, the roots of a scene being built), else a new child carrying the component (up to 3
-        /// levels deep), a new child GameObject, a blank art asset or ScriptableObject; null lists/arrays
-        /// become empty, null strings "", null [Serializable] classes new instances.
+        /// the scene's one root object carrying exactly that game component type, or its camera (a live
+        /// root, or one of `scene`, the roots of a scene being built), else a new child carrying the
+        /// component (up to 3 levels deep; held out of the scene if the code clones it), a new child
+        /// GameObject, a blank art asset or ScriptableObject; null lists/arrays become empty (an array
+        /// read at fixed indexes that long), null strings "", null [Serializable] classes new instances.
         /// </summary>
         public static void Fill(GameObject root, params GameObject[] scene)
         {
@@ -77,9 +78,11 @@ namespace UnityEngine
                         Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         if (value == null)
                         {
-                            f.SetValue(target, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
+                            IsTemplate(f);
+                            value = ft.IsArray ? Array.CreateInstance(element, sizes.TryGetValue(f, out int size) ? size : 0) : Activator.CreateInstance(ft);
+                            f.SetValue(target, value);
                         }
-                        else if (typeof(Object).IsAssignableFrom(element))
+                        if (typeof(Object).IsAssignableFrom(element))
                         {
                             IList list = (IList)value;
                             for (int i = 0; i < list.Count; i++)
@@ -112,7 +115,8 @@ namespace UnityEngine
         {
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (!Cloner.IsEngineType(type) && !template)
+                // The scene's camera is the one every camera field looks through.
+                if ((!Cloner.IsEngineType(type) || type == typeof(Camera)) && !template)
                 {
                     foreach (GameObject go in Engine.AllGameObjects().Concat(sceneRoots))
                     {
@@ -184,9 +188,14 @@ namespace UnityEngine
         }
 
         static readonly HashSet<FieldInfo> templates = new HashSet<FieldInfo>();
+        /// <summary>An array field the code reads at a fixed index: the length that index needs.</summary>
+        static readonly Dictionary<FieldInfo, int> sizes = new Dictionary<FieldInfo, int>();
         static readonly HashSet<Assembly> scanned = new HashSet<Assembly>();
 
-        /// <summary>The field is loaded right before a call to Object.Instantiate somewhere in its assembly's code.</summary>
+        /// <summary>
+        /// The field is loaded right before a call to Object.Instantiate somewhere in its assembly's code
+        /// (the scan also notes the fixed indexes arrays are read at).
+        /// </summary>
         static bool IsTemplate(FieldInfo field)
         {
             if (scanned.Add(field.DeclaringType.Assembly))
@@ -217,6 +226,8 @@ namespace UnityEngine
                 {
                     byte[] il = method.GetMethodBody()?.GetILAsByteArray();
                     FieldInfo lastField = null;
+                    FieldInfo indexed = null;
+                    int index = 0;
                     for (int i = 0; il != null && i < il.Length;)
                     {
                         short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -233,6 +244,17 @@ namespace UnityEngine
                             {
                                 field = method.Module.ResolveField(token);
                             }
+                            else if (op.Name.StartsWith("ldelem") && indexed != null)
+                            {
+                                sizes[indexed] = Math.Max(index + 1, sizes.TryGetValue(indexed, out int size) ? size : 0);
+                            }
+                            else if (op.Name.StartsWith("ldc.i4") && lastField != null && lastField.FieldType.IsArray)
+                            {
+                                index = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : op.Value - OpCodes.Ldc_I4_0.Value;
+                                indexed = lastField;
+                                i += OperandSize(op, il, i);
+                                continue;
+                            }
                             else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && lastField != null)
                             {
                                 MethodBase callee = method.Module.ResolveMethod(token);
@@ -246,6 +268,7 @@ namespace UnityEngine
                         {
                         }
                         lastField = field;
+                        indexed = null;
                         i += OperandSize(op, il, i);
                     }
                 }
