@@ -49,7 +49,7 @@ namespace Player
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
                 "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
@@ -139,7 +139,7 @@ namespace Player
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)))
                         {
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
                             continue;

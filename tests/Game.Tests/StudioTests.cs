@@ -321,6 +321,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CameraModeShowsTheFeedBehindTheRoomUntilTheShotIsTaken()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Studio");
+                var studio = Play.Find<StudioScreenShotManager>();
+                studio.ClickChageCameraMode();
+                Engine.Frames(2);
+                var quad = Play.Get<GameObject>(studio, "cameraQuad");
+                Assert.False(Play.Get<GameObject>(studio, "wall").activeSelf);
+                Assert.True(quad.activeSelf);
+                Assert.IsType<WebCamTexture>(quad.GetComponent<Renderer>().material.mainTexture);
+                Assert.Equal(-500, quad.GetComponent<Renderer>().sortingOrder);
+
+                studio.ClickCapture();
+                Engine.Wait(0.5f);
+                Assert.True(Play.Get<GameObject>(studio, "wall").activeSelf);
+                Assert.False(quad.activeSelf);
+            }
+        }
+
+        [Fact]
         public void CaptureShareNeedsACatAndAPieceInTheStudio()
         {
             using (var play = new Play())

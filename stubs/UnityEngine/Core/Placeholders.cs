@@ -17,7 +17,7 @@ namespace UnityEngine
         /// <summary>Host setting: fields ("Type.field") whose component sits on the holder's own object, as in the prefab.</summary>
         public static readonly HashSet<string> OnHolder = new HashSet<string>();
 
-        /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
+        /// <summary>A field whose prefab carries a subclass of the field's type (or a GameObject field whose object carries a component): the component type its placeholder gets.</summary>
         public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
 
         /// <summary>An array field the code indexes by a fixed count: that many placeholders.</summary>
@@ -74,7 +74,9 @@ namespace UnityEngine
                         }
                         else if (!(value as Object))
                         {
-                            f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
+                            Object blank = Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f));
+                            // A GameObject field whose prefab carries a component: the object holding it.
+                            f.SetValue(target, ft == typeof(GameObject) && blank is Component part ? part.gameObject : blank);
                         }
                     }
                     else if (ft == typeof(string))

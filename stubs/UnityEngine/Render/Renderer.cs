@@ -7,7 +7,8 @@ namespace UnityEngine
 
         public int sortingOrder { get; set; }
 
-        public Material material { get; set; }
+        /// <summary>As in Unity, a renderer always answers a material of its own (a blank one at first).</summary>
+        public Material material { get; set; } = new Material();
     }
 
     public sealed class SpriteRenderer : Renderer
