@@ -343,6 +343,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HouseMenuOpensItsWindowsAndTheFooterMovesBetweenHouseAndStudio()
+        {
+            using (var play = new Play())
+            {
+                play.Load("House");
+                var menu = Play.Find<HouseMenuWindow>();
+                menu.ClickCatWindow();
+                Assert.True(Play.Get<Window>(Play.Find<CatVisualDictionaryWindow>(), "allListWindow").openFlag);
+                menu.ClickToyPolishWindow();
+                Assert.True(Play.Get<Window>(Play.Find<ToyPolishWindow>(), "baseWindow").openFlag);
+
+                Play.Find<CommonFooter>().ClickSceneChange("Studio");
+                Engine.Wait(3f);
+                Assert.Equal("Studio", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Play.Find<CommonFooter>().ClickSceneChange("House");
+                Engine.Wait(3f);
+                Assert.Equal("House", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
         public void CaptureShareNeedsACatAndAPieceInTheStudio()
         {
             using (var play = new Play())
