@@ -25,7 +25,8 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// values; a component field's value names the type of the prefab it holds (a GameObject field's, the
+        /// component its object carries), an event's the
         /// `Type.Method` listeners wired to it; `Type.field=N` gives
         /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
         /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
@@ -53,7 +54,7 @@ namespace Player
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
                 "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
@@ -159,7 +160,7 @@ namespace Player
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
+                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)) && !pair.Contains('/'))
                         {
                             Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
                             continue;
