@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using JALNEDOR.Json;
 
 public class EventManager : MonoBehaviour {
@@ -140,6 +141,14 @@ public class EventManager : MonoBehaviour {
         }
 
         topWindow.openFlag = true;
+    }
+
+    /// <summary>
+    /// The event's stages; their back key returns to this scene.
+    /// </summary>
+    public void ClickEventStage() {
+        EventSelectManager.BeforeEventScene = SceneManager.GetActiveScene().name;
+        SceneChange.Curtain("EventSelect", true);
     }
 
     [SerializeField]

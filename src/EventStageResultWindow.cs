@@ -53,7 +53,7 @@ public class EventStageResultWindow : ResultWindow
 
     protected override void ShowFailedInterstitial()
     {
-        if (EventManager.GetBoostType() == (int)BuyManager.BoostItem.Non)
+        if (EventManager.GetBoostType() == (int)EventBoostType.None)
         {
             base.ShowFailedInterstitial();
         }
@@ -94,7 +94,7 @@ public class EventStageResultWindow : ResultWindow
         // the ranking reward has not been received.
         if (json.GetValue((int)EventManager.MasterType.Event) == (int)EventManager.EventPhaseKind.FinishedEvent)
         {
-            if (json.GetValue((int)EventManager.MasterType.Ranking) == (int)EventManager.RankingGivenKind.Unreceive)
+            if (json.GetValue((int)EventManager.MasterType.Ranking) == (int)EventManager.EventUserRankingRewardKind.Unreceived)
             {
                 finishWindow.openFlag = true;
             }
@@ -110,7 +110,7 @@ public class EventStageResultWindow : ResultWindow
         // animation.
         boostObject.transform.SetLocalScale(0);
         var boostType = EventManager.GetBoostType();
-        if(boostType > (int)BuyManager.BoostItem.Non)
+        if(boostType > (int)EventBoostType.None)
         {
             boostImage.sprite = SpriteAtlasHolder.Instance.GetUISprite("boost_item_" + boostType);
         }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text.Json.Nodes;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -167,6 +168,99 @@ namespace Game.Tests
                 Engine.Wait(2f);
                 Assert.False(Play.Get<Window>(Play.Find<EventRankingRewardWindow>(), "topWindow").openFlag);
             }
+        }
+
+        /// <summary>
+        /// From the event top to the event stages, a boost bought with diamonds, the event's puzzle
+        /// stage, its clear reported (history, ClearStage: 2 stars boosted make 400 points), the
+        /// reached point rewards offered, on to the next stage and back to the House.
+        /// </summary>
+        [Fact]
+        public void EventStageFromTheTopToTheResultAndBack()
+        {
+            using (var play = new Play())
+            {
+                EnterHouse(play, 100);
+                var manager = Play.Find<EventManager>();
+                manager.Open();
+                Engine.Wait(1f);
+                manager.ClickEventStage();
+                Engine.Wait(3f);
+                Assert.Equal("EventSelect", SceneManager.GetActiveScene().name);
+
+                Play.Find<EventSelectManager>().ClickStageNode(1);
+                var ready = Play.Find<EventSelectReadyWindow>();
+                Assert.True(Play.Get<Window>(ready, "readyWindow").openFlag);
+                ready.ClickBoost(1);
+                ready.ClickPlay();
+                Engine.Wait(3f);
+                Assert.Equal("EventStage", SceneManager.GetActiveScene().name);
+                Assert.Equal(65, SaveData.Instance.diamond);
+                Assert.Equal(1, EventManager.Json.GetValue((int)EventManager.MasterType.Stage));
+
+                // The stage cleared with 2 stars, as StageModeManager reports it.
+                var result = Assert.IsType<EventStageResultWindow>(Play.Find<StageModeManager>().resultWindow);
+                result.gameObject.SetActive(true);
+                result.OpenClear(1, 2, 1000, new List<object> { "generate_id", MainManager.User.GenerateId });
+                Engine.Wait(8f);
+                Assert.Equal("+400", Play.Get<Text>(result, "plusPointText").text);
+                Assert.Equal("400", Play.Get<Text>(result, "totalPointText").text);
+                Assert.True(Play.Get<Window>(Play.Get<EventPointRewardWindow>(result, "pointRewardWindow"), "rewardWindow").openFlag);
+                Assert.Contains("\"path\":\"/History/InsertHstEventStage\",\"fields\":{\"generate_id\":[\"" + MainManager.User.GenerateId + "\"],\"event_id\":[\"1\"],\"event_stage_id\":[\"1\"]}",
+                    File.ReadAllText(Path.Combine(play.DataFolder, "server", "store.json")));
+
+                result.ClickNext();
+                Engine.Wait(3f);
+                Assert.Equal("EventSelect", SceneManager.GetActiveScene().name);
+                Assert.Equal("Stage 2", Play.Get<Text>(Play.Find<EventSelectReadyWindow>(), "readyTitleText").text);
+                Player.Commands.Run(new StringReader("key Escape"));
+                Engine.Wait(3f);
+                Assert.Equal("House", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        /// <summary>
+        /// A clear the server does not hear of opens the reconnect window; sending again records it.
+        /// </summary>
+        [Fact]
+        public void EventStageClearFailureOffersReconnect()
+        {
+            using (var play = new Play())
+            {
+                EnterHouse(play, 0);
+                EventManager.Json.SetValue((int)EventManager.MasterType.Stage, 1);
+                EventSelectManager.StageNo = 1;
+                WorldManager.SetStageNumber(1);
+                play.Load("EventStage");
+                Engine.Wait(1f);
+
+                var result = (EventStageResultWindow)Play.Find<StageModeManager>().resultWindow;
+                result.gameObject.SetActive(true);
+                play.Server.Dispose();
+                result.OpenClear(1, 2, 1000, null);
+                Engine.Wait(1f);
+                Assert.True(Play.Get<Window>(result, "reconnectWindow").openFlag);
+
+                play.StartServer();
+                result.SendClearStage();
+                Engine.Wait(1f);
+                Assert.False(Play.Get<Window>(result, "reconnectWindow").openFlag);
+                Assert.Equal(200, EventManager.Json.userEvent.point);
+                Assert.Equal(2, EventSelectManager.StageNo);
+            }
+        }
+
+        /// <summary> Boots (the stage data comes with the masters), the tutorial over, into the House. </summary>
+        private static void EnterHouse(Play play, int diamond)
+        {
+            play.Load("AssetLoad");
+            Engine.Wait(10f);
+            SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+            SaveData.Instance.diamond = diamond;
+            SaveData.Instance.SaveAllData();
+            ReceiveLoginBonuses(play);
+            play.Load("House");
+            Engine.Wait(2f);
         }
 
         /// <summary> The server data with an event held now, whose finish SetPhase moves. </summary>
