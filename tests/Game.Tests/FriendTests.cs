@@ -323,11 +323,59 @@ namespace Game.Tests
                 Assert.False(Play.Get<Button>(nodes.First(n => n.id == 2), "button").interactable);
                 login.Click();
                 Assert.Equal(1, SaveData.Instance.selectBadge);
+                var profile = Play.Find<ProfileWindow>();
+                profile.UpdateSelectBadge();
+                Assert.True(Play.Get<Image>(profile, "badgeImage").gameObject.activeSelf);
                 SaveData.Instance.SaveAllData();
                 play.Restart();
                 play.Load("House");
                 Assert.Equal(1, SaveData.Instance.selectBadge);
                 Assert.Equal(1, SaveData.Instance.GetAchieveStep(AchieveManager.AchieveType.TotalLogin));
+            }
+        }
+
+        /// <summary> Shares the profile and closes the result, which pays the share's reward. </summary>
+        private static void ShareProfile(ProfileWindow profile)
+        {
+            profile.ClickShareButton();
+            Engine.Wait(1);
+            Play.Get<Window>(Play.Find<ShareResultWindow>(), "resultWindow").openFlag = false;
+            Engine.Wait(1);
+        }
+
+        [Fact]
+        public void ProfileKeepsAValidNameAndItsShareIsRewardedUpToThreeADay()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                play.Load("House");
+                var profile = Play.Find<ProfileWindow>();
+                Play.Find<HouseMenuWindow>().ClickProfileWindow();
+                Engine.Frames(2);
+                Play.Get<InputField>(profile, "nameInputField").text = string.Empty;
+                profile.UpdateInputName();
+                profile.CloseUserProfile();
+                Assert.True(Play.Get<Window>(profile, "window").openFlag);
+                Play.Get<InputField>(profile, "nameInputField").text = "Carol";
+                Play.Get<InputField>(profile, "commentInputField").text = "Hello";
+                profile.CloseUserProfile();
+                Assert.False(Play.Get<Window>(profile, "window").openFlag);
+                Assert.Equal("Carol", SaveData.Instance.userName);
+                Assert.Equal("Hello", SaveData.Instance.comment);
+
+                int padPoint = SaveData.Instance.padPoint;
+                profile.OpenUserProfile();
+                ShareProfile(profile);
+                Assert.Equal(padPoint + 1, SaveData.Instance.padPoint);
+                Assert.Equal(1, SaveData.Instance.shareProfileRewardCount);
+                Assert.Single(Directory.GetFiles(Path.Combine(play.DataFolder, "twitter"), "*.png"));
+
+                SaveData.Instance.shareProfileRewardCount = 3;
+                profile.OpenUserProfile();
+                ShareProfile(profile);
+                Assert.Equal(padPoint + 1, SaveData.Instance.padPoint);
+                Assert.Equal(4, SaveData.Instance.shareProfileRewardCount);
             }
         }
 
