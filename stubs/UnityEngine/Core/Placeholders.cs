@@ -72,7 +72,8 @@ namespace UnityEngine
                             f.SetValue(target, part);
                             FillFields(part, ft, holder, depth, 0);
                         }
-                        else if (!(value as Object))
+                        // A field the inspector hides was never filled in the editor: the code sets it.
+                        else if (!(value as Object) && !f.IsDefined(typeof(HideInInspector), true))
                         {
                             f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
                         }
