@@ -285,6 +285,11 @@ namespace Player
             {
                 return text;
             }
+            if (text == "null" && !type.IsValueType)
+            {
+                // A button pressed with no pointer data (Button.OnPointerClick null).
+                return null;
+            }
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text, true);
