@@ -293,6 +293,58 @@ namespace Game.Tests
             }
         }
 
+        /// <summary> Visits the first recommended player's house. </summary>
+        private static FriendWindow VisitRecommended(FriendWindow friend)
+        {
+            friend.ClickGetRecommend();
+            Engine.Frames(3);
+            Nodes("recommendFriendNodeBase(Clone)")[0].ClickVisit();
+            Engine.Wait(3);
+            return Play.Find<FriendWindow>();
+        }
+
+        [Fact]
+        public void AVisitorRequestsFromTheHouseAndItsHostApprovesFromTheVisitorsHouse()
+        {
+            using (var play = new Play())
+            {
+                Device(play, "a");
+                Device(play, "b");
+                FriendWindow friend = VisitRecommended(House(play));
+                Button request = Play.Get<Button>(friend, "requestButton");
+                Assert.True(request.interactable);
+                Assert.Equal("t190", Play.Get<Text>(friend, "requestText").text);
+                friend.ClickRequest();
+                Engine.Frames(3);
+                Assert.Equal("t191", Information(friend));
+                Assert.False(request.interactable);
+                friend.ReturnHome();
+                Engine.Wait(3);
+
+                // The request's sender visited from the requests received.
+                Device(play, "a");
+                friend = House(play);
+                friend.OpenFriendList();
+                Engine.Frames(3);
+                friend.OpenApploval(false);
+                Nodes("applovalFriendNodeBase(Clone)")[0].ClickVisit();
+                Engine.Wait(3);
+                friend = Play.Find<FriendWindow>();
+                Assert.Equal("b", Play.Get<Text>(friend, "visitNameText").text);
+                Assert.Equal("t195", Play.Get<Text>(friend, "requestText").text);
+                friend.ClickRequest();
+                Engine.Frames(3);
+                Assert.Equal("t216", Information(friend));
+                Assert.False(Play.Get<Button>(friend, "requestButton").gameObject.activeSelf);
+                friend.ReturnHome();
+                Engine.Wait(3);
+                friend = Play.Find<FriendWindow>();
+                friend.OpenFriendList();
+                Engine.Frames(3);
+                Assert.Equal(1, FriendNum());
+            }
+        }
+
         private static System.Collections.Generic.List<FriendWindow.TblUserProfileDto> FriendWindowFriends()
         {
             var json = (FriendWindow.FriendInfoJson)typeof(FriendWindow).GetField("friendInfoJson", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
