@@ -30,7 +30,8 @@ namespace Player
         /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
         /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
-        /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
+        /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
+        /// object off until the code turns it on. Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
         /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
         /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
@@ -60,7 +61,8 @@ namespace Player
                 + " PuzzleSelectReadyWindow.crossCheckObjects=1 PuzzleSelectReadyWindow.rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
                 + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
-                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
+                "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
@@ -108,6 +110,7 @@ namespace Player
             var objects = new List<GameObject>();
             var inner = new List<Tuple<Component, string, string, string>>();
             var children = new List<KeyValuePair<Component, string>>();
+            var inactive = new List<GameObject>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -132,6 +135,11 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        if (pair == "active=false")
+                        {
+                            inactive.Add(go);
+                            continue;
+                        }
                         if (pair.Substring(0, eq).Contains('/'))
                         {
                             children.Add(new KeyValuePair<Component, string>(component, pair));
@@ -203,7 +211,7 @@ namespace Player
                     added.AddComponent(FindType(pair[2], true));
                 }
             }
-            foreach (GameObject go in objects)
+            foreach (GameObject go in objects.Except(inactive))
             {
                 go.SetActive(true);
             }
