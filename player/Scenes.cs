@@ -25,12 +25,14 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// values; a component field's value names the type of the prefab it holds (a GameObject field's, the
+        /// component its object carries), an event's the
         /// `Type.Method` listeners wired to it; `Type.field=N` gives
         /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
         /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
-        /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
+        /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
+        /// object off until the code turns it on. Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
         /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
         /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
@@ -52,7 +54,7 @@ namespace Player
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
                 "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
@@ -60,9 +62,15 @@ namespace Player
                 + " PuzzleSelectReadyWindow.crossCheckObjects=1 PuzzleSelectReadyWindow.rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
                 + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
+                "PuzzleStageMenuWindow", "BlockEffectManager",
+                "GetPadPointWindow", "ShareResultWindow"),
+            Scene("EventSelect", Common, "Camera", "EventSelectManager PuzzleSelectStageGroup.stageNodes=100 EventSelectReadyWindow.boostCheckObjects=2"
+                + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3"),
+            Scene("EventStage", Common, "Camera", "StageModeManager+RectTransform resultWindow=EventStageResultWindow colorIconOriginal/Image=Image"
+                + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
-            Scene("EventSelect", Common, "Camera", "EventSelectManager"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
                 "EscapeManager sceneName=House"),
             Scene("ContestStage", Common, "Camera+TouchEventCamera", "ContestStageManager", "ContestStageFooterList",
@@ -108,6 +116,7 @@ namespace Player
             var objects = new List<GameObject>();
             var inner = new List<Tuple<Component, string, string, string>>();
             var children = new List<KeyValuePair<Component, string>>();
+            var inactive = new List<GameObject>();
             foreach (string entry in roots)
             {
                 string[] parts = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -132,6 +141,11 @@ namespace Player
                     foreach (string pair in firstType ? parts.Skip(1) : new string[0])
                     {
                         int eq = pair.IndexOf('=');
+                        if (pair == "active=false")
+                        {
+                            inactive.Add(go);
+                            continue;
+                        }
                         if (pair.Substring(0, eq).Contains('/'))
                         {
                             children.Add(new KeyValuePair<Component, string>(component, pair));
@@ -151,9 +165,10 @@ namespace Player
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
+                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)) && !pair.Contains('/'))
                         {
-                            Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
+                            // Keyed as the declaring type reflects it, as the placeholders walk the fields.
+                            Placeholders.Kinds[prefab.DeclaringType.GetField(prefab.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = FindType(pair.Substring(eq + 1), true);
                             continue;
                         }
                         if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
@@ -203,7 +218,7 @@ namespace Player
                     added.AddComponent(FindType(pair[2], true));
                 }
             }
-            foreach (GameObject go in objects)
+            foreach (GameObject go in objects.Except(inactive))
             {
                 go.SetActive(true);
             }

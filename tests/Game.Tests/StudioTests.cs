@@ -321,6 +321,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CameraModeShowsTheFeedBehindTheRoomUntilTheShotIsTaken()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Studio");
+                var studio = Play.Find<StudioScreenShotManager>();
+                studio.ClickChageCameraMode();
+                Engine.Frames(2);
+                var quad = Play.Get<GameObject>(studio, "cameraQuad");
+                Assert.False(Play.Get<GameObject>(studio, "wall").activeSelf);
+                Assert.True(quad.activeSelf);
+                Assert.IsType<WebCamTexture>(quad.GetComponent<Renderer>().material.mainTexture);
+                Assert.Equal(-500, quad.GetComponent<Renderer>().sortingOrder);
+
+                studio.ClickCapture();
+                Engine.Wait(0.5f);
+                Assert.True(Play.Get<GameObject>(studio, "wall").activeSelf);
+                Assert.False(quad.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void HouseMenuOpensItsWindowsAndTheFooterMovesBetweenHouseAndStudio()
+        {
+            using (var play = new Play())
+            {
+                play.Load("House");
+                var menu = Play.Find<HouseMenuWindow>();
+                menu.ClickCatWindow();
+                Assert.True(Play.Get<Window>(Play.Find<CatVisualDictionaryWindow>(), "allListWindow").openFlag);
+                menu.ClickToyPolishWindow();
+                Assert.True(Play.Get<Window>(Play.Find<ToyPolishWindow>(), "baseWindow").openFlag);
+
+                Play.Find<CommonFooter>().ClickSceneChange("Studio");
+                Engine.Wait(3f);
+                Assert.Equal("Studio", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Play.Find<CommonFooter>().ClickSceneChange("House");
+                Engine.Wait(3f);
+                Assert.Equal("House", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
         public void CaptureShareNeedsACatAndAPieceInTheStudio()
         {
             using (var play = new Play())
