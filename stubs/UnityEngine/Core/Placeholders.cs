@@ -14,16 +14,23 @@ namespace UnityEngine
 
         static GameObject[] sceneRoots = new GameObject[0];
 
+        /// <summary>Host setting: fields ("Type.field") whose component sits on the holder's own object, as in the prefab.</summary>
+        public static readonly HashSet<string> OnHolder = new HashSet<string>();
+
         /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
         public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
 
+        /// <summary>An array field the code indexes by a fixed count: that many placeholders.</summary>
+        public static readonly Dictionary<FieldInfo, int> Counts = new Dictionary<FieldInfo, int>();
+
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
-        /// the scene's one root object carrying exactly that game component type, or its camera (a live
-        /// root, or one of `scene`, the roots of a scene being built), else a new child carrying the
-        /// component (up to 3 levels deep; held out of the scene if the code clones it), a new child
-        /// GameObject, a blank art asset or ScriptableObject; null lists/arrays become empty (an array
-        /// read at fixed indexes that long), null strings "", null [Serializable] classes new instances.
+        /// the nearest of the holder and its parents carrying exactly that game component type, else the
+        /// scene's one root object carrying it (a live root, or one of `scene`, the roots of a scene
+        /// being built), else a new child carrying the component (up to 3 levels deep; held
+        /// out of the scene if the code clones it), a new child GameObject, a blank art asset or
+        /// ScriptableObject; null lists/arrays become empty (an array read at fixed indexes that long),
+        /// null strings "", null [Serializable] classes new instances.
         /// </summary>
         public static void Fill(GameObject root, params GameObject[] scene)
         {
@@ -61,7 +68,14 @@ namespace UnityEngine
                     object value = f.GetValue(target);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        if (!(value as Object))
+                        if (!(value as Object) && OnHolder.Contains(t.Name + "." + f.Name))
+                        {
+                            Component part = holder.AddComponent(ft);
+                            f.SetValue(target, part);
+                            FillFields(part, ft, holder, depth, 0);
+                        }
+                        // A field the inspector hides was never filled in the editor: the code sets it.
+                        else if (!(value as Object) && !f.IsDefined(typeof(HideInInspector), true))
                         {
                             f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
                         }
@@ -79,7 +93,8 @@ namespace UnityEngine
                         if (value == null)
                         {
                             IsTemplate(f);
-                            value = ft.IsArray ? Array.CreateInstance(element, sizes.TryGetValue(f, out int size) ? size : 0) : Activator.CreateInstance(ft);
+                            int count = Counts.TryGetValue(f, out count) ? count : sizes.TryGetValue(f, out count) ? count : 0;
+                            value = ft.IsArray ? Array.CreateInstance(element, count) : Activator.CreateInstance(ft);
                             f.SetValue(target, value);
                         }
                         if (typeof(Object).IsAssignableFrom(element))
@@ -115,9 +130,17 @@ namespace UnityEngine
         {
             if (typeof(Component).IsAssignableFrom(type))
             {
-                // The scene's camera is the one every camera field looks through.
-                if ((!Cloner.IsEngineType(type) || type == typeof(Camera)) && !template)
+                if (!Cloner.IsEngineType(type) && !template)
                 {
+                    // A prefab's part points back at the prefab that holds it.
+                    for (Transform t = holder.transformValue; t != null; t = t.parentValue)
+                    {
+                        Component owner = t.go.components.Find(c => c.GetType() == type && !c.destroyed);
+                        if (owner)
+                        {
+                            return owner;
+                        }
+                    }
                     foreach (GameObject go in Engine.AllGameObjects().Concat(sceneRoots))
                     {
                         Component existing = go.transformValue.parentValue == null ? go.components.Find(c => c.GetType() == type && !c.destroyed) : null;
