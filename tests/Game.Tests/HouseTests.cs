@@ -48,13 +48,17 @@ namespace Game.Tests
                 Engine.Wait(4f);
 
                 Vector2 floor = Camera.main.WorldToScreenPoint(Play.Find<EmptyCollision>().transform.position);
-                Tap(floor);
-                Tap(floor);
+                // A sleeping, eating or playing cat does not come: tap again later, as a player would.
                 float nearest = float.MaxValue;
-                for (int i = 0; i < 300; i++)
+                for (int tries = 0; tries < 8 && nearest >= 5f; tries++)
                 {
-                    Engine.Frame();
-                    nearest = Mathf.Min(nearest, new Vector2(cat.transform.localPosition.x, cat.transform.localPosition.y).magnitude);
+                    Tap(floor);
+                    Tap(floor);
+                    for (int i = 0; i < 180; i++)
+                    {
+                        Engine.Frame();
+                        nearest = Mathf.Min(nearest, new Vector2(cat.transform.localPosition.x, cat.transform.localPosition.y).magnitude);
+                    }
                 }
                 Assert.True(nearest < 5f, "the cat came within " + nearest);
             }
@@ -330,26 +334,44 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Eleven cats of a kind make the House offer a sale: the sold cat is retired for a diamond.
+        /// Eleven cats of a kind make the House's opening windows offer a sale (after the login
+        /// bonus): the sold cat is retired for a diamond.
         /// </summary>
         [Fact]
-        public void ASurplusCatIsSoldForADiamond()
+        public void ASurplusCatIsOfferedForSaleAndSoldForADiamond()
         {
-            using (var play = new Play(server: false))
+            using (var play = new Play())
             {
                 House(play, () => BuyManager.AddItem(BuyManager.Category.Cat, 3, 11));
+                Engine.Wait(2f);
+                var bonus = Play.Find<LoginBonusWindow>();
+                for (int i = 0; i < 4; i++)
+                {
+                    if (Play.Get<Window>(bonus, "normalWindow").openFlag || Play.Get<Window>(bonus, "eventWindow").openFlag)
+                    {
+                        if (Play.Get<Window>(bonus, "normalWindow").openFlag)
+                        {
+                            bonus.ClickNormalButton();
+                        }
+                        else
+                        {
+                            bonus.ClickEventButton();
+                        }
+                        Engine.Wait(1f);
+                        bonus.ClickCloseGet();
+                        Engine.Wait(2f);
+                    }
+                }
                 var sale = Play.Find<CatSaleWindow>();
-                sale.Initialize();
-                sale.AutoOpen();
-                Engine.Frame();
                 Assert.True(Play.Get<Window>(sale, "listWindow").openFlag);
+                int diamond = SaveData.Instance.diamond;
 
                 UserCatData sold = SaveData.Instance.GetUserCatDataFromCatNo(3)[4];
                 sale.ClickNode(sold);
                 sale.ClickSelect();
                 sale.ClickExecute();
                 Assert.Equal((int)UseFlag.Relinquish, sold.useFlag);
-                Assert.Equal(1, SaveData.Instance.diamond);
+                Assert.Equal(diamond + 1, SaveData.Instance.diamond);
                 Assert.Equal(10, SaveData.Instance.GetUserCatDataFromCatNo(3).Count);
             }
         }
