@@ -25,12 +25,12 @@ namespace UnityEngine
 
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
-        /// the nearest of the holder and its parents carrying exactly that game component type, else the scene's one root object carrying it (a live root, or one of
-        /// `scene`, the roots of a scene being built), or its camera, else a new child carrying the
-        /// component (up to 3 levels deep; held out of the scene if the code clones it), a new child
-        /// GameObject, a blank art asset or ScriptableObject; null lists/arrays become empty (an array
-        /// read at fixed indexes that long, or as long as the scene's table says), null strings "", null
-        /// [Serializable] classes new instances.
+        /// the nearest of the holder and its parents carrying exactly that game component type, else the
+        /// scene's one root object carrying it (a live root, or one of `scene`, the roots of a scene
+        /// being built), else a new child carrying the component (up to 3 levels deep; held
+        /// out of the scene if the code clones it), a new child GameObject, a blank art asset or
+        /// ScriptableObject; null lists/arrays become empty (an array read at fixed indexes that long),
+        /// null strings "", null [Serializable] classes new instances.
         /// </summary>
         public static void Fill(GameObject root, params GameObject[] scene)
         {
@@ -95,7 +95,8 @@ namespace UnityEngine
                         if (value == null)
                         {
                             IsTemplate(f);
-                            value = ft.IsArray ? Array.CreateInstance(element, Counts.TryGetValue(f, out int count) ? count : sizes.TryGetValue(f, out int size) ? size : 0) : Activator.CreateInstance(ft);
+                            int count = Counts.TryGetValue(f, out count) ? count : sizes.TryGetValue(f, out count) ? count : 0;
+                            value = ft.IsArray ? Array.CreateInstance(element, count) : Activator.CreateInstance(ft);
                             f.SetValue(target, value);
                         }
                         if (typeof(Object).IsAssignableFrom(element))
@@ -131,8 +132,7 @@ namespace UnityEngine
         {
             if (typeof(Component).IsAssignableFrom(type))
             {
-                // The scene's camera is the one every camera field looks through.
-                if ((!Cloner.IsEngineType(type) || type == typeof(Camera)) && !template)
+                if (!Cloner.IsEngineType(type) && !template)
                 {
                     // A prefab's part points back at the prefab that holds it.
                     for (Transform t = holder.transformValue; t != null; t = t.parentValue)
