@@ -23,11 +23,12 @@ namespace Player
         };
 
         /// <summary>
-        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...] [field.member=value ...]`:
+        /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
         /// values; a component field's value names the type of the prefab it holds, an event's the
         /// `Type.Method` listeners wired to it; `Type.field=N` gives
-        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field/Child=Type`
+        /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
+        /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name. Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
@@ -142,21 +143,20 @@ namespace Player
                             continue;
                         }
                         int dot = pair.IndexOf('.');
-                        if (dot > 0 && dot < eq && char.IsUpper(pair[0]))
+                        if (dot > 0 && dot < eq && type.GetField(pair.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                        {
+                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
+                            continue;
+                        }
+                        if (dot > 0 && dot < eq)
                         {
                             // `Type.field=N`: that array field of every placeholder of that type holds N.
                             FieldInfo array = FindType(pair.Substring(0, dot), false).GetField(pair.Substring(dot + 1, eq - dot - 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                             Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
                             continue;
                         }
-                        if (dot > 0 && dot < eq)
-                        {
-                            // `field.member=value`: a member of the prefab that field holds.
-                            inner.Add(Tuple.Create(component, pair.Substring(0, dot), pair.Substring(dot + 1, eq - dot - 1), pair.Substring(eq + 1)));
-                            continue;
-                        }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType))
+                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
                         {
                             // Keyed as the declaring type reflects it, as the placeholders walk the fields.
                             Placeholders.Kinds[prefab.DeclaringType.GetField(prefab.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = FindType(pair.Substring(eq + 1), true);
@@ -185,7 +185,7 @@ namespace Player
             {
                 Placeholders.Fill(go, objects.ToArray());
             }
-            // `field.member=value`: a value of the prefab a root's field holds, set once the placeholders exist.
+            // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist.
             foreach (var value in inner)
             {
                 object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
