@@ -17,7 +17,7 @@ namespace UnityEngine
         /// <summary>Host setting: fields ("Type.field") whose component sits on the holder's own object, as in the prefab.</summary>
         public static readonly HashSet<string> OnHolder = new HashSet<string>();
 
-        /// <summary>A field whose prefab carries a subclass of the field's type: the component type its placeholder gets.</summary>
+        /// <summary>A field whose prefab carries a subclass of the field's type (or a GameObject field whose object carries a component): the component type its placeholder gets.</summary>
         public static readonly Dictionary<FieldInfo, Type> Kinds = new Dictionary<FieldInfo, Type>();
 
         /// <summary>An array field the code indexes by a fixed count: that many placeholders.</summary>
@@ -26,9 +26,11 @@ namespace UnityEngine
         /// <summary>
         /// For every component under root, fills each empty serialized field declared by the game's code:
         /// the nearest of the holder and its parents carrying exactly that game component type, else the scene's one root object carrying it (a live root, or one of
-        /// `scene`, the roots of a scene being built), else a new child carrying the component (up to 3
-        /// levels deep), a new child GameObject, a blank art asset or ScriptableObject; null lists/arrays
-        /// become empty, null strings "", null [Serializable] classes new instances.
+        /// `scene`, the roots of a scene being built), or its camera, else a new child carrying the
+        /// component (up to 3 levels deep; held out of the scene if the code clones it), a new child
+        /// GameObject, a blank art asset or ScriptableObject; null lists/arrays become empty (an array
+        /// read at fixed indexes that long, or as long as the scene's table says), null strings "", null
+        /// [Serializable] classes new instances.
         /// </summary>
         public static void Fill(GameObject root, params GameObject[] scene)
         {
@@ -75,7 +77,9 @@ namespace UnityEngine
                         // A field the inspector hides was never filled in the editor: the code sets it.
                         else if (!(value as Object) && !f.IsDefined(typeof(HideInInspector), true))
                         {
-                            f.SetValue(target, Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f)));
+                            Object blank = Blank(Kinds.TryGetValue(f, out Type kind) ? kind : ft, f.Name, holder, depth, IsTemplate(f));
+                            // A GameObject field whose prefab carries a component: the object holding it.
+                            f.SetValue(target, ft == typeof(GameObject) && blank is Component part ? part.gameObject : blank);
                         }
                     }
                     else if (ft == typeof(string))
@@ -90,7 +94,8 @@ namespace UnityEngine
                         Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         if (value == null)
                         {
-                            value = ft.IsArray ? Array.CreateInstance(element, Counts.TryGetValue(f, out int count) ? count : 0) : Activator.CreateInstance(ft);
+                            IsTemplate(f);
+                            value = ft.IsArray ? Array.CreateInstance(element, Counts.TryGetValue(f, out int count) ? count : sizes.TryGetValue(f, out int size) ? size : 0) : Activator.CreateInstance(ft);
                             f.SetValue(target, value);
                         }
                         if (typeof(Object).IsAssignableFrom(element))
@@ -126,7 +131,8 @@ namespace UnityEngine
         {
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (!Cloner.IsEngineType(type) && !template)
+                // The scene's camera is the one every camera field looks through.
+                if ((!Cloner.IsEngineType(type) || type == typeof(Camera)) && !template)
                 {
                     // A prefab's part points back at the prefab that holds it.
                     for (Transform t = holder.transformValue; t != null; t = t.parentValue)
@@ -207,9 +213,14 @@ namespace UnityEngine
         }
 
         static readonly HashSet<FieldInfo> templates = new HashSet<FieldInfo>();
+        /// <summary>An array field the code reads at a fixed index: the length that index needs.</summary>
+        static readonly Dictionary<FieldInfo, int> sizes = new Dictionary<FieldInfo, int>();
         static readonly HashSet<Assembly> scanned = new HashSet<Assembly>();
 
-        /// <summary>The field is loaded right before a call to Object.Instantiate somewhere in its assembly's code.</summary>
+        /// <summary>
+        /// The field is loaded right before a call to Object.Instantiate somewhere in its assembly's code
+        /// (the scan also notes the fixed indexes arrays are read at).
+        /// </summary>
         static bool IsTemplate(FieldInfo field)
         {
             if (scanned.Add(field.DeclaringType.Assembly))
@@ -240,6 +251,8 @@ namespace UnityEngine
                 {
                     byte[] il = method.GetMethodBody()?.GetILAsByteArray();
                     FieldInfo lastField = null;
+                    FieldInfo indexed = null;
+                    int index = 0;
                     for (int i = 0; il != null && i < il.Length;)
                     {
                         short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -256,6 +269,17 @@ namespace UnityEngine
                             {
                                 field = method.Module.ResolveField(token);
                             }
+                            else if (op.Name.StartsWith("ldelem") && indexed != null)
+                            {
+                                sizes[indexed] = Math.Max(index + 1, sizes.TryGetValue(indexed, out int size) ? size : 0);
+                            }
+                            else if (op.Name.StartsWith("ldc.i4") && lastField != null && lastField.FieldType.IsArray)
+                            {
+                                index = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? token : op.Value - OpCodes.Ldc_I4_0.Value;
+                                indexed = lastField;
+                                i += OperandSize(op, il, i);
+                                continue;
+                            }
                             else if ((op == OpCodes.Call || op == OpCodes.Callvirt) && lastField != null)
                             {
                                 MethodBase callee = method.Module.ResolveMethod(token);
@@ -269,6 +293,7 @@ namespace UnityEngine
                         {
                         }
                         lastField = field;
+                        indexed = null;
                         i += OperandSize(op, il, i);
                     }
                 }
