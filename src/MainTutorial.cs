@@ -167,6 +167,11 @@ public class MainTutorial : MonoBehaviour
     [SerializeField]
     private string rewardData;
     /// <summary>
+    /// Called when a scene starts while the tutorial runs (the cat book locks its scroll here).
+    /// </summary>
+    [SerializeField]
+    private UnityEvent startEvent = new UnityEvent();
+    /// <summary>
     /// Called when the tutorial ends (the House scene starts its delayed windows here).
     /// </summary>
     [SerializeField]
@@ -187,6 +192,7 @@ public class MainTutorial : MonoBehaviour
         Phase phase = GetResumePhase((Phase)SaveData.Instance.mainTutorial);
         SaveData.Instance.mainTutorial = (int)phase;
         activObject.SetActive(true);
+        startEvent.Invoke();
         Show(phase);
 
         // The windows of the first steps and the movie open again when the House is loaded on them.

@@ -431,6 +431,7 @@ namespace Game.Tests
                 play.Load("House");
                 var tutorial = Play.Find<MainTutorial>();
                 var intro = Play.Find<MainTutorialWindow>();
+                Assert.False(Play.Get<ScrollRect>(Play.Find<CatVisualDictionaryWindow>(), "listScroll").enabled);
                 intro.CloseStart();
                 Engine.Wait(1f);
                 intro.CloseInput();
