@@ -114,6 +114,8 @@ namespace Player
             }
 
             Placeholders.OnHolder.UnionWith(PrefabParts);
+            // A field's kind is this scene's (the event stage's result window is no other stage's).
+            Placeholders.Kinds.Clear();
             var objects = new List<GameObject>();
             var inner = new List<Tuple<Component, string, string, string>>();
             var children = new List<KeyValuePair<Component, string>>();
