@@ -111,6 +111,9 @@ namespace Player
                 Note("no scene " + name + " in the table; the scene is empty");
                 return;
             }
+            // A scene's table entries hold for that scene only (PuzzleStage's result window is no EventStage one).
+            Placeholders.Kinds.Clear();
+            Placeholders.Counts.Clear();
 
             Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();

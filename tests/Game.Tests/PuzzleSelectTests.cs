@@ -233,6 +233,8 @@ namespace Game.Tests
             {
                 PlayerPrefs.SetString(SaveData.PuzzleKey, "1");
                 ResultWindow result = EnterStage(play, 1).resultWindow;
+                // Turned on as the stage does at its end.
+                result.gameObject.SetActive(true);
                 SaveData.Instance.coin = 0;
                 SaveData.Instance.diamond = 0;
                 SaveData.Instance.heart = 5;
@@ -256,6 +258,8 @@ namespace Game.Tests
             {
                 // Stage 10: building 79 at 7 %, forced on the 22nd clear without it.
                 ResultWindow result = EnterStage(play, 1).resultWindow;
+                // Turned on as the stage does at its end.
+                result.gameObject.SetActive(true);
                 SaveData.Instance.SetPuzzleDrop(3, 21);
 
                 result.OpenClear(10, 3, 900, new List<object>());
@@ -270,6 +274,8 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 ResultWindow result = EnterStage(play, 1).resultWindow;
+                // Turned on as the stage does at its end.
+                result.gameObject.SetActive(true);
                 Window shareDone = Play.Get<Window>(Play.Find<ShareResultWindow>(), "resultWindow");
                 SaveData.Instance.sharePuzzleRewardCount = 4;
                 int padPoint = SaveData.Instance.padPoint;

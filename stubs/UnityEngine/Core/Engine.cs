@@ -480,6 +480,7 @@ namespace UnityEngine
             sceneLoads.Clear();
             Resources.Clear();
             Time.Reset();
+            Input.Reset();
             activeScene = "";
             inEndOfFrame = false;
             QuitRequested = false;

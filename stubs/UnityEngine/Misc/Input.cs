@@ -81,6 +81,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Engine: a fresh run starts with no key, button or finger down (none held over from the last).</summary>
+        internal static void Reset()
+        {
+            keysDown.Clear();
+            mouseHeld = false;
+            mouseDown = false;
+            mouseUp = false;
+            currentTouches = new Touch[0];
+        }
+
         /// <summary>Engine: called at the end of every frame to clear the one-frame state.</summary>
         public static void NextFrame()
         {
