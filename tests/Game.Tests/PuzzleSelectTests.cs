@@ -15,13 +15,13 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                StageData.stageTotal = 200;
+                StageData.stageTotal = 120;
                 PlayerPrefs.SetString(SaveData.PuzzleKey, new string('3', 59) + "1");
                 play.Load("PuzzleSelect");
 
-                // Last cleared 60: up to stage 110, whole spans: stages 1 to 150.
+                // Last cleared 60: up to stage 110, whole spans (to 150), the last stage being 120.
                 var nodes = Object.FindObjectsOfType<PuzzleSelectStageNode>().Where(n => n.stageNo > 0).ToList();
-                Assert.Equal(Enumerable.Range(1, 150), nodes.Select(n => n.stageNo).OrderBy(n => n));
+                Assert.Equal(Enumerable.Range(1, 120), nodes.Select(n => n.stageNo).OrderBy(n => n));
                 Assert.True(Play.Get<Button>(nodes.Single(n => n.stageNo == 61), "button").interactable);
                 Assert.False(Play.Get<Button>(nodes.Single(n => n.stageNo == 62), "button").interactable);
                 Assert.Equal("10", Play.Get<Text>(Play.Find<PuzzleSelectManager>(), "heartNumText").text);
