@@ -200,7 +200,7 @@ public class ContestStageManager : MonoBehaviour
                         // The count goes up on every successful share, whether or not a reward was
                         // given.
                         SaveData.Instance.shareContestCaptureRewardCount++;
-                        MainManager.Instance.SendShareHst((int)ShareResultWindow.ShareType.Contest, SaveData.Instance.shareContestCaptureRewardCount, 1, isReward);
+                        MainManager.Instance.SendShareHst((int)ShareResultWindow.ResultType.Contest, SaveData.Instance.shareContestCaptureRewardCount, 1, isReward);
 
                         captureShareRewardObject.SetActive(false);
                     });

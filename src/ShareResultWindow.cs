@@ -28,15 +28,6 @@ public class ElementBonus
 public class ShareResultWindow : MonoBehaviour 
 {
 	/// <summary>
-	/// The share's category in the share history (MainManager.SendShareHst), numbered as the share
-	/// texts s1_ to s7_ are.
-	/// </summary>
-	public enum ShareType
-	{
-		Contest = 7,
-	}
-
-	/// <summary>
 	/// Set in Start, so static calls made before Start are silently dropped; if two instances
 	/// exist, the last one started wins.
 	/// </summary>
@@ -44,11 +35,12 @@ public class ShareResultWindow : MonoBehaviour
 
 	/// <summary>
 	/// The share's category in the share history (MainManager.SendShareHst), numbered as the share
-	/// texts s1_ to s7_ are: the profile's are s5_.
+	/// texts s1_ to s7_ are: the profile's are s5_, the contest photo's s7_.
 	/// </summary>
 	public enum ResultType
 	{
 		Profile = 5,
+		Contest = 7,
 	}
 
 	/// <summary>

@@ -151,6 +151,43 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The photo shared: a pad point for each of the first five shares a day, then none.
+        /// </summary>
+        [Fact]
+        public void PhotoSharePaysAPadPointWhileUnderFiveADay()
+        {
+            using (var play = new Play())
+            {
+                Prepare(play);
+                SaveData.Instance.shareContestCaptureRewardCount = 4;
+                SaveData.Instance.SaveAllData();
+                ContestStageManager.mstContest = MstData.GetMstContest(1);
+                ContestStageManager.profile = null;
+                play.Load("ContestStage");
+                var stage = Play.Find<ContestStageManager>();
+                Window shareDone = Play.Get<Window>(Play.Find<ShareResultWindow>(), "resultWindow");
+                int padPoint = SaveData.Instance.padPoint;
+                stage.ClickCapture();
+                Engine.Wait(1f);
+
+                stage.ClickCaptureShareButton();
+                Engine.Wait(1f);
+                shareDone.Close();
+                Engine.Wait(1f);
+                Assert.Equal(padPoint + 1, SaveData.Instance.padPoint);
+                Assert.Equal(5, SaveData.Instance.shareContestCaptureRewardCount);
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(play.DataFolder, "twitter")));
+
+                stage.ClickCaptureShareButton();
+                Engine.Wait(1f);
+                shareDone.Close();
+                Engine.Wait(1f);
+                Assert.Equal(padPoint + 1, SaveData.Instance.padPoint);
+                Assert.Equal(6, SaveData.Instance.shareContestCaptureRewardCount);
+            }
+        }
+
+        /// <summary>
         /// A player with the main tutorial over, three cats 1 (elements 1 and 7), toys 1, 13 and 49,
         /// wall 241 and floor 243 (all element 1), and a rival on the server.
         /// </summary>
