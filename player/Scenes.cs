@@ -25,7 +25,8 @@ namespace Player
         /// <summary>
         /// Build order (index = build index) and roots. An entry is `Type[+Type...] [field=value ...]`:
         /// one object named after the first type, carrying those components, with those serialized
-        /// values; a component field's value names the type of the prefab it holds, an event's the
+        /// values; a component field's value names the type of the prefab it holds (a GameObject field's, the
+        /// component its object carries), an event's the
         /// `Type.Method` listeners wired to it; `Type.field=N` gives
         /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
         /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
@@ -41,9 +42,11 @@ namespace Player
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
-            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
-                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
-                "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
+            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager",
+                "CatStrokeGauge uiCamera.orthographicSize=640",
+                "MainTutorial startEvent=CatVisualDictionaryWindow.InitializeMainTutorial"
+                + " finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
+                "EmptyCollision+BoxCollider targetCamera.orthographicSize=640", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
@@ -53,7 +56,7 @@ namespace Player
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
                 "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager",
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
@@ -64,7 +67,12 @@ namespace Player
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
                 "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
-            Scene("EventSelect", Common, "Camera", "EventSelectManager"),
+            Scene("EventSelect", Common, "Camera", "EventSelectManager PuzzleSelectStageGroup.stageNodes=100 EventSelectReadyWindow.boostCheckObjects=2"
+                + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3"),
+            Scene("EventStage", Common, "Camera", "StageModeManager+RectTransform resultWindow=EventStageResultWindow colorIconOriginal/Image=Image"
+                + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
+                "GetPadPointWindow", "ShareResultWindow"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
                 "EscapeManager sceneName=House"),
             Scene("ContestStage", Common, "Camera+TouchEventCamera", "ContestStageManager", "ContestStageFooterList",
@@ -105,6 +113,9 @@ namespace Player
                 Note("no scene " + name + " in the table; the scene is empty");
                 return;
             }
+            // A scene's table entries hold for that scene only (PuzzleStage's result window is no EventStage one).
+            Placeholders.Kinds.Clear();
+            Placeholders.Counts.Clear();
 
             Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();
@@ -159,9 +170,10 @@ namespace Player
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && typeof(Component).IsAssignableFrom(prefab.FieldType) && !pair.Contains('/'))
+                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)) && !pair.Contains('/'))
                         {
-                            Placeholders.Kinds[prefab] = FindType(pair.Substring(eq + 1), true);
+                            // Keyed as the declaring type reflects it, as the placeholders walk the fields.
+                            Placeholders.Kinds[prefab.DeclaringType.GetField(prefab.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = FindType(pair.Substring(eq + 1), true);
                             continue;
                         }
                         if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
