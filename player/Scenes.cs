@@ -42,9 +42,11 @@ namespace Player
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
-            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager", "CatStrokeGauge",
-                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
-                "EmptyCollision+BoxCollider", "HouseFooter", "HouseMenuWindow", "CommonFooter",
+            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager",
+                "CatStrokeGauge uiCamera.orthographicSize=640",
+                "MainTutorial startEvent=CatVisualDictionaryWindow.InitializeMainTutorial"
+                + " finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
+                "EmptyCollision+BoxCollider targetCamera.orthographicSize=640", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
@@ -111,11 +113,11 @@ namespace Player
                 Note("no scene " + name + " in the table; the scene is empty");
                 return;
             }
-            // A scene's table entries hold for that scene only (PuzzleStage's result window is no EventStage one).
-            Placeholders.Kinds.Clear();
-            Placeholders.Counts.Clear();
 
             Placeholders.OnHolder.UnionWith(PrefabParts);
+            // A field's kind is this scene's (the event stage's result window is no other stage's).
+            Placeholders.Kinds.Clear();
+            Placeholders.Counts.Clear();
             var objects = new List<GameObject>();
             var inner = new List<Tuple<Component, string, string, string>>();
             var children = new List<KeyValuePair<Component, string>>();

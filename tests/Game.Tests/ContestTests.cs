@@ -145,6 +145,8 @@ namespace Game.Tests
                 play.Load("ContestStage");
                 PlayContest(1, 13);
                 Assert.Equal(coin + 50, SaveData.Instance.coin);
+                Play.Find<ContestStageManager>().ClickReturn();
+                Engine.Wait(3f);
             }
         }
 

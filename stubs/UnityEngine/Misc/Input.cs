@@ -81,13 +81,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Engine: a fresh run starts with no key, button or finger down (none held over from the last).</summary>
-        internal static void Reset()
+        /// <summary>Engine: a new run starts with no key, button or touch held.</summary>
+        public static void Reset()
         {
             keysDown.Clear();
-            mouseHeld = false;
-            mouseDown = false;
-            mouseUp = false;
+            mouseHeld = mouseDown = mouseUp = false;
             currentTouches = new Touch[0];
         }
 
