@@ -113,11 +113,11 @@ namespace Player
                 Note("no scene " + name + " in the table; the scene is empty");
                 return;
             }
-
-            Placeholders.OnHolder.UnionWith(PrefabParts);
-            // A field's kind is this scene's (the event stage's result window is no other stage's).
+            // A scene's table entries hold for that scene only (PuzzleStage's result window is no EventStage one).
             Placeholders.Kinds.Clear();
             Placeholders.Counts.Clear();
+
+            Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();
             var inner = new List<Tuple<Component, string, string, string>>();
             var children = new List<KeyValuePair<Component, string>>();
