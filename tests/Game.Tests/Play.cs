@@ -24,6 +24,7 @@ namespace Game.Tests
             DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Engine.Reset();
+            UnityEngine.Random.InitState(1);
             Engine.Output = Log.Add;
             Application.DataFolder = DataFolder;
             NetworkSettings.LocalServer = null;

@@ -7,6 +7,12 @@ namespace UnityEngine
     {
         private static System.Random source = new System.Random();
 
+        /// <summary>Starts the sequence again from a seed (the tests' runs repeat).</summary>
+        public static void InitState(int seed)
+        {
+            source = new System.Random(seed);
+        }
+
         /// <summary>Integer in [min, max); min when they are equal; (max, min] when max is smaller.</summary>
         public static int Range(int min, int max)
         {
