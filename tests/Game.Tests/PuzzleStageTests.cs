@@ -433,5 +433,30 @@ namespace Game.Tests
                 Assert.Empty(BlockManager.startCreateBlocks);
             }
         }
+
+        [Fact]
+        public void FirstStageTutorialLetsOnlyItsHintPairBeSwapped()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () => SetField(1, StageData.DataOffset.ScoreTotal, "100000"));
+                BlockManager board = stage.blockManager;
+                Tutorial tutorial = stage.tutorial;
+                Assert.Same(board.blocks[4, 5], board.hintBlockA);
+                Assert.Same(board.blocks[5, 5], board.hintBlockB);
+                Assert.Equal("t422", tutorial.messageText.text);
+
+                Block corner = board.blocks[0, 0];
+                Drag(board, 0, 0, 1, 0);
+                Engine.Wait(1f);
+                Assert.Same(corner, board.blocks[0, 0]);
+                Assert.Equal(10, stage.restTouch);
+
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => tutorial.messageText.text == "t423");
+                Assert.Equal(9, stage.restTouch);
+                Assert.True(board.blocks[0, 0].catchForgive);
+            }
+        }
     }
 }
