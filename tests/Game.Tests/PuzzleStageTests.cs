@@ -458,5 +458,21 @@ namespace Game.Tests
                 Assert.True(board.blocks[0, 0].catchForgive);
             }
         }
+
+        [Fact]
+        public void RetryFromTheMenuReloadsTheStageItCameFrom()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 2, TutorialsDone);
+                stage.OpenMenuWindow();
+                stage.RetryMenu();
+                Engine.Wait(3f);
+
+                Assert.Equal("PuzzleStage", SceneManager.GetActiveScene().name);
+                Assert.NotSame(stage, Play.Find<StageModeManager>());
+                Assert.Equal(60f, Play.Find<StageModeManager>().timeGauge.restTime);
+            }
+        }
     }
 }
