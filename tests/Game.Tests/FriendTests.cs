@@ -256,7 +256,9 @@ namespace Game.Tests
                 friend = Play.Find<FriendWindow>();
                 friend.OpenFriendList();
                 Engine.Frames(3);
-                Nodes("friendListNodeBase(Clone)")[0].ClickVisit();
+                FriendListNode aNode = Nodes("friendListNodeBase(Clone)")[0];
+                int aUserId = Play.Get<FriendWindow.TblUserProfileDto>(aNode, "profile").user_id;
+                aNode.ClickVisit();
                 Engine.Wait(3);
                 friend = Play.Find<FriendWindow>();
                 Assert.False(Play.Get<GameObject>(friend, "greetingButtonObject").activeSelf);
@@ -264,7 +266,6 @@ namespace Game.Tests
                 Engine.Wait(3);
 
                 // B takes A's cat to a contest, as ContestSelectManager reports it.
-                int aUserId = FriendWindowFriends()[0].user_id;
                 BuyManager.SendHst((int)BuyManager.Category.SelectAttendant, aUserId, 1, 1, 1, 0);
                 Engine.Frames(3);
 
@@ -343,12 +344,6 @@ namespace Game.Tests
                 Engine.Frames(3);
                 Assert.Equal(1, FriendNum());
             }
-        }
-
-        private static System.Collections.Generic.List<FriendWindow.TblUserProfileDto> FriendWindowFriends()
-        {
-            var json = (FriendWindow.FriendInfoJson)typeof(FriendWindow).GetField("friendInfoJson", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            return json.friendList;
         }
 
         [Fact]
