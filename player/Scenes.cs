@@ -44,7 +44,8 @@ namespace Player
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
             Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager",
                 "CatStrokeGauge uiCamera.orthographicSize=640",
-                "MainTutorial finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
+                "MainTutorial startEvent=CatVisualDictionaryWindow.InitializeMainTutorial"
+                + " finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
                 "EmptyCollision+BoxCollider targetCamera.orthographicSize=640", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
@@ -112,6 +113,9 @@ namespace Player
                 Note("no scene " + name + " in the table; the scene is empty");
                 return;
             }
+            // A scene's table entries hold for that scene only (PuzzleStage's result window is no EventStage one).
+            Placeholders.Kinds.Clear();
+            Placeholders.Counts.Clear();
 
             Placeholders.OnHolder.UnionWith(PrefabParts);
             var objects = new List<GameObject>();

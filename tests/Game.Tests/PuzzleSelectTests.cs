@@ -15,13 +15,13 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                StageData.stageTotal = 200;
+                StageData.stageTotal = 120;
                 PlayerPrefs.SetString(SaveData.PuzzleKey, new string('3', 59) + "1");
                 play.Load("PuzzleSelect");
 
-                // Last cleared 60: up to stage 110, whole spans: stages 1 to 150.
+                // Last cleared 60: up to stage 110, whole spans (to 150), the last stage being 120.
                 var nodes = Object.FindObjectsOfType<PuzzleSelectStageNode>().Where(n => n.stageNo > 0).ToList();
-                Assert.Equal(Enumerable.Range(1, 150), nodes.Select(n => n.stageNo).OrderBy(n => n));
+                Assert.Equal(Enumerable.Range(1, 120), nodes.Select(n => n.stageNo).OrderBy(n => n));
                 Assert.True(Play.Get<Button>(nodes.Single(n => n.stageNo == 61), "button").interactable);
                 Assert.False(Play.Get<Button>(nodes.Single(n => n.stageNo == 62), "button").interactable);
                 Assert.Equal("10", Play.Get<Text>(Play.Find<PuzzleSelectManager>(), "heartNumText").text);
@@ -233,6 +233,8 @@ namespace Game.Tests
             {
                 PlayerPrefs.SetString(SaveData.PuzzleKey, "1");
                 ResultWindow result = EnterStage(play, 1).resultWindow;
+                // Turned on as the stage does at its end.
+                result.gameObject.SetActive(true);
                 SaveData.Instance.coin = 0;
                 SaveData.Instance.diamond = 0;
                 SaveData.Instance.heart = 5;
@@ -256,6 +258,8 @@ namespace Game.Tests
             {
                 // Stage 10: building 79 at 7 %, forced on the 22nd clear without it.
                 ResultWindow result = EnterStage(play, 1).resultWindow;
+                // Turned on as the stage does at its end.
+                result.gameObject.SetActive(true);
                 SaveData.Instance.SetPuzzleDrop(3, 21);
 
                 result.OpenClear(10, 3, 900, new List<object>());
@@ -270,6 +274,8 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 ResultWindow result = EnterStage(play, 1).resultWindow;
+                // Turned on as the stage does at its end.
+                result.gameObject.SetActive(true);
                 Window shareDone = Play.Get<Window>(Play.Find<ShareResultWindow>(), "resultWindow");
                 SaveData.Instance.sharePuzzleRewardCount = 4;
                 int padPoint = SaveData.Instance.padPoint;
