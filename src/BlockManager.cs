@@ -30,6 +30,7 @@ public class BlockManager : MonoBehaviour
 		Hinder				= 14,
 		Empty				= 16,
 		BlackHoleKeep		= 17,
+		TimeBomb			= 18,
 		Flower				= 42,
 		Flower2				= 43,
 		Flower3				= 44,
@@ -153,6 +154,10 @@ public class BlockManager : MonoBehaviour
 
 	/// <summary>Score of one released block.</summary>
 	private const int					ReleaseScoreBase	= 10;
+	/// <summary>Moves a time bomb counts down from.</summary>
+	private const int					TimeBombCount		= 5;
+	/// <summary>Moves a time bomb (or an enemy) at zero takes from the move counter.</summary>
+	private const int					RestTouchDamage		= 5;
 	/// <summary>Seconds a released block stays before its cell empties.</summary>
 	private const float					ReleaseTime			= 0.3f;
 	/// <summary>The board is this many cells of the camera's height tall at most.</summary>
@@ -162,6 +167,8 @@ public class BlockManager : MonoBehaviour
 	private float						releaseTimer;
 	private float						hintTimer;
 	private bool						changeFlag;
+	/// <summary>A move was made: the time bombs count down once the board is still.</summary>
+	private bool						moveFlag;
 	private bool						resultFlag;
 	private bool						initialized;
 	private GameManager					gameManager;
@@ -444,6 +451,11 @@ public class BlockManager : MonoBehaviour
 				attribute.sameCheckFlag						= false;
 				attribute.swapPossible						= false;
 				break;
+			case Type.TimeBomb:
+				attribute.onSpriteName						= timeBombSpriteName;
+				attribute.timeBombCount						= TimeBombCount;
+				attribute.restTouchTimeBombFlag				= true;
+				break;
 			case Type.Stone:
 				attribute.sameCheckFlag						= false;
 				attribute.swapPossible						= false;
@@ -591,6 +603,7 @@ public class BlockManager : MonoBehaviour
 		b.SwapStart(a, true);
 		InitHint();
 
+		moveFlag		= true;
 		SendToGame("RestTouchDecrement");
 		for(int i = 0; i < swapSuccessCallMethodList.Count; i++)
 		{
@@ -726,6 +739,14 @@ public class BlockManager : MonoBehaviour
 		{
 			return;
 		}
+		if(moveFlag)
+		{
+			moveFlag = false;
+			if(CountDownTimeBombs())
+			{
+				return;
+			}
+		}
 		SendToGame("CheckClear");
 		SendToGame("CheckGameOver");
 		if(!resultFlag && !swapEndFlag)
@@ -741,6 +762,47 @@ public class BlockManager : MonoBehaviour
 				SendToGame("Stalemate");
 			}
 		}
+	}
+
+	/// <summary>
+	/// After a move every time bomb's count (and its countdown sprite) goes down by one; one at zero
+	/// hits the move counter and is spent, an enemy that counts down hits it and starts over. True
+	/// when a spent bomb is releasing.
+	/// </summary>
+	private bool CountDownTimeBombs()
+	{
+		bool release = false;
+		for(int y = 0; y < blockTotalY; y++)
+		{
+			for(int x = 0; x < blockTotalX; x++)
+			{
+				Block block					= blocks[y,x];
+				Block.Attribute attribute	= blockAttributeList[block.type];
+				if(attribute.timeBombCount <= 0 || block.timeBombCount <= 0 || block.releaseFlag)
+				{
+					continue;
+				}
+				block.timeBombCount--;
+				block.SetType(block.type, true, false);
+				if(block.timeBombCount > 0)
+				{
+					continue;
+				}
+				if(attribute.restTouchTimeBombFlag || attribute.restTouchEnemyFlag)
+				{
+					timeBombBlockEffect.CreateRestTouch(block);
+					SendToGame("RestTouchDamage", RestTouchDamage.ToString());
+				}
+				if(attribute.enemyFlag)
+				{
+					block.SetType(block.type);
+					continue;
+				}
+				block.ReleaseTweenStart(false, true);
+				release = true;
+			}
+		}
+		return release;
 	}
 
 	private bool JudgeLines()
@@ -1188,11 +1250,11 @@ public class BlockManager : MonoBehaviour
 		SoundManager.PlaySe("Rest5Touch", true);
 	}
 
-	private void SendToGame(string method)
+	private void SendToGame(string method, string value = null)
 	{
 		if(gameManager != null)
 		{
-			gameManager.gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+			gameManager.gameObject.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

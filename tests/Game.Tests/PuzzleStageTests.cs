@@ -459,6 +459,52 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Sets one cell of stage 1's block map.
+        /// </summary>
+        private static void SetCell(int x, int y, string code)
+        {
+            string[] rows = StageData.Data[(int)StageData.DataOffset.BlockMap].Split('/');
+            string[] cells = rows[y].Split(',');
+            cells[x] = code;
+            rows[y] = string.Join(",", cells);
+            SetField(1, StageData.DataOffset.BlockMap, string.Join("/", rows));
+        }
+
+        [Fact]
+        public void TimeBombCountsDownEachMoveAndAtZeroCostsMoves()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(0, 0, "18-1");
+                    // A second line: (2,7) moving down joins (0,8) and (1,8).
+                    SetCell(1, 8, "0-2");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block bomb = board.blocks[0, 0];
+                Assert.Equal(5, bomb.timeBombCount);
+                Assert.Equal("time_bomb_5", bomb.hideSprite.sprite.name);
+
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Equal(4, bomb.timeBombCount);
+                Assert.Equal("time_bomb_4", bomb.hideSprite.sprite.name);
+                Assert.Equal(9, stage.restTouch);
+
+                // At zero it takes five moves besides the one played and leaves the board.
+                bomb.timeBombCount = 1;
+                Drag(board, 2, 7, 2, 8);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Equal(3, stage.restTouch);
+                Assert.DoesNotContain(board.blocks.Cast<Block>(), b => b.type == (int)BlockManager.Type.TimeBomb);
+            }
+        }
+
         [Fact]
         public void RetryFromTheMenuReloadsTheStageItCameFrom()
         {
