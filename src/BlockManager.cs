@@ -89,6 +89,10 @@ public class BlockManager : MonoBehaviour
 	public TimeBombBlockEffect			timeBombBlockEffect;
 	public ReleaseEffect				releaseEffect;
 	public TypeChangeEffect				typeChangeEffect;
+	/// <summary>Template of the doors placed from the stage's data.</summary>
+	public LockDoor						lockDoorBase;
+	/// <summary>What a cell shut by a door shows.</summary>
+	public string						lockDoorSpriteName	= "lock_door";
 
 	#endregion
 
@@ -216,7 +220,13 @@ public class BlockManager : MonoBehaviour
 			cellSize		= eyeCamera.orthographicSize * 2.0f / ScreenCells;
 		}
 
+		if(blockBase.clover != null && blockBase.clover.leafList.Count == 0)
+		{
+			DefaultLeaves(blockBase.clover);
+		}
+
 		blocks				= new Block[blockTotalY, blockTotalX];
+		string[,] extras	= new string[blockTotalY, blockTotalX];
 		plateChangeFlag		= true;
 		for(int y = 0; y < blockTotalY; y++)
 		{
@@ -238,12 +248,16 @@ public class BlockManager : MonoBehaviour
 				{
 					string[] cell	= cells[x].Split('-');
 					type			= int.Parse(cell[0]);
-					if(cell.Length > 1)
+					if(cell.Length > 1 && cell[1].Length > 0)
 					{
 						color		= int.Parse(cell[1]) - 1;
 					}
+					if(cell.Length > 2)
+					{
+						extras[y,x]	= cell[2];
+					}
 				}
-				if(block.clover != null)
+				if(block.clover != null && (extras[y,x] == null || extras[y,x][0] != 'c'))
 				{
 					block.clover.gameObject.SetActive(false);
 					block.clover	= null;
@@ -276,8 +290,13 @@ public class BlockManager : MonoBehaviour
 				{
 					enemyTotal++;
 				}
+				if(extras[y,x] != null)
+				{
+					PlaceExtra(block, extras[y,x][0], int.Parse(extras[y,x].Substring(1)));
+				}
 			}
 		}
+		PlaceDoors(stage);
 
 		PlaceStartBlocks();
 		stopFlag		= false;
@@ -317,6 +336,85 @@ public class BlockManager : MonoBehaviour
 		{
 			startCreateBlocks.Clear();
 			SaveData.Instance.SaveAllData();
+		}
+	}
+
+	/// <summary>
+	/// What a map cell's third part lays on its block: "c" and the leaves left, a clover (a clover goal);
+	/// "l" and the angle (0 to 3), a lock that lets the block swap only across its bar.
+	/// </summary>
+	private void PlaceExtra(Block block, char kind, int value)
+	{
+		switch(kind)
+		{
+		case 'c':
+			block.clover.gameObject.SetActive(true);
+			block.clover.InitClover(value, blockColorTotal, block.sprite, this, block);
+			cloverNeed++;
+			break;
+		case 'l':
+			block.lock2Flag			= true;
+			block.lock2AngleType	= value;
+			break;
+		}
+	}
+
+	/// <summary>
+	/// The stage's doors: "lockType,fieldType,x,y,needScore" each, split by '/'. The door's field
+	/// (LockDoor.fieldList) from (x,y) shuts its cells; door blocks inside it are what a key opens
+	/// (lock type Key), or the score reaching needScore opens it (Score).
+	/// </summary>
+	private void PlaceDoors(int stage)
+	{
+		foreach(string row in ReadRows(stage, StageData.DataOffset.Doors))
+		{
+			string[] values		= row.Split(',');
+			LockDoor door		= (LockDoor)Instantiate(lockDoorBase);
+			door.transform.parent	= transform;
+			door.lockType		= (LockDoor.LockType)int.Parse(values[0]);
+			door.fieldType		= (LockDoor.FieldType)int.Parse(values[1]);
+			door.x				= int.Parse(values[2]);
+			door.y				= int.Parse(values[3]);
+			door.needScore		= values.Length > 4 ? int.Parse(values[4]) : 0;
+			door.startBlock		= GetBlock(door.x, door.y);
+
+			int[,] field = LockDoor.fieldList[(int)door.fieldType];
+			for(int y = 0; y < field.GetLength(0); y++)
+			{
+				for(int x = 0; x < field.GetLength(1); x++)
+				{
+					Block block = GetBlock(door.x + x, door.y + y);
+					if(field[y,x] == 0 || block == null)
+					{
+						continue;
+					}
+					if(block.type == (int)Type.Door)
+					{
+						door.doorBlockList.Add(block);
+						continue;
+					}
+					block.SetLockDoorSprite(lockDoorSpriteName);
+					block.releasePossibleStop	= true;
+					block.sameCheckFlagStop		= true;
+					door.effectBlockList.Add(block);
+				}
+			}
+			door.gameObject.SetActive(true);
+		}
+	}
+
+	/// <summary>
+	/// The clover's four leaves when the scene gives none.
+	/// </summary>
+	private static void DefaultLeaves(Clover clover)
+	{
+		for(int i = 0; i < (int)Clover.LeafPosition.Max; i++)
+		{
+			GameObject leaf		= new GameObject("Leaf" + i);
+			leaf.transform.SetParent(clover.transform, false);
+			Clover.Leaf data	= new Clover.Leaf();
+			data.sprite			= leaf.AddComponent<SpriteRenderer>();
+			clover.leafList.Add(data);
 		}
 	}
 

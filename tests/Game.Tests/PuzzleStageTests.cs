@@ -506,6 +506,61 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void KeySwappedIntoItsDoorOpensTheCellsTheDoorShut()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(1, 0, "47");
+                    SetCell(2, 0, "48");
+                    SetField(1, StageData.DataOffset.Doors, "0,0,0,0");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block[] shut = { board.blocks[0, 0], board.blocks[1, 0], board.blocks[1, 1] };
+                Assert.All(shut, b => Assert.True(b.sameCheckFlagStop && b.releasePossibleStop && b.plateSprite.gameObject.activeSelf));
+
+                Drag(board, 2, 0, 1, 0);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.All(shut, b => Assert.False(b.sameCheckFlagStop || b.releasePossibleStop || b.plateSprite.gameObject.activeSelf));
+                Assert.DoesNotContain(board.blocks.Cast<Block>(), b => b.type == (int)BlockManager.Type.Door || b.type == (int)BlockManager.Type.Key);
+                Assert.Equal(9, stage.restTouch);
+            }
+        }
+
+        [Fact]
+        public void CloverLosesItsLastLeafToALineAndMeetsTheCloverGoal()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(0, 2, "6-1");
+                    SetCell(4, 2, "0-1-c1");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "0");
+                    SaveData.Instance.puzzleHammer = 1;
+                });
+                BlockManager board = stage.blockManager;
+                Block clover = board.blocks[2, 4];
+                Assert.Equal(1, board.cloverNeed);
+                Assert.True(stage.cloverIcon.activeSelf);
+
+                // The hammered line block sweeps the row: the clover takes the hit instead of its block.
+                stage.OnClickHammerButton();
+                Tap(board, 0, 2);
+                WaitUntil(() => board.cloverCurrent == 1);
+                Assert.Null(clover.clover);
+                Assert.Equal((int)BlockManager.Type.Empty, clover.type);
+                WaitUntil(() => stage.resultWindow.isOpenResult);
+            }
+        }
+
+        [Fact]
         public void RetryFromTheMenuReloadsTheStageItCameFrom()
         {
             using (var play = new Play())
