@@ -1,9 +1,10 @@
-// Stands in for the Android install-referrer plugin (the native class com.obveza.referrer.ReferrerReceiver):
+// Stands in for the Android install-referrer plugin (the native class <package>.referrer.ReferrerReceiver that Referrer asks):
 // holds the referrer type the install came with until the game removes it.
 
 public static class ReferrerReceiver
 {
-    public const string ClassName = "com.obveza.referrer.ReferrerReceiver";
+    /// <summary>The end of the native class name the game asks AndroidJavaClass for.</summary>
+    public const string ClassName = ".referrer.ReferrerReceiver";
 
     /// <summary>
     /// The referrer type the store handed to this install (null: none), set by a test or the player.

@@ -27,7 +27,7 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            return this.className == ReferrerReceiver.ClassName ? (T)ReferrerReceiver.CallStatic(methodName) : default(T);
+            return this.className.EndsWith(ReferrerReceiver.ClassName) ? (T)ReferrerReceiver.CallStatic(methodName) : default(T);
         }
     }
 }
