@@ -91,6 +91,8 @@ public class BlockManager : MonoBehaviour
 	public TypeChangeEffect				typeChangeEffect;
 	/// <summary>Template of the doors placed from the stage's data.</summary>
 	public LockDoor						lockDoorBase;
+	/// <summary>Template of the black holes placed from the stage's data.</summary>
+	public BlackHole					blackHoleBase;
 	/// <summary>What a cell shut by a door shows.</summary>
 	public string						lockDoorSpriteName	= "lock_door";
 
@@ -171,6 +173,9 @@ public class BlockManager : MonoBehaviour
 	private float						releaseTimer;
 	private float						hintTimer;
 	private bool						changeFlag;
+	/// <summary>The black holes on the board and the cells they sit on.</summary>
+	private List<BlackHole>				blackHoles			= new List<BlackHole>();
+	private List<Vector2>				blackHoleCells		= new List<Vector2>();
 	/// <summary>A move was made: the time bombs count down once the board is still.</summary>
 	private bool						moveFlag;
 	private bool						resultFlag;
@@ -341,7 +346,8 @@ public class BlockManager : MonoBehaviour
 
 	/// <summary>
 	/// What a map cell's third part lays on its block: "c" and the leaves left, a clover (a clover goal);
-	/// "l" and the angle (0 to 3), a lock that lets the block swap only across its bar.
+	/// "l" and the angle (0 to 3), a lock that lets the block swap only across its bar; "h" and a
+	/// type, a black hole on the cell that turns the block it holds into that type after each move.
 	/// </summary>
 	private void PlaceExtra(Block block, char kind, int value)
 	{
@@ -355,6 +361,15 @@ public class BlockManager : MonoBehaviour
 		case 'l':
 			block.lock2Flag			= true;
 			block.lock2AngleType	= value;
+			break;
+		case 'h':
+			BlackHole hole				= (BlackHole)Instantiate(blackHoleBase);
+			hole.transform.parent		= transform;
+			hole.transform.localPosition	= block.transform.localPosition;
+			hole.changeType				= (Type)value;
+			hole.gameObject.SetActive(true);
+			blackHoles.Add(hole);
+			blackHoleCells.Add(new Vector2(block.indexX, block.indexY));
 			break;
 		}
 	}
@@ -563,6 +578,10 @@ public class BlockManager : MonoBehaviour
 				attribute.sameCheckFlag						= false;
 				attribute.ColorHammerFlag					= true;
 				break;
+			}
+			if(type == (int)Type.Normal || type == (int)Type.BlackHoleKeep)
+			{
+				attribute.inBlackHoleFlag					= true;
 			}
 			if(colorTypes.Contains(type))
 			{
@@ -840,7 +859,7 @@ public class BlockManager : MonoBehaviour
 		if(moveFlag)
 		{
 			moveFlag = false;
-			if(CountDownTimeBombs())
+			if(CountDownTimeBombs() | WarpBlackHoles())
 			{
 				return;
 			}
@@ -901,6 +920,26 @@ public class BlockManager : MonoBehaviour
 			}
 		}
 		return release;
+	}
+
+	/// <summary>
+	/// After a move each black hole takes in the block on its cell (a type that goes in a black
+	/// hole) and gives it back as the hole's type, or recoloured if it keeps its type. True when one
+	/// is warping.
+	/// </summary>
+	private bool WarpBlackHoles()
+	{
+		bool warp = false;
+		for(int i = 0; i < blackHoles.Count; i++)
+		{
+			Block block = blocks[(int)blackHoleCells[i].y,(int)blackHoleCells[i].x];
+			if(blockAttributeList[block.type].inBlackHoleFlag && !block.releaseFlag)
+			{
+				block.StartBlackHoleTween(blackHoles[i].gameObject, blackHoles[i].changeType);
+				warp = true;
+			}
+		}
+		return warp;
 	}
 
 	private bool JudgeLines()

@@ -561,6 +561,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BlackHoleTurnsTheBlockOnItsCellIntoItsTypeAfterAMove()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(0, 0, "0-1-h6");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block held = board.blocks[0, 0];
+                Engine.Wait(1f);
+                Assert.Equal((int)BlockManager.Type.Normal, held.type);
+
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Same(held, board.blocks[0, 0]);
+                Assert.Equal((int)BlockManager.Type.LineXRelease, held.type);
+                Assert.Equal(9, stage.restTouch);
+            }
+        }
+
+        [Fact]
         public void RetryFromTheMenuReloadsTheStageItCameFrom()
         {
             using (var play = new Play())
