@@ -731,8 +731,15 @@ public class BlockManager : MonoBehaviour
 
 	private bool CanCatch(Block block)
 	{
-		return block.catchForgive
-			&& block.swapPossibleCustom
+		return block.catchForgive && CanSwap(block);
+	}
+
+	/// <summary>
+	/// The block may move now, whether or not a tutorial lets it be caught.
+	/// </summary>
+	private bool CanSwap(Block block)
+	{
+		return block.swapPossibleCustom
 			&& blockAttributeList[block.type].swapPossible
 			&& block.status == Block.Status.Wait
 			&& !block.releaseFlag;
@@ -841,6 +848,15 @@ public class BlockManager : MonoBehaviour
 		{
 			return;
 		}
+		// The move's own effects before its combo ends.
+		if(moveFlag)
+		{
+			moveFlag = false;
+			if(CountDownTimeBombs() | WarpBlackHoles())
+			{
+				return;
+			}
+		}
 
 		if(comboCount > 0)
 		{
@@ -855,14 +871,6 @@ public class BlockManager : MonoBehaviour
 		if(resultFlag)
 		{
 			return;
-		}
-		if(moveFlag)
-		{
-			moveFlag = false;
-			if(CountDownTimeBombs() | WarpBlackHoles())
-			{
-				return;
-			}
 		}
 		SendToGame("CheckClear");
 		SendToGame("CheckGameOver");
@@ -1420,7 +1428,7 @@ public class BlockManager : MonoBehaviour
 				for(int i = 0; i < partners.Length; i++)
 				{
 					Block a = blocks[y,x], b = partners[i];
-					if(b != null && CanCatch(a) && CanCatch(b) && Block.Lock2SwapSuccessCheck(a, b) && SwapMakesRelease(a, b))
+					if(b != null && CanSwap(a) && CanSwap(b) && Block.Lock2SwapSuccessCheck(a, b) && SwapMakesRelease(a, b))
 					{
 						hintBlockA = a;
 						hintBlockB = b;

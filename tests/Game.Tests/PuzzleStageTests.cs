@@ -586,6 +586,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThirdStageTutorialLeadsItsFourSwapsWhileTheBombCountsAndTheBlackHoleWarps()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 3, () => SaveData.Instance.puzzleList = Enumerable.Repeat(1, 2).ToList());
+                BlockManager board = stage.blockManager;
+                Block bomb = board.blocks[0, 4];
+                int[][] pairs = { new[] { 7, 5, 7, 6 }, new[] { 7, 7, 8, 7 }, new[] { 1, 6, 2, 6 }, new[] { 2, 8, 3, 8 } };
+                foreach (int[] pair in pairs)
+                {
+                    // Only the tutorial's pair can be caught; the board is no dead end meanwhile.
+                    WaitUntil(() => board.CheckFree(true) && board.hintBlockA == board.blocks[pair[1], pair[0]]);
+                    Assert.False(stage.resultFlag);
+                    Drag(board, pair[0], pair[1], pair[2], pair[3]);
+                    WaitUntil(() => board.CheckFree(true));
+                }
+                Assert.Equal(16, stage.restTouch);
+                Assert.Equal(1, bomb.timeBombCount);
+                Assert.Equal((int)BlockManager.Type.BlackHoleKeep, board.blocks[0, 0].type);
+                Assert.True(board.blocks[0, 0].catchForgive);
+                Assert.False(stage.resultFlag);
+            }
+        }
+
+        [Fact]
         public void RetryFromTheMenuReloadsTheStageItCameFrom()
         {
             using (var play = new Play())
