@@ -65,7 +65,7 @@ namespace Player
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
                 + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
-                "PuzzleStageMenuWindow", "BlockEffectManager",
+                "PuzzleStageMenuWindow", "BlockEffectManager", "EnemyExplosion active=false",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager PuzzleSelectStageGroup.stageNodes=100 EventSelectReadyWindow.boostCheckObjects=2"
                 + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3"),

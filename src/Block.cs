@@ -927,6 +927,10 @@ public class Block : MonoBehaviour {
 		if(lifePoint > 0)
 		{
 			blockManager.damageEffect.Create(this);
+			if(status != Status.Fall)
+			{
+				blockManager.fallTotal++;
+			}
 			status = Status.Fall;
 			return;
 		}

@@ -31,6 +31,7 @@ public class BlockManager : MonoBehaviour
 		Empty				= 16,
 		BlackHoleKeep		= 17,
 		TimeBomb			= 18,
+		Enemy				= 19,
 		Flower				= 42,
 		Flower2				= 43,
 		Flower3				= 44,
@@ -162,6 +163,8 @@ public class BlockManager : MonoBehaviour
 	private const int					ReleaseScoreBase	= 10;
 	/// <summary>Moves a time bomb counts down from.</summary>
 	private const int					TimeBombCount		= 5;
+	/// <summary>Moves an enemy counts down from, again after each hit on the move counter.</summary>
+	private const int					EnemyCount			= 3;
 	/// <summary>Moves a time bomb (or an enemy) at zero takes from the move counter.</summary>
 	private const int					RestTouchDamage		= 5;
 	/// <summary>Seconds a released block stays before its cell empties.</summary>
@@ -569,6 +572,16 @@ public class BlockManager : MonoBehaviour
 				attribute.timeBombCount						= TimeBombCount;
 				attribute.restTouchTimeBombFlag				= true;
 				break;
+			case Type.Enemy:
+				attribute.enemyFlag							= true;
+				attribute.sameCheckFlag						= false;
+				attribute.swapPossible						= false;
+				attribute.sideReleaseFlag					= true;
+				attribute.lifePoint							= 2;
+				attribute.onSpriteName						= timeBombSpriteName;
+				attribute.timeBombCount						= EnemyCount;
+				attribute.restTouchEnemyFlag				= true;
+				break;
 			case Type.Stone:
 				attribute.sameCheckFlag						= false;
 				attribute.swapPossible						= false;
@@ -920,7 +933,8 @@ public class BlockManager : MonoBehaviour
 				}
 				if(attribute.enemyFlag)
 				{
-					block.SetType(block.type);
+					block.timeBombCount	= attribute.timeBombCount;
+					block.SetType(block.type, true, false);
 					continue;
 				}
 				block.ReleaseTweenStart(false, true);
@@ -1006,6 +1020,21 @@ public class BlockManager : MonoBehaviour
 				{
 					group[j].ReleaseTweenStart();
 					released.Add(group[j]);
+				}
+			}
+		}
+
+		// Blocks that a line next to them hits (enemies): once a step each.
+		List<Block> sides = new List<Block>();
+		for(int i = 0; i < released.Count; i++)
+		{
+			Block[] near = { GetBlock(released[i].indexX + 1, released[i].indexY), GetBlock(released[i].indexX - 1, released[i].indexY), GetBlock(released[i].indexX, released[i].indexY + 1), GetBlock(released[i].indexX, released[i].indexY - 1) };
+			for(int j = 0; j < near.Length; j++)
+			{
+				if(near[j] != null && blockAttributeList[near[j].type].sideReleaseFlag && !near[j].sideReleaseFlagStop && !sides.Contains(near[j]) && !released.Contains(near[j]))
+				{
+					sides.Add(near[j]);
+					near[j].ReleaseTweenStart();
 				}
 			}
 		}

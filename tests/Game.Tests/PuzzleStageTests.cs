@@ -506,6 +506,47 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnemyBesideALineTakesAHitAndAtZeroHitsTheMovesAndCountsAgain()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(6, 5, "19");
+                    SaveData.Instance.puzzleHammer = 1;
+                    SetCell(1, 8, "0-2");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block enemy = board.blocks[5, 6];
+                Assert.Equal(1, board.enemyTotal);
+
+                // The line (3,5)-(5,5) ends beside it: one of its two lives goes.
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Same(enemy, board.blocks[5, 6]);
+                Assert.Equal(1, enemy.lifePoint);
+                Assert.Equal(2, enemy.timeBombCount);
+                Assert.False(stage.resultFlag);
+
+                enemy.timeBombCount = 1;
+                Drag(board, 2, 7, 2, 8);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Equal(3, stage.restTouch);
+                Assert.Equal(3, enemy.timeBombCount);
+                Assert.Equal(1, board.enemyTotal);
+
+                // The second hit (a hammer) takes its last life: it leaves and the enemy goal is met.
+                stage.OnClickHammerButton();
+                Tap(board, 6, 5);
+                WaitUntil(() => board.enemyTotal == 0 && board.CheckFree(true));
+                Assert.NotSame(enemy, board.blocks[5, 6]);
+            }
+        }
+
+        [Fact]
         public void KeySwappedIntoItsDoorOpensTheCellsTheDoorShut()
         {
             using (var play = new Play())
