@@ -419,15 +419,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new save runs the tutorial's house part: name, first cat, stroke, then (back from the
-        /// puzzle) a free second room, the second cat, the movie and the end, which starts the
-        /// House's own windows.
+        /// A new save runs the tutorial: name, first cat, stroke, then the footer to the stage map,
+        /// stage 1 from the ready window with its forced swap, the result's drop (a second cat) and
+        /// back to the House, a free second room, the dropped cat, the movie and the end, which
+        /// starts the House's own windows.
         /// </summary>
         [Fact]
         public void MainTutorialRunsFromANewSaveToItsEnd()
         {
-            using (var play = new Play(server: false))
+            using (var play = new Play())
             {
+                play.Load("AssetLoad");
+                Engine.Wait(10f);
                 play.Load("House");
                 var tutorial = Play.Find<MainTutorial>();
                 var intro = Play.Find<MainTutorialWindow>();
@@ -451,22 +454,41 @@ namespace Game.Tests
                 tutorial.NextPhase();
                 Assert.Equal((int)MainTutorial.Phase.GoPuzzle, SaveData.Instance.mainTutorial);
 
-                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.ReturnHouse;
-                BuyManager.AddItem(BuyManager.Category.Cat, 2, 1);
-                SaveData.Instance.SaveAllData();
-                play.Load("House");
+                Play.Find<CommonFooter>().ClickSceneChange("PuzzleSelect");
+                Engine.Wait(3f);
+                Assert.Equal((int)MainTutorial.Phase.OpenPuzzleHelp, SaveData.Instance.mainTutorial);
+                Object.FindObjectsOfType<PuzzleSelectStageNode>().Single(n => n.stageNo == 1).Click();
+                Assert.Equal((int)MainTutorial.Phase.GoPuzzleStage, SaveData.Instance.mainTutorial);
+                Play.Find<PuzzleSelectReadyWindow>().ClickPlay();
+                Engine.Wait(3f);
+                Assert.Equal((int)MainTutorial.Phase.StartPuzzle, SaveData.Instance.mainTutorial);
+                Engine.Wait(1f);
+                Player.Commands.Run(new System.IO.StringReader("drag BlockManager.hintBlockA BlockManager.hintBlockB"));
+                for (int i = 0; i < 600 && SaveData.Instance.mainTutorial != (int)MainTutorial.Phase.OpenPuzzleDrop; i++)
+                {
+                    Engine.Wait(0.1f);
+                }
+                Assert.Equal((int)MainTutorial.Phase.OpenPuzzleDrop, SaveData.Instance.mainTutorial);
+                Assert.Equal(4, SaveData.Instance.UserCat.data[1].catNo);
+                var result = Play.Find<ResultWindow>();
+                result.CloseDrop();
+                result.ClickNext();
+                Engine.Wait(3f);
+                Assert.Equal("House", SceneManager.GetActiveScene().name);
+                Assert.Equal((int)MainTutorial.Phase.IntoHouse, SaveData.Instance.mainTutorial);
                 tutorial = Play.Find<MainTutorial>();
                 book = Play.Find<CatVisualDictionaryWindow>();
                 var limit = Play.Find<CatLimitWindow>();
                 tutorial.NextPhase();
                 book.OpenAllList(false);
                 book.OpenLimitWindow();
+                int diamond = SaveData.Instance.diamond;
                 limit.OpenConfirm();
                 limit.ClickBuy();
                 limit.CloseResult();
-                Assert.Equal((2, 0), (SaveData.Instance.catCapacityHouse, SaveData.Instance.diamond));
-                book.ClickTypeIcon(MstData.GetMstCat(2));
-                book.ClickIdentityIcon(MstData.GetMstCat(2), SaveData.Instance.UserCat.data[1]);
+                Assert.Equal((2, diamond), (SaveData.Instance.catCapacityHouse, SaveData.Instance.diamond));
+                book.ClickTypeIcon(MstData.GetMstCat(4));
+                book.ClickIdentityIcon(MstData.GetMstCat(4), SaveData.Instance.UserCat.data[1]);
                 book.CloseTypeWindow();
                 book.CloseAllListWindow();
                 tutorial.NextPhase();
