@@ -30,6 +30,7 @@ public class BlockManager : MonoBehaviour
 		Hinder				= 14,
 		Empty				= 16,
 		BlackHoleKeep		= 17,
+		TimeBomb			= 18,
 		Flower				= 42,
 		Flower2				= 43,
 		Flower3				= 44,
@@ -88,6 +89,12 @@ public class BlockManager : MonoBehaviour
 	public TimeBombBlockEffect			timeBombBlockEffect;
 	public ReleaseEffect				releaseEffect;
 	public TypeChangeEffect				typeChangeEffect;
+	/// <summary>Template of the doors placed from the stage's data.</summary>
+	public LockDoor						lockDoorBase;
+	/// <summary>Template of the black holes placed from the stage's data.</summary>
+	public BlackHole					blackHoleBase;
+	/// <summary>What a cell shut by a door shows.</summary>
+	public string						lockDoorSpriteName	= "lock_door";
 
 	#endregion
 
@@ -153,6 +160,10 @@ public class BlockManager : MonoBehaviour
 
 	/// <summary>Score of one released block.</summary>
 	private const int					ReleaseScoreBase	= 10;
+	/// <summary>Moves a time bomb counts down from.</summary>
+	private const int					TimeBombCount		= 5;
+	/// <summary>Moves a time bomb (or an enemy) at zero takes from the move counter.</summary>
+	private const int					RestTouchDamage		= 5;
 	/// <summary>Seconds a released block stays before its cell empties.</summary>
 	private const float					ReleaseTime			= 0.3f;
 	/// <summary>The board is this many cells of the camera's height tall at most.</summary>
@@ -162,6 +173,11 @@ public class BlockManager : MonoBehaviour
 	private float						releaseTimer;
 	private float						hintTimer;
 	private bool						changeFlag;
+	/// <summary>The black holes on the board and the cells they sit on.</summary>
+	private List<BlackHole>				blackHoles			= new List<BlackHole>();
+	private List<Vector2>				blackHoleCells		= new List<Vector2>();
+	/// <summary>A move was made: the time bombs count down once the board is still.</summary>
+	private bool						moveFlag;
 	private bool						resultFlag;
 	private bool						initialized;
 	private GameManager					gameManager;
@@ -209,7 +225,13 @@ public class BlockManager : MonoBehaviour
 			cellSize		= eyeCamera.orthographicSize * 2.0f / ScreenCells;
 		}
 
+		if(blockBase.clover != null && blockBase.clover.leafList.Count == 0)
+		{
+			DefaultLeaves(blockBase.clover);
+		}
+
 		blocks				= new Block[blockTotalY, blockTotalX];
+		string[,] extras	= new string[blockTotalY, blockTotalX];
 		plateChangeFlag		= true;
 		for(int y = 0; y < blockTotalY; y++)
 		{
@@ -231,12 +253,16 @@ public class BlockManager : MonoBehaviour
 				{
 					string[] cell	= cells[x].Split('-');
 					type			= int.Parse(cell[0]);
-					if(cell.Length > 1)
+					if(cell.Length > 1 && cell[1].Length > 0)
 					{
 						color		= int.Parse(cell[1]) - 1;
 					}
+					if(cell.Length > 2)
+					{
+						extras[y,x]	= cell[2];
+					}
 				}
-				if(block.clover != null)
+				if(block.clover != null && (extras[y,x] == null || extras[y,x][0] != 'c'))
 				{
 					block.clover.gameObject.SetActive(false);
 					block.clover	= null;
@@ -269,8 +295,13 @@ public class BlockManager : MonoBehaviour
 				{
 					enemyTotal++;
 				}
+				if(extras[y,x] != null)
+				{
+					PlaceExtra(block, extras[y,x][0], int.Parse(extras[y,x].Substring(1)));
+				}
 			}
 		}
+		PlaceDoors(stage);
 
 		PlaceStartBlocks();
 		stopFlag		= false;
@@ -310,6 +341,95 @@ public class BlockManager : MonoBehaviour
 		{
 			startCreateBlocks.Clear();
 			SaveData.Instance.SaveAllData();
+		}
+	}
+
+	/// <summary>
+	/// What a map cell's third part lays on its block: "c" and the leaves left, a clover (a clover goal);
+	/// "l" and the angle (0 to 3), a lock that lets the block swap only across its bar; "h" and a
+	/// type, a black hole on the cell that turns the block it holds into that type after each move.
+	/// </summary>
+	private void PlaceExtra(Block block, char kind, int value)
+	{
+		switch(kind)
+		{
+		case 'c':
+			block.clover.gameObject.SetActive(true);
+			block.clover.InitClover(value, blockColorTotal, block.sprite, this, block);
+			cloverNeed++;
+			break;
+		case 'l':
+			block.lock2Flag			= true;
+			block.lock2AngleType	= value;
+			break;
+		case 'h':
+			BlackHole hole				= (BlackHole)Instantiate(blackHoleBase);
+			hole.transform.parent		= transform;
+			hole.transform.localPosition	= block.transform.localPosition;
+			hole.changeType				= (Type)value;
+			hole.gameObject.SetActive(true);
+			blackHoles.Add(hole);
+			blackHoleCells.Add(new Vector2(block.indexX, block.indexY));
+			break;
+		}
+	}
+
+	/// <summary>
+	/// The stage's doors: "lockType,fieldType,x,y,needScore" each, split by '/'. The door's field
+	/// (LockDoor.fieldList) from (x,y) shuts its cells; door blocks inside it are what a key opens
+	/// (lock type Key), or the score reaching needScore opens it (Score).
+	/// </summary>
+	private void PlaceDoors(int stage)
+	{
+		foreach(string row in ReadRows(stage, StageData.DataOffset.Doors))
+		{
+			string[] values		= row.Split(',');
+			LockDoor door		= (LockDoor)Instantiate(lockDoorBase);
+			door.transform.parent	= transform;
+			door.lockType		= (LockDoor.LockType)int.Parse(values[0]);
+			door.fieldType		= (LockDoor.FieldType)int.Parse(values[1]);
+			door.x				= int.Parse(values[2]);
+			door.y				= int.Parse(values[3]);
+			door.needScore		= values.Length > 4 ? int.Parse(values[4]) : 0;
+			door.startBlock		= GetBlock(door.x, door.y);
+
+			int[,] field = LockDoor.fieldList[(int)door.fieldType];
+			for(int y = 0; y < field.GetLength(0); y++)
+			{
+				for(int x = 0; x < field.GetLength(1); x++)
+				{
+					Block block = GetBlock(door.x + x, door.y + y);
+					if(field[y,x] == 0 || block == null)
+					{
+						continue;
+					}
+					if(block.type == (int)Type.Door)
+					{
+						door.doorBlockList.Add(block);
+						continue;
+					}
+					block.SetLockDoorSprite(lockDoorSpriteName);
+					block.releasePossibleStop	= true;
+					block.sameCheckFlagStop		= true;
+					door.effectBlockList.Add(block);
+				}
+			}
+			door.gameObject.SetActive(true);
+		}
+	}
+
+	/// <summary>
+	/// The clover's four leaves when the scene gives none.
+	/// </summary>
+	private static void DefaultLeaves(Clover clover)
+	{
+		for(int i = 0; i < (int)Clover.LeafPosition.Max; i++)
+		{
+			GameObject leaf		= new GameObject("Leaf" + i);
+			leaf.transform.SetParent(clover.transform, false);
+			Clover.Leaf data	= new Clover.Leaf();
+			data.sprite			= leaf.AddComponent<SpriteRenderer>();
+			clover.leafList.Add(data);
 		}
 	}
 
@@ -444,6 +564,11 @@ public class BlockManager : MonoBehaviour
 				attribute.sameCheckFlag						= false;
 				attribute.swapPossible						= false;
 				break;
+			case Type.TimeBomb:
+				attribute.onSpriteName						= timeBombSpriteName;
+				attribute.timeBombCount						= TimeBombCount;
+				attribute.restTouchTimeBombFlag				= true;
+				break;
 			case Type.Stone:
 				attribute.sameCheckFlag						= false;
 				attribute.swapPossible						= false;
@@ -453,6 +578,10 @@ public class BlockManager : MonoBehaviour
 				attribute.sameCheckFlag						= false;
 				attribute.ColorHammerFlag					= true;
 				break;
+			}
+			if(type == (int)Type.Normal || type == (int)Type.BlackHoleKeep)
+			{
+				attribute.inBlackHoleFlag					= true;
 			}
 			if(colorTypes.Contains(type))
 			{
@@ -591,6 +720,7 @@ public class BlockManager : MonoBehaviour
 		b.SwapStart(a, true);
 		InitHint();
 
+		moveFlag		= true;
 		SendToGame("RestTouchDecrement");
 		for(int i = 0; i < swapSuccessCallMethodList.Count; i++)
 		{
@@ -601,8 +731,15 @@ public class BlockManager : MonoBehaviour
 
 	private bool CanCatch(Block block)
 	{
-		return block.catchForgive
-			&& block.swapPossibleCustom
+		return block.catchForgive && CanSwap(block);
+	}
+
+	/// <summary>
+	/// The block may move now, whether or not a tutorial lets it be caught.
+	/// </summary>
+	private bool CanSwap(Block block)
+	{
+		return block.swapPossibleCustom
 			&& blockAttributeList[block.type].swapPossible
 			&& block.status == Block.Status.Wait
 			&& !block.releaseFlag;
@@ -711,6 +848,15 @@ public class BlockManager : MonoBehaviour
 		{
 			return;
 		}
+		// The move's own effects before its combo ends.
+		if(moveFlag)
+		{
+			moveFlag = false;
+			if(CountDownTimeBombs() | WarpBlackHoles())
+			{
+				return;
+			}
+		}
 
 		if(comboCount > 0)
 		{
@@ -741,6 +887,67 @@ public class BlockManager : MonoBehaviour
 				SendToGame("Stalemate");
 			}
 		}
+	}
+
+	/// <summary>
+	/// After a move every time bomb's count (and its countdown sprite) goes down by one; one at zero
+	/// hits the move counter and is spent, an enemy that counts down hits it and starts over. True
+	/// when a spent bomb is releasing.
+	/// </summary>
+	private bool CountDownTimeBombs()
+	{
+		bool release = false;
+		for(int y = 0; y < blockTotalY; y++)
+		{
+			for(int x = 0; x < blockTotalX; x++)
+			{
+				Block block					= blocks[y,x];
+				Block.Attribute attribute	= blockAttributeList[block.type];
+				if(attribute.timeBombCount <= 0 || block.timeBombCount <= 0 || block.releaseFlag)
+				{
+					continue;
+				}
+				block.timeBombCount--;
+				block.SetType(block.type, true, false);
+				if(block.timeBombCount > 0)
+				{
+					continue;
+				}
+				if(attribute.restTouchTimeBombFlag || attribute.restTouchEnemyFlag)
+				{
+					timeBombBlockEffect.CreateRestTouch(block);
+					SendToGame("RestTouchDamage", RestTouchDamage.ToString());
+				}
+				if(attribute.enemyFlag)
+				{
+					block.SetType(block.type);
+					continue;
+				}
+				block.ReleaseTweenStart(false, true);
+				release = true;
+			}
+		}
+		return release;
+	}
+
+	/// <summary>
+	/// After a move each black hole takes in the block on its cell (a type that goes in a black
+	/// hole) and gives it back as the hole's type, or recoloured if it keeps its type. True when one
+	/// is warping.
+	/// </summary>
+	private bool WarpBlackHoles()
+	{
+		bool warp = false;
+		for(int i = 0; i < blackHoles.Count; i++)
+		{
+			Block block = blocks[(int)blackHoleCells[i].y,(int)blackHoleCells[i].x];
+			if(blockAttributeList[block.type].inBlackHoleFlag && !block.releaseFlag)
+			{
+				block.StartBlackHoleTween(blackHoles[i].gameObject, blackHoles[i].changeType);
+				warp = true;
+			}
+		}
+		return warp;
 	}
 
 	private bool JudgeLines()
@@ -1188,11 +1395,11 @@ public class BlockManager : MonoBehaviour
 		SoundManager.PlaySe("Rest5Touch", true);
 	}
 
-	private void SendToGame(string method)
+	private void SendToGame(string method, string value = null)
 	{
 		if(gameManager != null)
 		{
-			gameManager.gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+			gameManager.gameObject.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -1221,7 +1428,7 @@ public class BlockManager : MonoBehaviour
 				for(int i = 0; i < partners.Length; i++)
 				{
 					Block a = blocks[y,x], b = partners[i];
-					if(b != null && CanCatch(a) && CanCatch(b) && Block.Lock2SwapSuccessCheck(a, b) && SwapMakesRelease(a, b))
+					if(b != null && CanSwap(a) && CanSwap(b) && Block.Lock2SwapSuccessCheck(a, b) && SwapMakesRelease(a, b))
 					{
 						hintBlockA = a;
 						hintBlockB = b;

@@ -459,6 +459,157 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Sets one cell of stage 1's block map.
+        /// </summary>
+        private static void SetCell(int x, int y, string code)
+        {
+            string[] rows = StageData.Data[(int)StageData.DataOffset.BlockMap].Split('/');
+            string[] cells = rows[y].Split(',');
+            cells[x] = code;
+            rows[y] = string.Join(",", cells);
+            SetField(1, StageData.DataOffset.BlockMap, string.Join("/", rows));
+        }
+
+        [Fact]
+        public void TimeBombCountsDownEachMoveAndAtZeroCostsMoves()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(0, 0, "18-1");
+                    // A second line: (2,7) moving down joins (0,8) and (1,8).
+                    SetCell(1, 8, "0-2");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block bomb = board.blocks[0, 0];
+                Assert.Equal(5, bomb.timeBombCount);
+                Assert.Equal("time_bomb_5", bomb.hideSprite.sprite.name);
+
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Equal(4, bomb.timeBombCount);
+                Assert.Equal("time_bomb_4", bomb.hideSprite.sprite.name);
+                Assert.Equal(9, stage.restTouch);
+
+                // At zero it takes five moves besides the one played and leaves the board.
+                bomb.timeBombCount = 1;
+                Drag(board, 2, 7, 2, 8);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Equal(3, stage.restTouch);
+                Assert.DoesNotContain(board.blocks.Cast<Block>(), b => b.type == (int)BlockManager.Type.TimeBomb);
+            }
+        }
+
+        [Fact]
+        public void KeySwappedIntoItsDoorOpensTheCellsTheDoorShut()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(1, 0, "47");
+                    SetCell(2, 0, "48");
+                    SetField(1, StageData.DataOffset.Doors, "0,0,0,0");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block[] shut = { board.blocks[0, 0], board.blocks[1, 0], board.blocks[1, 1] };
+                Assert.All(shut, b => Assert.True(b.sameCheckFlagStop && b.releasePossibleStop && b.plateSprite.gameObject.activeSelf));
+
+                Drag(board, 2, 0, 1, 0);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.All(shut, b => Assert.False(b.sameCheckFlagStop || b.releasePossibleStop || b.plateSprite.gameObject.activeSelf));
+                Assert.DoesNotContain(board.blocks.Cast<Block>(), b => b.type == (int)BlockManager.Type.Door || b.type == (int)BlockManager.Type.Key);
+                Assert.Equal(9, stage.restTouch);
+            }
+        }
+
+        [Fact]
+        public void CloverLosesItsLastLeafToALineAndMeetsTheCloverGoal()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(0, 2, "6-1");
+                    SetCell(4, 2, "0-1-c1");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "0");
+                    SaveData.Instance.puzzleHammer = 1;
+                });
+                BlockManager board = stage.blockManager;
+                Block clover = board.blocks[2, 4];
+                Assert.Equal(1, board.cloverNeed);
+                Assert.True(stage.cloverIcon.activeSelf);
+
+                // The hammered line block sweeps the row: the clover takes the hit instead of its block.
+                stage.OnClickHammerButton();
+                Tap(board, 0, 2);
+                WaitUntil(() => board.cloverCurrent == 1);
+                Assert.Null(clover.clover);
+                Assert.Equal((int)BlockManager.Type.Empty, clover.type);
+                WaitUntil(() => stage.resultWindow.isOpenResult);
+            }
+        }
+
+        [Fact]
+        public void BlackHoleTurnsTheBlockOnItsCellIntoItsTypeAfterAMove()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(0, 0, "0-1-h6");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block held = board.blocks[0, 0];
+                Engine.Wait(1f);
+                Assert.Equal((int)BlockManager.Type.Normal, held.type);
+
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Same(held, board.blocks[0, 0]);
+                Assert.Equal((int)BlockManager.Type.LineXRelease, held.type);
+                Assert.Equal(9, stage.restTouch);
+            }
+        }
+
+        [Fact]
+        public void ThirdStageTutorialLeadsItsFourSwapsWhileTheBombCountsAndTheBlackHoleWarps()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 3, () => SaveData.Instance.puzzleList = Enumerable.Repeat(1, 2).ToList());
+                BlockManager board = stage.blockManager;
+                Block bomb = board.blocks[0, 4];
+                int[][] pairs = { new[] { 7, 5, 7, 6 }, new[] { 7, 7, 8, 7 }, new[] { 1, 6, 2, 6 }, new[] { 2, 8, 3, 8 } };
+                foreach (int[] pair in pairs)
+                {
+                    // Only the tutorial's pair can be caught; the board is no dead end meanwhile.
+                    WaitUntil(() => board.CheckFree(true) && board.hintBlockA == board.blocks[pair[1], pair[0]]);
+                    Assert.False(stage.resultFlag);
+                    Drag(board, pair[0], pair[1], pair[2], pair[3]);
+                    WaitUntil(() => board.CheckFree(true));
+                }
+                Assert.Equal(16, stage.restTouch);
+                Assert.Equal(1, bomb.timeBombCount);
+                Assert.Equal((int)BlockManager.Type.BlackHoleKeep, board.blocks[0, 0].type);
+                Assert.True(board.blocks[0, 0].catchForgive);
+                Assert.False(stage.resultFlag);
+            }
+        }
+
         [Fact]
         public void RetryFromTheMenuReloadsTheStageItCameFrom()
         {
