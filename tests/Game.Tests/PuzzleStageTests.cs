@@ -547,6 +547,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LockedBlockSwapsOnlyAcrossItsBar()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(5, 4, "0-4-l1");
+                    SetCell(1, 8, "0-2");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block locked = board.blocks[4, 5];
+                Assert.True(locked.lock2Sprite.gameObject.activeSelf);
+
+                // An upright bar: the line down the column is not played.
+                Drag(board, 5, 4, 5, 5);
+                Engine.Wait(1f);
+                Assert.Same(locked, board.blocks[4, 5]);
+                Assert.Equal(10, stage.restTouch);
+                Assert.False(stage.resultFlag);
+            }
+        }
+
+        [Fact]
         public void KeySwappedIntoItsDoorOpensTheCellsTheDoorShut()
         {
             using (var play = new Play())
@@ -569,6 +595,30 @@ namespace Game.Tests
                 Assert.All(shut, b => Assert.False(b.sameCheckFlagStop || b.releasePossibleStop || b.plateSprite.gameObject.activeSelf));
                 Assert.DoesNotContain(board.blocks.Cast<Block>(), b => b.type == (int)BlockManager.Type.Door || b.type == (int)BlockManager.Type.Key);
                 Assert.Equal(9, stage.restTouch);
+            }
+        }
+
+        [Fact]
+        public void ScoreDoorOpensWhenTheScoreReachesItsNeed()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    FixedBoard();
+                    SetCell(1, 8, "0-2");
+                    SetField(1, StageData.DataOffset.Doors, "1,0,0,0,40/1,0,7,0,30");
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                });
+                BlockManager board = stage.blockManager;
+                Block shut = board.blocks[0, 7], stillShut = board.blocks[0, 0];
+
+                Drag(board, 5, 4, 5, 5);
+                WaitUntil(() => board.CheckFree(true));
+                Assert.Equal(30, stage.score.currentValue);
+                Assert.False(shut.sameCheckFlagStop || shut.releasePossibleStop);
+                Assert.True(stillShut.sameCheckFlagStop && stillShut.releasePossibleStop);
             }
         }
 
