@@ -29,7 +29,7 @@ public static class StageData
 	/// The fields of a stage's row, in order. ClearClorTotal starts the colour goals, one field per
 	/// colour (five); the block map and plate map hold rows split by '/', a map cell is "type" or
 	/// "type-colour" (colour from 1; none is random) split by ',', a plate row one digit (the plate's
-	/// life) per cell, a map cell's third part a clover or a lock on it; Goals is
+	/// life) per cell, a map cell's third part a clover, a lock or a black hole on it; Goals is
 	/// "enemies,flowers,clovers,ribbons"; Doors the doors, split by '/'.
 	/// </summary>
 	public enum DataOffset
