@@ -255,19 +255,6 @@ namespace Player
                     toggle.isOn = bool.Parse(value);
                     return;
             }
-            if (member is FieldInfo placed && typeof(Component).IsAssignableFrom(placed.FieldType) && value.Contains('/'))
-            {
-                // A component down a path of new objects under the target's (a text inside its badge).
-                Transform parent = ((Component)target).transform;
-                foreach (string part in value.Split('/'))
-                {
-                    var child = new GameObject(part);
-                    child.transform.SetParent(parent, false);
-                    parent = child.transform;
-                }
-                placed.SetValue(target, parent.gameObject.AddComponent(placed.FieldType));
-                return;
-            }
             if (member is FieldInfo field)
             {
                 field.SetValue(target, Convert(value, field.FieldType));
@@ -293,11 +280,6 @@ namespace Player
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text, true);
-            }
-            if (type.IsArray && int.TryParse(text, out int count))
-            {
-                // An array of objects the scene holds that many of (filled with placeholders).
-                return Array.CreateInstance(type.GetElementType(), count);
             }
             if (text.StartsWith("[") && typeof(IList).IsAssignableFrom(type))
             {

@@ -51,7 +51,7 @@ namespace Player
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
                 "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
-                "FriendWindow unapproveNoticeText=unapproveNotice/unapproveNoticeText",
+                "FriendWindow unapproveNoticeText/..=unapproveNotice",
                 "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
@@ -60,8 +60,7 @@ namespace Player
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
                 "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
-            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100 PuzzleSelectReadyWindow.bombCheckObjects=1"
-                + " PuzzleSelectReadyWindow.crossCheckObjects=1 PuzzleSelectReadyWindow.rainbowCheckObjects=1", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
+            Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
                 + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
@@ -73,10 +72,11 @@ namespace Player
                 + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
-            Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform stageElementTexts=2", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
+            Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
                 "EscapeManager sceneName=House"),
             Scene("ContestStage", Common, "Camera+TouchEventCamera", "ContestStageManager", "ContestStageFooterList",
-                "ContestStageThemeWindow catNodes=3 toyNodes=3", "ContestStageResultWindow rankImages=3", "CreateFurniture isContest=true buildingBase.posUpdateFlag=true",
+                "ContestStageThemeWindow ContestStageThemeWindow.catNodes=3 ContestStageThemeWindow.toyNodes=3",
+                "ContestStageResultWindow ContestStageResultWindow.rankImages=3", "CreateFurniture isContest=true buildingBase.posUpdateFlag=true",
                 "StorageWindow isContest=true", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow", "GetPadPointWindow", "ShareResultWindow", "EscapeManager sceneName=ContestSelect"),
             Scene("AssetBundleSample", new[] { "AssetBundleSample" }),
             Scene("AssetBundleManagerSample", new[] { "AssetBundleManagerSample" }),
@@ -170,7 +170,7 @@ namespace Player
                             continue;
                         }
                         FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)) && !pair.Contains('/'))
+                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)))
                         {
                             // Keyed as the declaring type reflects it, as the placeholders walk the fields.
                             Placeholders.Kinds[prefab.DeclaringType.GetField(prefab.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = FindType(pair.Substring(eq + 1), true);

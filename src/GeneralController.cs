@@ -8,11 +8,11 @@ using JALNEDOR;
 public static class GeneralController
 {
     //汎用マスタのID
-    public const int MarketInductionId = 1;
-    public const int ExitDialogId = 2;
-    public const int TwitterId = 3;
-    public const int FeedBackId = 4;
-    public const int RateDialogId = 5;
+    private const int MarketInductionId = 1;
+    private const int ExitDialogId = 2;
+    private const int TwitterId = 3;
+    private const int FeedBackId = 4;
+    private const int RateDialogId = 5;
 
     /// <summary>
     /// -1 turns the rate prompt off; otherwise the number of rate checks before it may show.

@@ -30,14 +30,9 @@ namespace GameServer
             handlers["/Friend/SelectAttendant"] = this.SelectAttendant;
 
             // A boost bought with diamonds is reported only as a purchase: it starts the user's boost.
-            Func<Form, Dictionary<string, object>> insertItem;
-            if (!handlers.TryGetValue("/History/InsertHstItem", out insertItem))
-            {
-                insertItem = this.InsertHistory;
-            }
             handlers["/History/InsertHstItem"] = form =>
             {
-                Dictionary<string, object> reply = insertItem(form);
+                Dictionary<string, object> reply = this.InsertHistory(form);
                 this.StartEventBoost(form);
                 return reply;
             };

@@ -35,9 +35,6 @@ namespace GameServer
             };
             this.AddAccountHandlers(handlers);
             this.AddShopHandlers(handlers);
-            this.AddPuzzleHandlers(handlers);
-            this.AddStageHandlers(handlers);
-            this.AddHouseHandlers(handlers);
             this.AddStudioHandlers(handlers);
             this.AddEventHandlers(handlers);
             this.AddFriendHandlers(handlers);
@@ -46,9 +43,6 @@ namespace GameServer
 
         partial void AddAccountHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
         partial void AddShopHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
-        partial void AddPuzzleHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
-        partial void AddStageHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
-        partial void AddHouseHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
         partial void AddStudioHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
         partial void AddEventHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);
         partial void AddFriendHandlers(Dictionary<string, Func<Form, Dictionary<string, object>>> handlers);

@@ -1,4 +1,4 @@
-// The game server stand-in, studio and house shop area: the limited-time cat offer and its purchase.
+// The game server stand-in: the limited-time cat offer and its purchase.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

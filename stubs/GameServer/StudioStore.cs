@@ -1,4 +1,4 @@
-// The game server stand-in, studio and house shop area: what it remembers (limited-time cat purchases).
+// The game server stand-in: what it remembers of the limited-time cat (its purchases).
 using System.Collections.Generic;
 
 namespace GameServer

@@ -8,7 +8,7 @@ namespace JALNEDOR.Purchase4
     public interface IPurchase
     {
         /// <summary>
-        /// 購入状態から渡されてきた文字列をもとに購入状態を返します
+        /// The store's product of that id.
         /// </summary>
         Product GetProduct(string productId);
     }

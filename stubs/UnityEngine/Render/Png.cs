@@ -1,4 +1,4 @@
-// Helper of the render stand-in: writes the PNG files behind Texture2D.EncodeToPNG.
+// Helper of the render stand-in: writes and reads the PNG files behind Texture2D.EncodeToPNG and LoadImage.
 using System;
 using System.IO;
 using System.IO.Compression;

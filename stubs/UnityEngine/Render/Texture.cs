@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Texture, Texture2D and TextureFormat: pixels held in memory, EncodeToPNG writes a real PNG.
+// Stands in for UnityEngine.Texture, Texture2D and TextureFormat: pixels held in memory, EncodeToPNG writes a real PNG, LoadImage reads one, ReadPixels reads a blank (black) screen.
 using System;
 
 namespace UnityEngine
