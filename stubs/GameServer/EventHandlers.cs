@@ -288,13 +288,8 @@ namespace GameServer
         /// </summary>
         private Dictionary<string, object> GetAttendant(Form form)
         {
-            string generateId = form.Required("generate_id");
-            UserRecord me = this.store.Users.Find(u => u.GenerateId == generateId);
-            if (me == null)
-            {
-                throw new ServerError("user not found");
-            }
-            List<int> friends = this.store.Friends.Where(f => f.Approved && (f.From == me.Id || f.To == me.Id)).Select(f => f.From == me.Id ? f.To : f.From).ToList();
+            UserRecord me = this.FriendUser(form);
+            List<int> friends = this.FriendIds(me.Id).ToList();
             return new Dictionary<string, object>
             {
                 ["friendList"] = this.Profiles(friends, me.Id),

@@ -82,7 +82,13 @@ namespace GameServer
 
         private int FriendCount(int userId)
         {
-            return this.store.Friends.Count(f => f.Approved && (f.From == userId || f.To == userId));
+            return this.FriendIds(userId).Count();
+        }
+
+        /// <summary> The users the user is friends with. </summary>
+        private IEnumerable<int> FriendIds(int userId)
+        {
+            return this.store.Friends.Where(f => f.Approved && (f.From == userId || f.To == userId)).Select(f => f.From == userId ? f.To : f.From);
         }
 
         /// <summary> Keeps the profile and house the user sent (SaveData.SendSaveData). </summary>
@@ -210,7 +216,7 @@ namespace GameServer
                 .OrderByDescending(v => v.Time).Select(v => v.Visitor).Distinct().ToList();
             return new Dictionary<string, object>
             {
-                ["friendList"] = this.Profiles(this.store.Friends.Where(f => f.Approved && (f.From == me || f.To == me)).Select(f => f.From == me ? f.To : f.From), me),
+                ["friendList"] = this.Profiles(this.FriendIds(me), me),
                 ["requestList"] = this.Profiles(this.store.Friends.Where(f => !f.Approved && f.From == me).Select(f => f.To), me),
                 ["unapprovedList"] = this.Profiles(this.store.Friends.Where(f => !f.Approved && f.To == me).Select(f => f.From), me),
                 ["visitorList"] = this.Profiles(visitors, me),
@@ -354,7 +360,7 @@ namespace GameServer
 
         private bool GreetedToday(int from, int to)
         {
-            string today = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            string today = Today();
             return this.store.Greetings.Exists(g => g.From == from && g.To == to && g.Time.StartsWith(today, StringComparison.Ordinal));
         }
 

@@ -52,6 +52,11 @@ namespace GameServer
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
+        private static string Today()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
         private Dictionary<string, object> GetVersion(Form form)
         {
             return new Dictionary<string, object> { ["versionList"] = this.ReadData("versions.json") ?? new JsonArray() };

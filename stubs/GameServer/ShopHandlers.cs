@@ -83,11 +83,6 @@ namespace GameServer
     
         #region LoginBonus
 
-        private static string Today()
-        {
-            return DateTime.Now.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-        }
-
         /// <summary>
         /// The login bonuses of mst/13.json not yet received today: the normal one (event_flag 0)
         /// going round its totalCount days, each event one (event_flag 1) until its last day;
