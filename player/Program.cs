@@ -65,6 +65,8 @@ namespace Player
                 Engine.BuildScene = Scenes.Build;
                 Commands.Guard(() => Engine.LoadSceneNow(startScene));
                 Commands.Run(Console.In);
+                // `quit` or the end of the commands: the app leaves, as Application.Quit has it.
+                Commands.Guard(Engine.Quit);
             }
             finally
             {

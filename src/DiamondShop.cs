@@ -3,7 +3,8 @@ using JALNEDOR.Purchase4;
 using JALNEDOR.Purchase4.Android.Consumable;
 
 /// <summary>
-/// ジェムショップ画面. Loads the store's diamond products, builds a node for each and buys one
+/// ジェムショップ画面.
+/// Loads the store's diamond products, builds a node for each and buys one
 /// through the store; the diamonds are credited only after the server has checked the receipt.
 /// </summary>
 public class DiamondShop : MonoBehaviour
@@ -40,7 +41,8 @@ public class DiamondShop : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 商品読み込み成功. One node per product of the server's list, with the store's product.
+	/// 商品読み込み成功.
+	/// One node per product of the server's list, with the store's product.
 	/// </summary>
 	private void SuccessLoad( IPurchase purchase )
 	{
@@ -68,7 +70,8 @@ public class DiamondShop : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 購入. The store answers later: SuccessBuy after the server's receipt check, else FailedBuy.
+	/// 購入.
+	/// The store answers later: SuccessBuy after the server's receipt check, else FailedBuy.
 	/// </summary>
 	public void Buy( DiamondShopNode node )
 	{
@@ -77,7 +80,8 @@ public class DiamondShop : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 購入成功. Credits the product's diamonds and records the purchase.
+	/// 購入成功.
+	/// Credits the product's diamonds and records the purchase.
 	/// </summary>
 	private void SuccessBuy( DiamondShopNode node )
 	{
@@ -95,7 +99,8 @@ public class DiamondShop : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 購入失敗. Nothing is credited.
+	/// 購入失敗.
+	/// Nothing is credited.
 	/// </summary>
 	private void FailedBuy( IPurchase purchase )
 	{

@@ -7,8 +7,7 @@ using JALNEDOR.Json;
 
 public class EventManager : MonoBehaviour {
     /// <summary>1-based index into EventJson.valueList, read with GetValue.</summary>
-    public enum MasterType
-    {
+    public enum MasterType {
         Event = 1,
         Stage,
         Add,
@@ -19,15 +18,13 @@ public class EventManager : MonoBehaviour {
     }
 
     /// <summary>Value at MasterType.Event; 0 while the event runs.</summary>
-    public enum EventPhaseKind
-    {
+    public enum EventPhaseKind {
         NoOpen = 1,
         FinishedEvent,
     }
 
     /// <summary>TblUserEventDto.ranking_reward: the ranking reward of the last event.</summary>
-    public enum EventUserRankingRewardKind
-    {
+    public enum EventUserRankingRewardKind {
         Unreceived = 0,
         Received,
         None,

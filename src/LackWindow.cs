@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 不足ウインドウ. Checks a price against what the player holds and, when something is short,
+/// 不足ウインドウ.
+/// Checks a price against what the player holds and, when something is short,
 /// opens to tell which currency.
 /// </summary>
 public class LackWindow : MonoBehaviour

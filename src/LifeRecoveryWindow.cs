@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// ハート不足ウインドウ. Opens when a stage is started with no heart left; hearts come back with
+/// ハート不足ウインドウ.
+/// Opens when a stage is started with no heart left; hearts come back with
 /// time (SaveData refills one every 1200 seconds).
 /// </summary>
 public class LifeRecoveryWindow : MonoBehaviour

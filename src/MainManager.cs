@@ -67,6 +67,17 @@ public class MainManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The app leaves: everything is saved, with the time it left (LogoutDateTime), and sent to the server.
+    /// </summary>
+    void OnApplicationPause(bool pause)
+    {
+        if (pause && Instance == this && SaveData.Instance != null)
+        {
+            SaveData.Instance.SaveAllData();
+        }
+    }
+
+    /// <summary>
     /// Starts loading a video when none is loading; true when one is ready to show.
     /// </summary>
     public bool VideoReadey()

@@ -5,7 +5,8 @@ using JALNEDOR.Json;
 using UnityEngine;
 
 /// <summary>
-/// セールウインドウ. The sale on offer, the last of the House's auto-open windows: it opens by
+/// セールウインドウ.
+/// The sale on offer, the last of the House's auto-open windows: it opens by
 /// itself once for each new sale. Sets (several items) and single items are bought with their
 /// listed prices, each at most buy_limit times (0: no limit).
 /// </summary>

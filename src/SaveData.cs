@@ -560,7 +560,8 @@ public class SaveData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// ユーザーデータをサーバーに保存: the profile and the house that friends see (their friend
+	/// ユーザーデータをサーバーに保存.
+	/// The profile and the house that friends see (their friend
 	/// lists and visits), once the user is registered.
 	/// </summary>
 	private void SendSaveData()

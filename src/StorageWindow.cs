@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 在庫ウインドウ. The owned toys, furniture and interiors (walls and floors), one node per copy.
+/// 在庫ウインドウ.
+/// The owned toys, furniture and interiors (walls and floors), one node per copy.
 /// Tapping a stored copy takes it out: a toy or piece of furniture is held by the finger to be
 /// placed by dragging, a wall or floor is tried on (SelectBack). StationaryMove and SelectBack
 /// open this window again when that is done. In a contest stage any copy not yet picked can be

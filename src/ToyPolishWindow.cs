@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// ポリッシュ. Raises one toy's own charm by using up other toys: pick the base toy from every
+/// ポリッシュ.
+/// Raises one toy's own charm by using up other toys: pick the base toy from every
 /// owned toy, then pick stored toys as materials. Each material adds MstData.GetPolishAddValue to
 /// the base copy's charm, up to MstData.MaxCharm; once the cap is reached no further material can
 /// be picked. Polishing writes the new charm and throws the materials away.

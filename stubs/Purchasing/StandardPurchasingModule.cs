@@ -9,7 +9,8 @@ namespace UnityEngine.Purchasing
     /// The store module. Nothing is ever charged: InitiatePurchase answers OnPurchaseFailed with
     /// PaymentDeclined. FOR TESTS ONLY: a test's own call to <see cref="TestSetPaid"/> makes the
     /// next purchase of that product paid, so ProcessPurchase gets the product with a receipt and a
-    /// transaction id. No start option, setting or environment variable reaches it.
+    /// transaction id. It is internal, seen by the test assembly alone: no player command, start option,
+    /// setting or environment variable reaches it.
     /// </summary>
     public class StandardPurchasingModule : IPurchasingModule
     {
@@ -32,7 +33,7 @@ namespace UnityEngine.Purchasing
         /// <summary>
         /// FOR TESTS ONLY. The next InitiatePurchase of the product with this id is paid (once).
         /// </summary>
-        public static void TestSetPaid(string productId)
+        internal static void TestSetPaid(string productId)
         {
             paid.Add(productId);
         }

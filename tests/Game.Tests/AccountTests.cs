@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using JALNEDOR;
-using JALNEDOR.Serialize;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -79,7 +77,7 @@ namespace Game.Tests
             string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             CopyFolder(Path.Combine(AppContext.BaseDirectory, "GameServerData"), data);
             string general = Path.Combine(data, "account", "general.json");
-            File.WriteAllText(general, File.ReadAllText(general).Replace("\"1.0.1\"", "\"" + Application.version + "\"")
+            File.WriteAllText(general, File.ReadAllText(general).Replace("\"1.0.1\"", "\"" + Application.version + ".0\"")
                 .Replace("\"int1\": 1, \"int2\": 0, \"int3\": 0", "\"int1\": 1, \"int2\": 0, \"int3\": 1"));
             using (var play = Title(data))
             {
@@ -88,15 +86,6 @@ namespace Game.Tests
                 Assert.False(Play.Get<Window>(market, "window").openFlag);
                 Assert.False(Play.Get<GameObject>(market, "closeButton").activeSelf);
             }
-        }
-
-        [Fact]
-        public void VersionsCompareNumericallyPartByPart()
-        {
-            Assert.Equal(1, "1.0.10".CompareVersion("1.0.9"));
-            Assert.Equal(-1, "1.2".CompareVersion("1.10"));
-            Assert.Equal(0, "1.0".CompareVersion("1.0.0"));
-            Assert.Equal(1, "2.0".CompareVersion("1.9.9"));
         }
 
         private static void CopyFolder(string from, string to)
@@ -116,7 +105,13 @@ namespace Game.Tests
         [Fact]
         public void CampaignShowsOnTitleAndYesOpensItsPageOnce()
         {
-            using (var play = Title())
+            // Another spot's campaign first, and a second one of the title's spot after the first.
+            string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            CopyFolder(Path.Combine(AppContext.BaseDirectory, "GameServerData"), data);
+            string list = Path.Combine(data, "account", "incentive.json");
+            File.WriteAllText(list, File.ReadAllText(list).Replace("[", "[ { \"id\": 9, \"spot\": 1, \"title\": \"他\" },")
+                .Replace("}\n]", "},\n { \"id\": 2, \"spot\": 0, \"title\": \"次\" }\n]"));
+            using (var play = Title(data))
             {
                 var incentive = Play.Find<IncentiveManager2>();
                 GameObject dialog = Play.Get<GameObject>(incentive, "incentiveDialog");
@@ -136,34 +131,7 @@ namespace Game.Tests
 
                 play.Restart();
                 play.Load("Title");
-                Assert.Equal(string.Empty, Play.Get<Text>(Play.Find<IncentiveManager2>(), "titleText").text);
-            }
-        }
-
-        [Fact]
-        public void CampaignChoiceTakesTheSpotsFirstCampaignNotYetTakenUp()
-        {
-            using (var play = new Play(server: false))
-            {
-                var incentive = new Incentive
-                {
-                    IncentiveDtoList = new List<IncentiveDto>
-                    {
-                        new IncentiveDto { id = 1, spot = 2 },
-                        new IncentiveDto { id = 2, spot = 0 },
-                        new IncentiveDto { id = 3, spot = 0 },
-                    },
-                };
-                IncentiveDto dto;
-                Assert.True(incentive.Judge(0, out dto, null, null));
-                Assert.Equal(2, dto.id);
-                incentive.Last(dto);
-                Assert.True(incentive.Judge(0, out dto, null, null));
-                Assert.Equal(3, dto.id);
-                incentive.Last(dto);
-                Assert.False(incentive.Judge(0, out dto, null, null));
-                Assert.Null(dto);
-                Assert.False(incentive.Judge(5, out dto, null, null));
+                Assert.Equal("次", Play.Get<Text>(Play.Find<IncentiveManager2>(), "titleText").text);
             }
         }
 

@@ -26,6 +26,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QuitSavesWithItsTimeAndSendsTheProfile()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                SaveData.Instance.coin = 555;
+                SaveData.Instance.userName = "Nekoko";
+                Application.Quit();
+                Assert.True(Engine.QuitRequested);
+                Assert.Contains("Nekoko", System.IO.File.ReadAllText(System.IO.Path.Combine(play.DataFolder, "server", "store.json")));
+
+                play.Restart();
+                play.Load("Title");
+                Assert.Equal(555, SaveData.Instance.coin);
+                Assert.True(DateTime.Now - SaveData.Instance.LogoutDateTime < TimeSpan.FromMinutes(1));
+            }
+        }
+
+        [Fact]
         public void LifeRefillsForTimeAwayAndWhilePlaying()
         {
             using (var play = new Play(server: false))

@@ -61,6 +61,26 @@ namespace UnityEngine
             RunSceneLoads();
         }
 
+        /// <summary>The app leaves, once: OnApplicationPause(true), then OnApplicationQuit, to every live behaviour.</summary>
+        public static void Quit()
+        {
+            if (QuitRequested)
+            {
+                return;
+            }
+            QuitRequested = true;
+            foreach (string message in new[] { "OnApplicationPause", "OnApplicationQuit" })
+            {
+                foreach (Behaviour b in Behaviours())
+                {
+                    if (b.awoken && !b.destroyed && b.go.IsLive)
+                    {
+                        CallMessage(b, message, message == "OnApplicationPause" ? (object)true : null);
+                    }
+                }
+            }
+        }
+
         public static void Frames(int n)
         {
             for (int i = 0; i < n; i++)

@@ -40,7 +40,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Engine.Output?.Invoke("Quit");
-            Engine.QuitRequested = true;
+            Engine.Quit();
         }
     }
 
