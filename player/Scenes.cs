@@ -29,7 +29,8 @@ namespace Player
         /// component its object carries), an event's the
         /// `Type.Method` listeners wired to it; `Type.field=N` gives
         /// an array the code indexes by a fixed count N placeholders wherever Type is; `field.member=value`
-        /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
+        /// (field one of the root's) sets a value of the prefab that field holds (`field.part.member` one
+        /// further in; `field.active=false` leaves that object off; an event's value its listeners); `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
         /// object off until the code turns it on. Types are found by name at run
@@ -62,15 +63,22 @@ namespace Player
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
-                + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
+                + " restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus clearBlockA.active=false clearBlockB.active=false clearBlockC.active=false"
+                + " plateIcon.active=false enemyIcon.active=false flowerIcon.active=false ribbonIcon.active=false loopPlateIcon.active=false cloverIcon.active=false"
+                + " colorIconOriginal.active=false menuWindow.closeCompleteEvent=StageModeManager.StopFinishWindowClose"
+                + " lackWindow.window.closeCompleteEvent=StageModeManager.StopFinishCheckWindow", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "ResultWindow active=false",
                 "PuzzleStageMenuWindow", "BlockEffectManager", "EnemyExplosion active=false",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager PuzzleSelectStageGroup.stageNodes=100 EventSelectReadyWindow.boostCheckObjects=2"
                 + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3"),
             Scene("EventStage", Common, "Camera", "StageModeManager+RectTransform resultWindow=EventStageResultWindow colorIconOriginal/Image=Image"
-                + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
-                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
+                + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus"
+                + " clearBlockA.active=false clearBlockB.active=false clearBlockC.active=false plateIcon.active=false enemyIcon.active=false flowerIcon.active=false"
+                + " ribbonIcon.active=false loopPlateIcon.active=false cloverIcon.active=false colorIconOriginal.active=false"
+                + " menuWindow.closeCompleteEvent=StageModeManager.StopFinishWindowClose lackWindow.window.closeCompleteEvent=StageModeManager.StopFinishCheckWindow", "BlockManager",
+                "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "EventStageResultWindow active=false",
+                "PuzzleStageMenuWindow", "BlockEffectManager",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("ContestSelect", Common, "Camera", "ContestSelectManager+RectTransform", "ContestSelectHeader", "CommonFooter", "ContestSelectFooter",
                 "EscapeManager sceneName=House"),
@@ -199,11 +207,31 @@ namespace Player
             {
                 Placeholders.Fill(go, objects.ToArray());
             }
-            // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist.
+            // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist;
+            // `field.part.member=value` one further in; `active` turns that object on or off, an event gets the listeners.
             foreach (var value in inner)
             {
                 object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
-                Commands.SetMember(prefab, value.Item3, value.Item4);
+                string[] path = value.Item3.Split('.');
+                foreach (string part in path.Take(path.Length - 1))
+                {
+                    prefab = prefab.GetType().GetField(part, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(prefab);
+                }
+                if (path.Last() == "active")
+                {
+                    ((GameObject)prefab).SetActive(bool.Parse(value.Item4));
+                }
+                else if (prefab.GetType().GetField(path.Last())?.GetValue(prefab) is UnityEngine.Events.UnityEvent wired)
+                {
+                    foreach (string call in value.Item4.Split(','))
+                    {
+                        wired.AddListener(() => Call(call));
+                    }
+                }
+                else
+                {
+                    Commands.SetMember(prefab, path.Last(), value.Item4);
+                }
             }
             foreach (KeyValuePair<Component, string> child in children)
             {
@@ -230,7 +258,7 @@ namespace Player
         }
 
         /// <summary>
-        /// A listener the inspector wires to an event: `Type.Method` on the scene's live object of that type.
+        /// A listener the inspector wires to an event: `Type.Method` (public or not) on the scene's live object of that type.
         /// </summary>
         private static void Call(string call)
         {
@@ -238,7 +266,7 @@ namespace Player
             UnityEngine.Object target = UnityEngine.Object.FindObjectOfType(FindType(call.Substring(0, dot), true));
             if (target != null)
             {
-                target.GetType().GetMethod(call.Substring(dot + 1), Type.EmptyTypes).Invoke(target, null);
+                target.GetType().GetMethod(call.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(target, null);
             }
         }
 

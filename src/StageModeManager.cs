@@ -165,7 +165,6 @@ public class StageModeManager : GameManager
 	protected override void Start()
 	{
 		base.Start();
-		menuWindow.closeCompleteEvent.AddListener(StopFinishWindowClose);
 
 		InitRestTouch();
 		InitResult();

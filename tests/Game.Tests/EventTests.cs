@@ -220,6 +220,37 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// An event stage played to its clear: the result offers the point rewards reached, then the
+        /// stage reward, and both pay.
+        /// </summary>
+        [Fact]
+        public void EventStageResultPaysThePointRewardsThenTheStageReward()
+        {
+            using (var play = new Play())
+            {
+                EnterHouse(play, 0);
+                EventManager.Json.SetValue((int)EventManager.MasterType.Stage, 1);
+                EventSelectManager.StageNo = 1;
+                WorldManager.SetStageNumber(1);
+                play.Load("EventStage");
+                Engine.Wait(1f);
+                int coin = SaveData.Instance.coin;
+
+                Player.Commands.Run(new StringReader("drag BlockManager.hintBlockA BlockManager.hintBlockB\nwait 20"));
+                var result = (EventStageResultWindow)Play.Find<StageModeManager>().resultWindow;
+                Play.Get<EventPointRewardWindow>(result, "pointRewardWindow").ClickReceive();
+                Engine.Wait(2f);
+                Assert.Equal(coin + 500, SaveData.Instance.coin);
+                var stageWindow = Play.Get<EventStageRewardWindow>(result, "stageRewardWindow");
+                Assert.True(Play.Get<Window>(stageWindow, "rewardWindow").openFlag);
+                Assert.Equal("Stage 1", Play.Get<Text>(Play.Get<EventPointRewardGetNode>(stageWindow, "rewardNode"), "pointText").text);
+                stageWindow.ClickReceive();
+                Engine.Wait(2f);
+                Assert.Equal(coin + 800, SaveData.Instance.coin);
+            }
+        }
+
+        /// <summary>
         /// A clear the server does not hear of opens the reconnect window; sending again records it.
         /// </summary>
         [Fact]

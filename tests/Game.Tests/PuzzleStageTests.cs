@@ -313,6 +313,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClosingTheLackWindowLetsTheBoardGoOn()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 1, () =>
+                {
+                    TutorialsDone();
+                    SetField(1, StageData.DataOffset.ScoreTotal, "100000");
+                    SaveData.Instance.puzzleHammer = 0;
+                    SaveData.Instance.diamond = 0;
+                });
+                stage.OnClickHammerButton();
+                Assert.True(stage.blockManager.stopFlag);
+
+                Play.Get<LackWindow>(stage, "lackWindow").Close();
+                Engine.Wait(1f);
+                Assert.False(stage.blockManager.stopFlag);
+                PlayHint(stage.blockManager);
+                WaitUntil(() => stage.blockManager.CheckFree(true));
+                Assert.Equal(9, stage.restTouch);
+            }
+        }
+
+        [Fact]
         public void EscapeOpensThePauseMenuWhichStopsTheBoardAndReturnsToTheMap()
         {
             using (var play = new Play())
@@ -619,6 +643,25 @@ namespace Game.Tests
                 Assert.Equal(30, stage.score.currentValue);
                 Assert.False(shut.sameCheckFlagStop || shut.releasePossibleStop);
                 Assert.True(stillShut.sameCheckFlagStop && stillShut.releasePossibleStop);
+            }
+        }
+
+        [Fact]
+        public void StageWithItsCloverStandingDoesNotClearOnTheScoreAlone()
+        {
+            using (var play = new Play())
+            {
+                StageModeManager stage = EnterStage(play, 3, () =>
+                {
+                    TutorialsDone();
+                    SetField(3, StageData.DataOffset.ScoreTotal, "30");
+                });
+                PlayHint(stage.blockManager);
+                WaitUntil(() => stage.blockManager.CheckFree(true));
+                Assert.True(stage.score.currentValue >= 30);
+                Assert.Equal(0, stage.blockManager.cloverCurrent);
+                Assert.True(stage.cloverIcon.activeSelf);
+                Assert.False(stage.resultFlag);
             }
         }
 
