@@ -79,6 +79,8 @@ public class TakeoverTransferWindow : MonoBehaviour {
 	/// isConnect is never cleared here, so no further transfer can start after a success.
 	/// </summary>
 	private void Success(JALNEDOR.TakeoverJson json) {
+		// The moved account's generate_id (the register's data): the next start logs in as that account.
+		MainManager.User.GenerateId = json.takeover.data;
 		successWindow.openFlag = true;
 	}
 

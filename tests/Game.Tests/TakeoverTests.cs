@@ -13,6 +13,7 @@ namespace Game.Tests
             {
                 play.Load("Title");
                 string oldId = SaveData.PublicId;
+                string oldFriendId = SaveData.FriendId;
                 var register = Play.Find<TakeoverRegisterWindow>();
                 register.Open();
                 Engine.Frames(2);
@@ -42,6 +43,12 @@ namespace Game.Tests
                 Engine.Frames(2);
                 Assert.True(Play.Get<Window>(transfer, "successWindow").openFlag);
                 Assert.Equal(oldId, PlayerPrefs.GetString("JALNEDOR.Takeover.Name"));
+
+                // The next start logs in as the moved account.
+                play.Restart();
+                play.Load("Title");
+                Assert.Equal(oldId, SaveData.PublicId);
+                Assert.Equal(oldFriendId, SaveData.FriendId);
             }
         }
     }
