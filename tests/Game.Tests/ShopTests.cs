@@ -319,6 +319,66 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SaleOpensOnceAtTheEndOfTheHouseChainAndItsSetIsBoughtUpToItsLimit()
+        {
+            using (var play = new Play())
+            {
+                play.Load("House");
+                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+                SaveData.Instance.SaveAllData();
+                play.Load("House");
+                Engine.Wait(1f);
+                var bonus = Play.Find<LoginBonusWindow>();
+                bonus.ClickEventButton();
+                Engine.Frames(3);
+                bonus.ClickCloseGet();
+                Engine.Wait(2f);
+                bonus.ClickNormalButton();
+                Engine.Frames(3);
+                bonus.ClickCloseGet();
+                Engine.Wait(2f);
+                Play.Get<Window>(Play.Find<NewsManager>(), "listWindow").openFlag = false;
+                Engine.Wait(1f);
+                var sale = Play.Find<SaleWindow>();
+                Assert.True(Play.Get<Window>(sale, "window").openFlag);
+
+                // The set costs 50 diamonds: with 40 the lack window opens and nothing is sent.
+                SaveData.Instance.diamond = 40;
+                SaveData.Instance.coin = 300;
+                SaleSetNode set = Clones<SaleSetNode>()[0];
+                set.Click();
+                sale.ClickBuy();
+                Assert.True(Play.Get<Window>(sale, "lackWindow").openFlag);
+                Assert.DoesNotContain(play.Log, l => l.Contains("BuySale"));
+
+                SaveData.Instance.diamond = 50;
+                sale.ClickBuy();
+                Engine.Frames(3);
+                Clones<SaleSingleNode>()[0].Click();
+                sale.ClickBuy();
+                Engine.Frames(3);
+                Assert.Equal(0, SaveData.Instance.diamond);
+                Assert.Equal(0, SaveData.Instance.coin);
+                Assert.Equal(3, SaveData.Instance.puzzleCross);
+                Assert.Equal(1, SaveData.Instance.puzzleHammer);
+
+                // Its one purchase made, the set locks and the server refuses another.
+                Assert.False(Play.Get<UnityEngine.UI.Button>(set, "button").interactable);
+                SaveData.Instance.diamond = 50;
+                set.Click();
+                sale.ClickBuy();
+                Engine.Frames(3);
+                Assert.Equal(50, SaveData.Instance.diamond);
+                Assert.Equal(3, SaveData.Instance.puzzleCross);
+
+                // Shown once: back in House (the scene change saves) it stays shut.
+                SceneChange.FadeInOut("House", true);
+                Engine.Wait(4f);
+                Assert.False(Play.Get<Window>(Play.Find<SaleWindow>(), "window").openFlag);
+            }
+        }
+
+        [Fact]
         public void IOSBuyerGoesOnAfterTheStoreRestoresAndIsPaidOnceTheServerAcceptsTheReceipt()
         {
             using (var play = new Play())
