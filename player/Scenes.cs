@@ -32,7 +32,9 @@ namespace Player
         /// (field one of the root's) sets a value of the prefab that field holds; `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
-        /// object off until the code turns it on. Types are found by name at run
+        /// object off until the code turns it on. Roots start in the table's order, so a root that the
+        /// script execution order starts first stands first (CreateFurniture, whose Start makes the
+        /// loaders that HouseManager's and StudioManager's Start use). Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
         /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
         /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
@@ -42,7 +44,8 @@ namespace Player
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
-            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager",
+            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "CreateFurniture buildingBase.posUpdateFlag=true",
+                "HouseManager catBase=HouseCatManager",
                 "CatStrokeGauge uiCamera.orthographicSize=640",
                 "MainTutorial startEvent=CatVisualDictionaryWindow.InitializeMainTutorial"
                 + " finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
@@ -55,10 +58,11 @@ namespace Player
                 "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
-                "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
+                "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false",
+                "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
                 "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
-                "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
+                "StudioTutorial", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"

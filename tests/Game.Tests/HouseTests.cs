@@ -15,6 +15,9 @@ namespace Game.Tests
     {
         #region Jobs
 
+        /// <summary>
+        /// The saved wall (241) and floor (243) are put up before the cats are built.
+        /// </summary>
         [Fact]
         public void HouseShowsTheSavedCatsAndFurnitureAndBackGoesToTitle()
         {
@@ -24,11 +27,14 @@ namespace Game.Tests
                 {
                     SaveData.Instance.UserCat.data[0].useFlag = (int)UseFlag.House;
                     SaveData.Instance.AddNewBuilding(13);
-                    SaveData.Instance.UserBuilding.data[0].useFlag = (int)UseFlag.House;
+                    SaveData.Instance.AddNewBuilding(241);
+                    SaveData.Instance.AddNewBuilding(243);
+                    SaveData.Instance.UserBuilding.data.ForEach(b => b.useFlag = (int)UseFlag.House);
                 });
 
                 Assert.Equal(1, Play.Find<HouseCatManager>().userCat.catNo);
                 Assert.Contains(Object.FindObjectsOfType<FurnitureManager>(), f => f.useItem != null && f.useItem.itemNo == 13);
+                Assert.Equal("building_243", Play.Get<SpriteRenderer>(Play.Find<CreateFurniture>(), "floorSpriteRenderer").sprite.name);
                 Assert.DoesNotContain(play.Log, l => l.Contains("Exception"));
 
                 Input.PressKey(KeyCode.Escape);
