@@ -71,7 +71,7 @@ namespace Player
                 "PuzzleStageMenuWindow", "BlockEffectManager", "EnemyExplosion active=false",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager PuzzleSelectStageGroup.stageNodes=100 EventSelectReadyWindow.boostCheckObjects=2"
-                + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3"),
+                + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3 EventHelpWindow.helpObjects=3"),
             Scene("EventStage", Common, "Camera", "StageModeManager+RectTransform resultWindow=EventStageResultWindow colorIconOriginal/Image=Image"
                 + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus", "BlockManager",
                 "Effect effectLevel=[{\"combo\":2,\"spriteName\":\"efect_5\"},{\"combo\":4,\"spriteName\":\"efect_6\"}]", "PuzzleStageMenuWindow", "BlockEffectManager",
