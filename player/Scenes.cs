@@ -52,7 +52,8 @@ namespace Player
                 "EmptyCollision+BoxCollider targetCamera.orthographicSize=640", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
-                "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
+                "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow finishAction=CouplingWindow.Placement",
+                "CatSaleWindow finishAction=CouplingWindow.SetName", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
                 "FriendWindow unapproveNoticeText/..=unapproveNotice",
                 "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
@@ -61,7 +62,8 @@ namespace Player
                 "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
             Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false",
                 "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
-                "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
+                "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow finishAction=CouplingWindow.Placement",
+                "CatSaleWindow finishAction=CouplingWindow.SetName", "EscapeManager sceneName=House",
                 "StudioTutorial", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
@@ -182,9 +184,12 @@ namespace Player
                         }
                         if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
                         {
+                            // Unity makes every serialized event, one the code leaves null too.
+                            var listeners = (UnityEngine.Events.UnityEvent)prefab.GetValue(component) ?? new UnityEngine.Events.UnityEvent();
+                            prefab.SetValue(component, listeners);
                             foreach (string call in pair.Substring(eq + 1).Split(','))
                             {
-                                ((UnityEngine.Events.UnityEvent)prefab.GetValue(component)).AddListener(() => Call(call));
+                                listeners.AddListener(() => Call(call));
                             }
                             continue;
                         }

@@ -220,23 +220,6 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void PutAwayHidesTheChosenPlacedCat()
-        {
-            using (var play = new Play(server: false))
-            {
-                House(play, () => SaveData.Instance.UserCat.data[0].useFlag = (int)UseFlag.House);
-                var window = Play.Find<CatPutAwayWindow>();
-                window.Open();
-                UserCatData cat = SaveData.Instance.UserCat.data[0];
-                window.ClickNode(cat);
-                window.Click();
-
-                Assert.Equal((int)UseFlag.PutAway, cat.useFlag);
-                Assert.Empty(Object.FindObjectsOfType<HouseCatManager>());
-            }
-        }
-
         /// <summary>
         /// Two cats breed for a day; skipping costs 5 diamonds per started hour left; the kitten is
         /// a parent's kind, a baby for a week, then grows to the size chosen.
@@ -294,6 +277,54 @@ namespace Game.Tests
                 size.ClickConfirm();
                 Assert.Equal(1, baby.size);
                 Assert.Equal((int)MainGameMode.Win, baby.mix);
+            }
+        }
+
+        /// <summary>
+        /// A kitten named in a full house is placed once a cat is put away. An 11th copy of a kind
+        /// opens the sale: selling the kitten ends there, selling another copy goes on to naming.
+        /// </summary>
+        [Fact]
+        public void AKittenTakesThePutAwayCatsPlaceAndASaleOfAnotherCopyGoesOnToNaming()
+        {
+            using (var play = new Play(server: false))
+            {
+                House(play, () =>
+                {
+                    BuyManager.AddItem(BuyManager.Category.Cat, 2, 9);
+                    SaveData.Instance.UserCat.data[0].useFlag = (int)UseFlag.House;
+                });
+                var window = Play.Find<CouplingWindow>();
+                var naming = Play.Find<CatNameInputWindow>();
+                var sale = Play.Find<CatSaleWindow>();
+                List<UserCatData> cats = SaveData.Instance.UserCat.data;
+                System.Func<UserCatData> breed = () =>
+                {
+                    cats[1].mix = cats[2].mix = (int)MainGameMode.Coupling;
+                    window.ClickComplete();
+                    window.CloseComplete();
+                    return cats.Last();
+                };
+
+                UserCatData kitten = breed();
+                Play.Get<InputField>(naming, "nameInputField").text = "Momo";
+                naming.Close();
+                var putAway = Play.Find<CatPutAwayWindow>();
+                putAway.ClickNode(cats[0]);
+                putAway.Click();
+                Assert.Equal(((int)UseFlag.PutAway, (int)UseFlag.House), (cats[0].useFlag, kitten.useFlag));
+                Assert.Equal(kitten, Object.FindObjectsOfType<HouseCatManager>().Single().userCat);
+
+                foreach (bool other in new[] { false, true })
+                {
+                    kitten = breed();
+                    Assert.Equal(11, SaveData.Instance.GetUserCatDataFromCatNo(2).Count);
+                    sale.ClickNode(other ? cats[3] : kitten);
+                    sale.ClickSelect();
+                    sale.ClickExecute();
+                    Assert.Equal(other, Play.Get<Window>(naming, "window").openFlag);
+                }
+                Assert.Equal(kitten, Play.Get<UserCatData>(naming, "userCat"));
             }
         }
 
