@@ -15,11 +15,12 @@ namespace Player
         /// is read again by each scene's copy; MainManager keeps its first copy and SoundManager the
         /// one made DontDestroyOnLoad, so their later copies only count when the player starts in
         /// that scene. SpriteAtlasHolder sits on the SoundManager object: the server atlases added
-        /// during AssetLoad must outlive the scene.
+        /// during AssetLoad must outlive the scene. A lack window, wherever a scene holds one, has an
+        /// object for each BuyManager.CurrencyType that can run short (None is no currency).
         /// </summary>
         private static readonly string[] Common =
         {
-            "SaveData", "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "CoroutineManager", "LoadingWindow",
+            "SaveData LackWindow.currencyObjects=5", "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "CoroutineManager", "LoadingWindow",
         };
 
         /// <summary>
