@@ -320,7 +320,7 @@ namespace Player
         {
             if (value is UnityEngine.Object unityObject)
             {
-                return unityObject == null ? "null" : unityObject.name + " (" + value.GetType().Name + ")";
+                return unityObject == null ? "null" : unityObject.name + " (" + value.GetType().Name + (value is GameObject go && !go.activeSelf ? ", inactive" : "") + ")";
             }
             if (value == null)
             {
