@@ -15,11 +15,12 @@ namespace Player
         /// is read again by each scene's copy; MainManager keeps its first copy and SoundManager the
         /// one made DontDestroyOnLoad, so their later copies only count when the player starts in
         /// that scene. SpriteAtlasHolder sits on the SoundManager object: the server atlases added
-        /// during AssetLoad must outlive the scene.
+        /// during AssetLoad must outlive the scene. A lack window, wherever a scene holds one, has an
+        /// object for each BuyManager.CurrencyType that can run short (None is no currency).
         /// </summary>
         private static readonly string[] Common =
         {
-            "SaveData", "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "CoroutineManager", "LoadingWindow",
+            "SaveData LackWindow.currencyObjects=5", "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "CoroutineManager", "LoadingWindow",
         };
 
         /// <summary>
@@ -33,7 +34,9 @@ namespace Player
         /// further in; `field.active=false` leaves that object off; an event's value its listeners); `field/Child=Type`
         /// gives the object in that field a child of that name carrying that component, as its prefab
         /// does, and `field/..=Name` puts it under a parent of that name; `active=false` leaves the
-        /// object off until the code turns it on. Types are found by name at run
+        /// object off until the code turns it on. Roots start in the table's order, so a root that the
+        /// script execution order starts first stands first (CreateFurniture, whose Start makes the
+        /// loaders that HouseManager's and StudioManager's Start use). Types are found by name at run
         /// time; a missing one is skipped with a note. Windows that several roots' fields name are
         /// roots themselves, so those fields share one. Named in the code but left out, as nothing of
         /// theirs exists: "GameSetting" and "StageSelect" (EscapeManager overrides).
@@ -43,23 +46,27 @@ namespace Player
             Scene("AssetLoad", new[] { "SoundManager+SpriteAtlasHolder", "MainManager", "EventSystem", "Camera", "AssetLoadManager" }),
             Scene("Title", Common, "Camera", "TitleManager", "ExitDialog", "TakeoverRegisterWindow", "TakeoverTransferWindow",
                 "FeedBackManager", "MarketInduction", "IncentiveManager2", "AppsFlyerCustom", "SecondRateDialog", "Text+LocalizationUGUI", "ButtonSound"),
-            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "HouseManager catBase=HouseCatManager",
+            Scene("House", Common, "Camera+TouchEventCamera orthographicSize=640", "CreateFurniture buildingBase.posUpdateFlag=true",
+                "HouseManager catBase=HouseCatManager",
                 "CatStrokeGauge uiCamera.orthographicSize=640",
                 "MainTutorial startEvent=CatVisualDictionaryWindow.InitializeMainTutorial"
                 + " finishEvent=HouseManager.FinishTutorial,CatVisualDictionaryWindow.FinishMainTutorial",
                 "EmptyCollision+BoxCollider targetCamera.orthographicSize=640", "HouseFooter", "HouseMenuWindow", "CommonFooter",
                 "GachaWindow GachaTypeNode.buttonObjects=2 GachaTypeNode.buttonTexts=2 GachaTypeNode.buttonCurencyImages=2 GachaTypeNode.buttonPriceTexts=2",
                 "CoinShop", "DiamondShop", "EventManager", "LimitedCatWindow", "GetPadPointWindow", "ShareResultWindow",
-                "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow", "CatSaleWindow", "CatStatusWindow", "CatSizeWindow",
+                "CatVisualDictionaryWindow", "CouplingWindow", "CatPutAwayWindow finishAction=CouplingWindow.Placement",
+                "CatSaleWindow finishAction=CouplingWindow.SetName", "CatStatusWindow", "CatSizeWindow",
                 "CatNameInputWindow", "ConvertWindow", "NewsManager", "HelpWindow", "AdBanner", "AdLoading",
                 "FriendWindow unapproveNoticeText/..=unapproveNotice",
                 "ProfileWindow", "BadgeChangeWindow", "SupportRewardWindow", "UINoticeSupporter", "UINotice _uiNoticeType=All",
                 "UINotice _uiNoticeType=UnreadNews _allCount=true", "UINotice _uiNoticeType=FinishCoupling _allCount=true",
                 "UINotice _uiNoticeType=GrowthBaby _allCount=true", "UINotice _uiNoticeType=UnapprovedFriend _allCount=true",
-                "CreateFurniture buildingBase.posUpdateFlag=true", "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
-            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
-                "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow", "CatSaleWindow", "EscapeManager sceneName=House",
-                "StudioTutorial", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
+                "StorageWindow", "SelectBuilding", "SelectBack", "ToyPolishWindow", "CollectionWindow"),
+            Scene("Studio", Common, "Camera+TouchEventCamera orthographicSize=640", "CreateFurniture useFlag=Studio buildingBase.posUpdateFlag=true buildingBase.isHouse=false",
+                "StudioManager", "StudioFooter", "CommonFooter", "StudioScreenShotManager cameraQuad=Renderer",
+                "GetPadPointWindow", "ShareResultWindow", "CatPutAwayWindow finishAction=CouplingWindow.Placement",
+                "CatSaleWindow finishAction=CouplingWindow.SetName", "EscapeManager sceneName=House",
+                "StudioTutorial", "StorageWindow", "SelectBuilding", "SelectBack", "CatVisualDictionaryWindow",
                 "CouplingWindow", "DressUpWindow", "CatStatusWindow", "CatSizeWindow", "CatNameInputWindow"),
             Scene("PuzzleSelect", Common, "Camera", "PuzzleSelectManager PuzzleSelectStageGroup.stageNodes=100", "CommonFooter", "PuzzleStageSelectFooter", "EscapeManager sceneName=House"),
             Scene("PuzzleStage", Common, "Camera", "StageModeManager+RectTransform colorIconOriginal/Image=Image colorIconOriginal/Text=Text restHammerText/..=Count"
@@ -71,7 +78,7 @@ namespace Player
                 "PuzzleStageMenuWindow", "BlockEffectManager", "EnemyExplosion active=false",
                 "GetPadPointWindow", "ShareResultWindow"),
             Scene("EventSelect", Common, "Camera", "EventSelectManager PuzzleSelectStageGroup.stageNodes=100 EventSelectReadyWindow.boostCheckObjects=2"
-                + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3"),
+                + " EventSelectReadyWindow.boostPriceTexts=2 EventSelectReadyWindow.starObjects=3 EventHelpWindow.helpObjects=3"),
             Scene("EventStage", Common, "Camera", "StageModeManager+RectTransform resultWindow=EventStageResultWindow colorIconOriginal/Image=Image"
                 + " colorIconOriginal/Text=Text restHammerText/..=Count restColorHammerText/..=Count restShuffleLabel/..=Count ticketPlusNum/..=Plus"
                 + " clearBlockA.active=false clearBlockB.active=false clearBlockC.active=false plateIcon.active=false enemyIcon.active=false flowerIcon.active=false"
@@ -186,9 +193,12 @@ namespace Player
                         }
                         if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
                         {
+                            // Unity makes every serialized event, one the code leaves null too.
+                            var listeners = (UnityEngine.Events.UnityEvent)prefab.GetValue(component) ?? new UnityEngine.Events.UnityEvent();
+                            prefab.SetValue(component, listeners);
                             foreach (string call in pair.Substring(eq + 1).Split(','))
                             {
-                                ((UnityEngine.Events.UnityEvent)prefab.GetValue(component)).AddListener(() => Call(call));
+                                listeners.AddListener(() => Call(call));
                             }
                             continue;
                         }
