@@ -32,6 +32,7 @@ public class BlockManager : MonoBehaviour
 		BlackHoleKeep		= 17,
 		TimeBomb			= 18,
 		Enemy				= 19,
+		ClearBlock			= 20,
 		Flower				= 42,
 		Flower2				= 43,
 		Flower3				= 44,
@@ -297,6 +298,14 @@ public class BlockManager : MonoBehaviour
 				if(blockAttributeList[block.type].enemyFlag)
 				{
 					enemyTotal++;
+				}
+				// Clear blocks of the colours 1 to 3 are the goals A to C.
+				if(blockAttributeList[block.type].clearBlockFlag)
+				{
+					clearBlockExist++;
+					clearBlockATotal	+= block.blockColor == 0 ? 1 : 0;
+					clearBlockBTotal	+= block.blockColor == 1 ? 1 : 0;
+					clearBlockCTotal	+= block.blockColor == 2 ? 1 : 0;
 				}
 				if(extras[y,x] != null)
 				{
@@ -582,6 +591,11 @@ public class BlockManager : MonoBehaviour
 				attribute.timeBombCount						= EnemyCount;
 				attribute.restTouchEnemyFlag				= true;
 				break;
+			case Type.ClearBlock:
+				attribute.clearBlockFlag					= true;
+				attribute.sameCheckFlag						= false;
+				attribute.releasePossible					= false;
+				break;
 			case Type.Stone:
 				attribute.sameCheckFlag						= false;
 				attribute.swapPossible						= false;
@@ -852,7 +866,8 @@ public class BlockManager : MonoBehaviour
 		}
 		judgeFlag = false;
 
-		for(int i = 0; i < judgeTimingCallMethodList.Count; i++)
+		// The tutorials hear the judges of a move, not the board's first one at the start.
+		for(int i = 0; (moveFlag || comboCount > 0) && i < judgeTimingCallMethodList.Count; i++)
 		{
 			judgeTimingCallMethodList[i].Send();
 		}

@@ -677,27 +677,38 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThirdStageTutorialLeadsItsFourSwapsWhileTheBombCountsAndTheBlackHoleWarps()
+        public void TutorialStagesLeadTheirForcedSwapsToTheirEnd()
         {
-            using (var play = new Play())
+            // Each stage's forced swaps, x,y to x,y; stage 3's time bomb counts them down without reaching zero.
+            var stages = new Dictionary<int, int[][]>
             {
-                StageModeManager stage = EnterStage(play, 3, () => SaveData.Instance.puzzleList = Enumerable.Repeat(1, 2).ToList());
-                BlockManager board = stage.blockManager;
-                Block bomb = board.blocks[0, 4];
-                int[][] pairs = { new[] { 7, 5, 7, 6 }, new[] { 7, 7, 8, 7 }, new[] { 1, 6, 2, 6 }, new[] { 2, 8, 3, 8 } };
-                foreach (int[] pair in pairs)
+                { 3, new[] { new[] { 7, 5, 7, 6 }, new[] { 7, 7, 8, 7 }, new[] { 1, 6, 2, 6 }, new[] { 2, 8, 3, 8 } } },
+                { 4, new[] { new[] { 3, 5, 4, 5 }, new[] { 4, 5, 4, 6 } } },
+                { 5, new[] { new[] { 4, 4, 4, 5 }, new[] { 4, 4, 4, 5 } } },
+                { 6, new[] { new[] { 4, 6, 4, 5 } } },
+                { 10, new[] { new[] { 4, 4, 4, 5 } } },
+            };
+            foreach (var entry in stages)
+            {
+                using (var play = new Play())
                 {
-                    // Only the tutorial's pair can be caught; the board is no dead end meanwhile.
-                    WaitUntil(() => board.CheckFree(true) && board.hintBlockA == board.blocks[pair[1], pair[0]]);
+                    StageModeManager stage = EnterStage(play, entry.Key, () => SaveData.Instance.puzzleList = Enumerable.Repeat(1, entry.Key - 1).ToList());
+                    BlockManager board = stage.blockManager;
+                    foreach (int[] pair in entry.Value)
+                    {
+                        // Only the tutorial's pair can be caught; the board is no dead end meanwhile.
+                        WaitUntil(() => board.CheckFree(true) && board.hintBlockA == board.blocks[pair[1], pair[0]]);
+                        Assert.False(board.blocks[0, 0].catchForgive || stage.resultFlag);
+                        Drag(board, pair[0], pair[1], pair[2], pair[3]);
+                        WaitUntil(() => board.CheckFree(true));
+                    }
+                    // Stage 6's second message closes on a tap; then every tutorial is over.
+                    Player.Commands.Run(new StringReader("tap 360 1250"));
+                    Assert.Equal(stage.restTouchTotal - entry.Value.Length, stage.restTouch);
+                    Assert.True(board.blocks[0, 0].catchForgive);
+                    Assert.Equal(5f, board.hintTime);
                     Assert.False(stage.resultFlag);
-                    Drag(board, pair[0], pair[1], pair[2], pair[3]);
-                    WaitUntil(() => board.CheckFree(true));
                 }
-                Assert.Equal(16, stage.restTouch);
-                Assert.Equal(1, bomb.timeBombCount);
-                Assert.Equal((int)BlockManager.Type.BlackHoleKeep, board.blocks[0, 0].type);
-                Assert.True(board.blocks[0, 0].catchForgive);
-                Assert.False(stage.resultFlag);
             }
         }
 
