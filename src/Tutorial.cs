@@ -109,6 +109,7 @@ public class Tutorial : MonoBehaviour {
 			TutorialHammer();
 			InitTutorial009();
 			InitTutorial010();
+			InitTutorial015();
 			InitTutorial034();
 		}
 	}
