@@ -249,6 +249,7 @@ namespace Game.Tests
                     TutorialsDone();
                     SetField(2, StageData.DataOffset.TimeTotal, "3");
                     SetField(2, StageData.DataOffset.ScoreTotal, "30");
+                    SetField(2, StageData.DataOffset.PlateMap, string.Empty);
                 });
                 PlayHint(stage.blockManager);
                 Engine.Wait(1f);
