@@ -228,16 +228,10 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                EnterHouse(play, 0);
-                EventManager.Json.SetValue((int)EventManager.MasterType.Stage, 1);
-                EventSelectManager.StageNo = 1;
-                WorldManager.SetStageNumber(1);
-                play.Load("EventStage");
-                Engine.Wait(1f);
+                var result = (EventStageResultWindow)EnterEventStage(play).resultWindow;
                 int coin = SaveData.Instance.coin;
 
                 Player.Commands.Run(new StringReader("drag BlockManager.hintBlockA BlockManager.hintBlockB\nwait 20"));
-                var result = (EventStageResultWindow)Play.Find<StageModeManager>().resultWindow;
                 Play.Get<EventPointRewardWindow>(result, "pointRewardWindow").ClickReceive();
                 Engine.Wait(2f);
                 Assert.Equal(coin + 500, SaveData.Instance.coin);
@@ -258,14 +252,7 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                EnterHouse(play, 0);
-                EventManager.Json.SetValue((int)EventManager.MasterType.Stage, 1);
-                EventSelectManager.StageNo = 1;
-                WorldManager.SetStageNumber(1);
-                play.Load("EventStage");
-                Engine.Wait(1f);
-
-                var result = (EventStageResultWindow)Play.Find<StageModeManager>().resultWindow;
+                var result = (EventStageResultWindow)EnterEventStage(play).resultWindow;
                 result.gameObject.SetActive(true);
                 play.Server.Dispose();
                 result.OpenClear(1, 2, 1000, null);
@@ -279,6 +266,18 @@ namespace Game.Tests
                 Assert.Equal(200, EventManager.Json.userEvent.point);
                 Assert.Equal(2, EventSelectManager.StageNo);
             }
+        }
+
+        /// <summary> From the House into event stage 1, as its ready window's play enters it. </summary>
+        private static StageModeManager EnterEventStage(Play play)
+        {
+            EnterHouse(play, 0);
+            EventManager.Json.SetValue((int)EventManager.MasterType.Stage, 1);
+            EventSelectManager.StageNo = 1;
+            WorldManager.SetStageNumber(1);
+            play.Load("EventStage");
+            Engine.Wait(1f);
+            return Play.Find<StageModeManager>();
         }
 
         /// <summary> Boots (the stage data comes with the masters), the tutorial over, into the House. </summary>
