@@ -196,10 +196,7 @@ namespace Player
                             // Unity makes every serialized event, one the code leaves null too.
                             var listeners = (UnityEngine.Events.UnityEvent)prefab.GetValue(component) ?? new UnityEngine.Events.UnityEvent();
                             prefab.SetValue(component, listeners);
-                            foreach (string call in pair.Substring(eq + 1).Split(','))
-                            {
-                                listeners.AddListener(() => Call(call));
-                            }
+                            Wire(listeners, pair.Substring(eq + 1));
                             continue;
                         }
                         Commands.SetMember(component, pair.Substring(0, eq), pair.Substring(eq + 1));
@@ -233,10 +230,7 @@ namespace Player
                 }
                 else if (prefab.GetType().GetField(path.Last())?.GetValue(prefab) is UnityEngine.Events.UnityEvent wired)
                 {
-                    foreach (string call in value.Item4.Split(','))
-                    {
-                        wired.AddListener(() => Call(call));
-                    }
+                    Wire(wired, value.Item4);
                 }
                 else
                 {
@@ -264,6 +258,17 @@ namespace Player
             foreach (GameObject go in objects.Except(inactive))
             {
                 go.SetActive(true);
+            }
+        }
+
+        /// <summary>
+        /// The inspector's listeners of an event: `Type.Method,…`.
+        /// </summary>
+        private static void Wire(UnityEngine.Events.UnityEvent wired, string calls)
+        {
+            foreach (string call in calls.Split(','))
+            {
+                wired.AddListener(() => Call(call));
             }
         }
 
