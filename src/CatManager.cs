@@ -597,14 +597,16 @@ public class CatManager : MonoBehaviour
 			SetCat(userCatDataList[n], false);
 			catNo = userCat.catNo;
 			identity = userCat.identity;
+			ChangeAtlas (catNo, identity);
+		} else if (_spriteLoader != null) {
+			_spriteLoader.Load(ImageName + catNo + catMotion[(int)motionType].spriteNameList[spriteIndex], catNo);
 		}
-		ChangeAtlas (catNo, identity);
 		return userCatDataList.Count > 0;
 	}
 
 	public static bool CheckCageCat(int cageNo, int catNo, int identityNo)
 	{
-		List<UserCatData> userCatDataList = null;
+		List<UserCatData> userCatDataList = SaveData.Instance.GetUserCatDataFromUseFlag(UseFlag.Use);
 		for (int i = 0, j = userCatDataList.Count; i < j; i++) {
 			if (userCatDataList [i] == null) {
 				continue;
@@ -680,7 +682,7 @@ public class CatManager : MonoBehaviour
 			if (spriteAtlas == null || spriteAtlas.name != ImageName + catNo.ToString())
 			{
 				SpriteAtlasName = ImageName + catNo.ToString();
-				AssetBundleLoaderManager.LoadAssetBundleFromCacheOrDownload(this, Url + SpriteAtlasName, Version);
+				AssetBundleLoaderManager.LoadAssetBundleFromCacheOrDownload(this, Url + SpriteAtlasName, GetCatAssetVersion(catNo));
 			}
 			else
 			{
