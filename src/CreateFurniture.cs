@@ -294,7 +294,7 @@ public class CreateFurniture : MonoBehaviour {
 
             // Only the first used background of the changing type is released, then the loop
             // stops.
-            if (mstBuilding.category == 3 && mstBuilding.type == ChangingType) {
+            if (mstBuilding != null && mstBuilding.category == 3 && mstBuilding.type == ChangingType) {
                 userBuildingDatas[i].useFlag = (int)UseFlag.Unused;
                 break;
             }
