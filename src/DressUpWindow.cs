@@ -209,6 +209,8 @@ public class DressUpWindow : MonoBehaviour
         else
         {
             selectDressImage.gameObject.SetActive(false);
+            this.selectMstDress = null;
+            dressPossesionText.text = "--/--";
         }
 
         UpdateIdentitySelect();

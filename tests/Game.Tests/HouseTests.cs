@@ -444,6 +444,9 @@ namespace Game.Tests
 
                 window.ClickIdentityNode(MstData.GetMstCat(1), second);
                 window.ClickEquip();
+                Assert.False(Play.Get<Window>(window, "changeWindow").openFlag);
+                Object.FindObjectsOfType<DressTypeNode>().First(n => Play.Get<MstDress>(n, "mstDress").id == 5).Click();
+                window.ClickEquip();
                 Assert.True(Play.Get<Window>(window, "changeWindow").openFlag);
                 Object.FindObjectsOfType<CatPutAwayNode>().First(n => n.userCat == first).Click();
                 window.ClickChangeExecute();
