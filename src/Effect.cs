@@ -46,14 +46,14 @@ public class Effect : MonoBehaviour
         {
             if (effectLevel[i] != null && effectLevel[i + 1] != null)
             {
-                // Picks level i where combo is in [combo_i, combo_i+1). Above the last threshold,
-                // the second-to-last entry's sprite is used, not the last one's.
+                // Picks level i where combo is in [combo_i, combo_i+1). At or above the last
+                // threshold, the last entry's sprite is used.
                 if ((effectLevel[i].combo <= combo && combo < effectLevel[i + 1].combo) ||
                     (i == effectLevel.Count - 2 && effectLevel[i + 1].combo <= combo))
                 {
                     if (sprite != null)
                     {
-                        sprite.sprite = SpriteAtlasHolder.Instance.GetPuzzleSprite(effectLevel[i].spriteName);
+                        sprite.sprite = SpriteAtlasHolder.Instance.GetPuzzleSprite((effectLevel[i + 1].combo <= combo ? effectLevel[i + 1] : effectLevel[i]).spriteName);
                         if (coroutine != null)
                         {
                             StopCoroutine(coroutine);
