@@ -109,6 +109,10 @@ public class EventManager : MonoBehaviour {
         LoadingWindow.CloseLoad();
 
         SetEventJson(json);
+        if (Json == null) {
+            LoadingWindow.OpenError();
+            return;
+        }
 
         // Only the non-Japanese format gets the " (JST)" suffix.
         topFinishTimeText.text = SaveData.Instance.japanese ? Json.mstEvent.FinishDatetime.ToString("yyy/M/d H:mm") : Json.mstEvent.FinishDatetime.ToString("MMM/d/yyy H:mm") + " (JST)";
