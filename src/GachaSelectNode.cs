@@ -32,7 +32,10 @@ public class GachaSelectNode : MonoBehaviour
         }
 
         // Every tile starts unselected, including reused ones.
-        selectObject.SetActive(false);
+        if (selectObject != null)
+        {
+            selectObject.SetActive(false);
+        }
     }
 
     public void Click()
