@@ -204,8 +204,12 @@ public class HouseManager : MonoBehaviour {
 		}
 
 		// Grows the pool when house capacity has risen since Start.
-		if( this.catList.Count < SaveData.Instance.catCapacityHouse ){
-			CreateCatObject( SaveData.Instance.catCapacityHouse - this.catList.Count );
+		int regularCount = 0;
+		for( int i=0; i<this.catList.Count; i++ ){
+			if( !this.catList[i].visitorFlag )	regularCount++;
+		}
+		if( regularCount < SaveData.Instance.catCapacityHouse ){
+			CreateCatObject( SaveData.Instance.catCapacityHouse - regularCount );
 		}
 		for( int i=0; i<this.catList.Count; i++ ){
 			if( !this.catList[i].gameObject.activeSelf && !this.catList[i].visitorFlag ){
