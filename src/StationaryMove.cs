@@ -510,7 +510,7 @@ public class StationaryMove : MonoBehaviour
         catchObjectScl = furnitureManager != null && furnitureManager.animationParent != null ? furnitureManager.animationParent.transform.localScale : Vector3.one;
 
         // 猫の移動を中断する
-        if (furnitureManager.playingCat)
+        if (furnitureManager != null && furnitureManager.playingCat)
         {
             furnitureManager.playingCat.CancelFurnitureAnimation();
         }
