@@ -33,7 +33,7 @@ public class TakeoverRegisterWindow : MonoBehaviour {
 
 		if(takeover == null) {
 			isConnect = true;
-			takeover = new JALNEDOR.Takeover(OpenWindow, OpenWindow, null, OpenWindow);
+			takeover = new JALNEDOR.Takeover(OpenWindow, OpenWindow, OpenWindow, OpenWindow);
 			// The stored uid is used only when the client has none of its own.
 			if(string.IsNullOrEmpty(takeover.Uid) && !string.IsNullOrEmpty(SaveData.Instance.takeoverUid)) {
 				takeover.Uid = SaveData.Instance.takeoverUid;
