@@ -34,7 +34,7 @@ public class TimeBombBlockEffect : MonoBehaviour
 	/**
 	 *  スタート
 	 */
-	void Start()
+	void Awake()
 	{
 		// Stays hidden until a Create method shows it.
 		sprite.gameObject.SetActive( false );
