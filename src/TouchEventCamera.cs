@@ -70,7 +70,7 @@ public class TouchEventCamera : MonoBehaviour
 
         // マウスの左ボタンがクリックされたとき
         #if (UNITY_EDITOR || UNITY_STANDALONE || UNITY_WEBPLAYER) && !UNITY_IPHONE && !UNITY_ANDROID
-        if (Input.GetMouseButton(0) || Input.GetMouseButton(1))
+        if (Input.GetMouseButton(0) || Input.GetMouseButton(1) || Input.GetMouseButtonUp(0))
         {
             inputPosition = Input.mousePosition;
         }
@@ -84,7 +84,7 @@ public class TouchEventCamera : MonoBehaviour
             bool flag = false;
             for(int i = 0, max = Input.touches.Length; i < max; i++)
             {             
-                if (Input.touches[i].phase == TouchPhase.Ended)
+                if (Input.touches[i].phase == TouchPhase.Ended && i < max - 1)
                 {
                     continue;
                 }
