@@ -276,6 +276,7 @@ public class Tutorial : MonoBehaviour {
 	void UpdateTutorial001_02 () {
 		if ( MessageActive && Input.GetMouseButtonDown(0)) {
 			MessageActive = false;
+			updateFunc = UpdateDummy;
 
 			for ( int i=0; i<blockManager.blockTotalY; i++) {
 				for ( int j=0; j<blockManager.blockTotalX; j++) {
@@ -340,6 +341,7 @@ public class Tutorial : MonoBehaviour {
 
 		if ( MessageActive && Input.GetMouseButtonDown(0)) {
 			MessageActive = false;
+			updateFunc = UpdateDummy;
 			for ( int i=0; i<blockManager.blockTotalY; i++) {
 				for ( int j=0; j<blockManager.blockTotalX; j++) {
 					if ( blockManager.blocks[i,j].plateLife > 0) {
@@ -382,6 +384,7 @@ public class Tutorial : MonoBehaviour {
 					blockManager.blocks[i,j].sprite.sortingOrder = 0;
 				}
 			}
+			updateFunc = UpdateDummy;
 		}
 	}
 
@@ -829,6 +832,7 @@ public class Tutorial : MonoBehaviour {
 
 
 	void JudgeTimingTutorialSame5_02 () {
+		updateFunc = UpdateDummy;
 		for ( int i=0; i<blockManager.blockTotalY; i++) {
 			for ( int j=0; j<blockManager.blockTotalX; j++) {
 				blockManager.blocks[i,j].catchForgive = true;
@@ -972,6 +976,7 @@ public class Tutorial : MonoBehaviour {
 	}
 
 	void JudgeTimingTutorialBomb_02 () {
+		updateFunc = UpdateDummy;
 		for ( int i=0; i<blockManager.blockTotalY; i++) {
 			for ( int j=0; j<blockManager.blockTotalX; j++) {
 				blockManager.blocks[i,j].catchForgive = true;

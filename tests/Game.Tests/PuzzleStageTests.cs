@@ -746,12 +746,13 @@ namespace Game.Tests
                         Drag(board, pair[0], pair[1], pair[2], pair[3]);
                         WaitUntil(() => board.CheckFree(true));
                     }
-                    // Stage 6's second message closes on a tap; then every tutorial is over.
+                    // Stage 6's second message closes on a tap; then every tutorial is over and pause is back.
                     Player.Commands.Run(new StringReader("tap 360 1250"));
                     Assert.Equal(stage.restTouchTotal - entry.Value.Length, stage.restTouch);
                     Assert.True(board.blocks[0, 0].catchForgive);
                     Assert.Equal(5f, board.hintTime);
                     Assert.False(stage.resultFlag);
+                    Assert.True(Play.Get<UnityEngine.UI.Button>(Play.Find<Tutorial>(), "pauseButton").interactable);
                 }
             }
         }
