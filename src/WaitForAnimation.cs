@@ -13,7 +13,7 @@ public class WaitForAnimation : CustomYieldInstruction
     /// </summary>
     public WaitForAnimation(Animator animator, int layerNo = 0)
     {
-        Init(animator, layerNo, animator.GetCurrentAnimatorStateInfo(layerNo).nameHash);
+        Init(animator, layerNo, animator.GetCurrentAnimatorStateInfo(layerNo).fullPathHash);
     }
 
     private void Init(Animator animator, int layerNo, int hash)

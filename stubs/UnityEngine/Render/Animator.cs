@@ -22,11 +22,6 @@ namespace UnityEngine
             get { return fullPath; }
         }
 
-        public int nameHash
-        {
-            get { return fullPath; }
-        }
-
         public float normalizedTime
         {
             get { return time; }
