@@ -26,7 +26,7 @@ public class TakeoverTransferWindow : MonoBehaviour {
 		}
 		if(takeover == null) {
 			isConnect = true;
-			takeover = new JALNEDOR.Takeover(OpenTakeoverWindow, OpenTakeoverWindow, null, OpenTakeoverWindow);
+			takeover = new JALNEDOR.Takeover(OpenTakeoverWindow, OpenTakeoverWindow, OpenTakeoverWindow, OpenTakeoverWindow);
 			if(string.IsNullOrEmpty(takeover.Uid) && !string.IsNullOrEmpty(SaveData.Instance.takeoverUid)) {
 				takeover.Uid = SaveData.Instance.takeoverUid;
 			}

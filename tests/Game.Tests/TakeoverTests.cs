@@ -51,5 +51,25 @@ namespace Game.Tests
                 Assert.Equal(oldFriendId, SaveData.FriendId);
             }
         }
+
+        /// <summary>
+        /// A uid kept on the device that the server no longer knows still lets both windows open.
+        /// </summary>
+        [Fact]
+        public void WindowsOpenWhenTheServerDoesNotKnowTheKeptUid()
+        {
+            using (var play = new Play())
+            {
+                play.Load("Title");
+                PlayerPrefs.SetString("JALNEDOR.Takeover.Uid", "unknown");
+                var register = Play.Find<TakeoverRegisterWindow>();
+                register.Open();
+                var transfer = Play.Find<TakeoverTransferWindow>();
+                transfer.Open();
+                Engine.Frames(2);
+                Assert.True(Play.Get<Window>(register, "window").openFlag);
+                Assert.True(Play.Get<Window>(transfer, "takeoverWindow").openFlag);
+            }
+        }
     }
 }
