@@ -204,7 +204,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
             SaveData.Instance.puzzleStar += addStar;
         }
 
-        // The rank is saved as this clear's star count even when it is lower than the stored best.
+        // SetPuzzleRank keeps the stored best when this clear's star count is lower.
         SaveData.Instance.SetPuzzleRank(stageNo, star);
         MstStageCoin coin = MstData.GetPuzzleStageCoin(stageNo);
 
