@@ -108,12 +108,12 @@ namespace Player
                 case "tap":
                 {
                     // `tap X Y [SECONDS]` or `tap Type[#i] [SECONDS]`: the finger stays down that long.
-                    int held = float.TryParse(Arg(args, 0), NumberStyles.Float, CultureInfo.InvariantCulture, out float x) ? 2 : 1;
-                    Tap(Point(args, 0), args.Count > held ? float.Parse(args[held], CultureInfo.InvariantCulture) : 0f);
+                    int secondsAt = float.TryParse(Arg(args, 0), NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? 2 : 1;
+                    Tap(Point(args, 0), args.Count > secondsAt ? float.Parse(args[secondsAt], CultureInfo.InvariantCulture) : 0f);
                     break;
                 }
                 case "drag":
-                    Drag(Point(args, 0), Point(args, float.TryParse(Arg(args, 0), NumberStyles.Float, CultureInfo.InvariantCulture, out float x1) ? 2 : 1));
+                    Drag(Point(args, 0), Point(args, float.TryParse(Arg(args, 0), NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? 2 : 1));
                     break;
                 case "texts":
                     Texts();
@@ -407,7 +407,7 @@ namespace Player
         /// </summary>
         private static Vector2 Point(List<string> args, int at)
         {
-            if (!float.TryParse(Arg(args, at), NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+            if (!float.TryParse(Arg(args, at), NumberStyles.Float, CultureInfo.InvariantCulture, out _))
             {
                 Target(Arg(args, at).Contains('.') ? Arg(args, at) : Arg(args, at) + ".transform", out object target, out Type type, out string member);
                 return Camera.main.WorldToScreenPoint(((Component)GetMember(target, type, member)).transform.position);

@@ -184,18 +184,18 @@ namespace Player
                             Placeholders.Counts[array] = int.Parse(pair.Substring(eq + 1));
                             continue;
                         }
-                        FieldInfo prefab = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (prefab != null && (typeof(Component).IsAssignableFrom(prefab.FieldType) || prefab.FieldType == typeof(GameObject)))
+                        FieldInfo field = type.GetField(pair.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        if (field != null && (typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(GameObject)))
                         {
                             // Keyed as the declaring type reflects it, as the placeholders walk the fields.
-                            Placeholders.Kinds[prefab.DeclaringType.GetField(prefab.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = FindType(pair.Substring(eq + 1), true);
+                            Placeholders.Kinds[field.DeclaringType.GetField(field.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)] = FindType(pair.Substring(eq + 1), true);
                             continue;
                         }
-                        if (prefab != null && prefab.FieldType == typeof(UnityEngine.Events.UnityEvent))
+                        if (field != null && field.FieldType == typeof(UnityEngine.Events.UnityEvent))
                         {
                             // Unity makes every serialized event, one the code leaves null too.
-                            var listeners = (UnityEngine.Events.UnityEvent)prefab.GetValue(component) ?? new UnityEngine.Events.UnityEvent();
-                            prefab.SetValue(component, listeners);
+                            var listeners = (UnityEngine.Events.UnityEvent)field.GetValue(component) ?? new UnityEngine.Events.UnityEvent();
+                            field.SetValue(component, listeners);
                             Wire(listeners, pair.Substring(eq + 1));
                             continue;
                         }
@@ -216,43 +216,43 @@ namespace Player
             }
             // `field.member=value` (field one of the root's): a value of the prefab it holds, set once the placeholders exist;
             // `field.part.member=value` one further in; `active` turns that object on or off, an event gets the listeners.
-            foreach (var value in inner)
+            foreach (var entry in inner)
             {
-                object prefab = value.Item1.GetType().GetField(value.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(value.Item1);
-                string[] path = value.Item3.Split('.');
+                object prefab = entry.Item1.GetType().GetField(entry.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(entry.Item1);
+                string[] path = entry.Item3.Split('.');
                 foreach (string part in path.Take(path.Length - 1))
                 {
                     prefab = prefab.GetType().GetField(part, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(prefab);
                 }
                 if (path.Last() == "active")
                 {
-                    ((GameObject)prefab).SetActive(bool.Parse(value.Item4));
+                    ((GameObject)prefab).SetActive(bool.Parse(entry.Item4));
                 }
                 else if (prefab.GetType().GetField(path.Last())?.GetValue(prefab) is UnityEngine.Events.UnityEvent wired)
                 {
-                    Wire(wired, value.Item4);
+                    Wire(wired, entry.Item4);
                 }
                 else
                 {
-                    Commands.SetMember(prefab, path.Last(), value.Item4);
+                    Commands.SetMember(prefab, path.Last(), entry.Item4);
                 }
             }
             foreach (KeyValuePair<Component, string> child in children)
             {
                 // field/Child=Type: the object in that field holds a child of that name carrying that component;
                 // field/..=Name: it sits under a parent of its own of that name.
-                string[] pair = child.Value.Split('=', '/');
-                object holder = child.Key.GetType().GetField(pair[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(child.Key);
+                string[] parts = child.Value.Split('=', '/');
+                object holder = child.Key.GetType().GetField(parts[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(child.Key);
                 GameObject go = holder as GameObject ?? ((Component)holder).gameObject;
-                GameObject added = new GameObject(pair[pair[1] == ".." ? 2 : 1]);
-                added.transform.SetParent(pair[1] == ".." ? go.transform.parent : go.transform, false);
-                if (pair[1] == "..")
+                GameObject added = new GameObject(parts[parts[1] == ".." ? 2 : 1]);
+                added.transform.SetParent(parts[1] == ".." ? go.transform.parent : go.transform, false);
+                if (parts[1] == "..")
                 {
                     go.transform.SetParent(added.transform, false);
                 }
                 else
                 {
-                    added.AddComponent(FindType(pair[2], true));
+                    added.AddComponent(FindType(parts[2], true));
                 }
             }
             foreach (GameObject go in objects.Except(inactive))
@@ -321,8 +321,8 @@ namespace Player
                 })
                 .Where(t => !componentOnly || typeof(Component).IsAssignableFrom(t))
                 .ToList();
-            string plus = name.Replace('+', '.');
-            return types.FirstOrDefault(t => t.FullName != null && t.FullName.Replace('+', '.') == plus)
+            string dotted = name.Replace('+', '.');
+            return types.FirstOrDefault(t => t.FullName != null && t.FullName.Replace('+', '.') == dotted)
                 ?? types.Where(t => t.Name == name)
                     .OrderBy(t => typeof(Component).IsAssignableFrom(t) ? 0 : 1)
                     .ThenBy(t => string.IsNullOrEmpty(t.Namespace) ? 0 : 1)
