@@ -221,7 +221,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Two cats breed for a day; skipping costs 5 diamonds per started hour left; the kitten is
+        /// Two cats breed for a day; skipping costs 5 diamonds per whole hour left, plus one; the kitten is
         /// a parent's kind, a baby for a week, then grows to the size chosen.
         /// </summary>
         [Fact]

@@ -99,7 +99,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Live, started, enabled behaviours, in creation order.</summary>
+        /// <summary>Every behaviour on a live object, in creation order; callers check started and enabled.</summary>
         static List<Behaviour> Behaviours()
         {
             List<Behaviour> list = new List<Behaviour>();

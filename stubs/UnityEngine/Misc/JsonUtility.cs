@@ -93,7 +93,7 @@ namespace UnityEngine
             return document;
         }
 
-        /// <summary>Serialized fields, base class first; the engine's own classes contribute none.</summary>
+        /// <summary>Serialized fields, base class first; the engine's Object classes contribute none.</summary>
         private static List<FieldInfo> SerializedFields(Type type)
         {
             List<Type> chain = new List<Type>();
