@@ -160,16 +160,5 @@ namespace UnityEngine
                 routine.Stop();
             }
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-            {
-                if (c.owner == this && c.Routine == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
     }
 }

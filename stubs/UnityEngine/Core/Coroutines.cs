@@ -80,11 +80,6 @@ namespace UnityEngine
             stack.Add(routine);
         }
 
-        internal IEnumerator Routine
-        {
-            get { return stack.Count > 0 ? stack[0] : null; }
-        }
-
         internal void Stop()
         {
             done = true;

@@ -8,12 +8,6 @@ namespace UnityEngine
         {
         }
 
-        public Material(Material source)
-        {
-            name = source.name;
-            mainTexture = source.mainTexture;
-        }
-
         public Texture mainTexture { get; set; }
     }
 }

@@ -74,11 +74,6 @@ namespace UnityEngine
             get { return failure; }
         }
 
-        public byte[] bytes
-        {
-            get { return body; }
-        }
-
         public string text
         {
             get
