@@ -27,7 +27,7 @@ public class AssetBundleLoadManager : MonoBehaviour, IAssetBundleLoadEvent
 
     private int count;
 
-    private int _initialize = 3;
+    private int _framesBeforeLoad = 3;
 
     /// <summary>
     /// Only stores the target scene and bundles. The loading happens in Update on the manager that
@@ -47,30 +47,30 @@ public class AssetBundleLoadManager : MonoBehaviour, IAssetBundleLoadEvent
 
     /// <summary>
     /// Waits three frames after the component starts and then starts loading on the fourth.
-    /// _initialize then goes negative and later frames return at once. LoadScene must have been
+    /// _framesBeforeLoad then goes negative and later frames return at once. LoadScene must have been
     /// called before that frame, or _params is null.
     /// </summary>
     private void Update()
     {
-        if (this._initialize < 0)
+        if (this._framesBeforeLoad < 0)
         {
             return;
         }
-        if (this._initialize == 0)
+        if (this._framesBeforeLoad == 0)
         {
             this.count = AssetBundleLoadManager._params.Length;
             if (this.count > 0)
             {
-                AssetBundleLoadParameter[] array = new AssetBundleLoadParameter[AssetBundleLoadManager._params.Length];
+                AssetBundleLoadParameter[] parameters = new AssetBundleLoadParameter[AssetBundleLoadManager._params.Length];
                 int i = 0;
-                int num = AssetBundleLoadManager._params.Length;
-                while (i < num)
+                int paramCount = AssetBundleLoadManager._params.Length;
+                while (i < paramCount)
                 {
                     // Bundle names are prefixed with SaveData.AssetBundle.
-                    array[i] = new AssetBundleLoadParameter(this, SaveData.AssetBundle + AssetBundleLoadManager._params[i].AssetBundleName, AssetBundleLoadManager._params[i].Version, new string[0]);
+                    parameters[i] = new AssetBundleLoadParameter(this, SaveData.AssetBundle + AssetBundleLoadManager._params[i].AssetBundleName, AssetBundleLoadManager._params[i].Version, new string[0]);
                     i++;
                 }
-                AssetBundleLoaderManager.LoadAssetBundleFromCacheOrDownload(array);
+                AssetBundleLoaderManager.LoadAssetBundleFromCacheOrDownload(parameters);
             }
             else
             {
@@ -78,7 +78,7 @@ public class AssetBundleLoadManager : MonoBehaviour, IAssetBundleLoadEvent
                 this.Complete();
             }
         }
-        this._initialize--;
+        this._framesBeforeLoad--;
     }
 
     private void LateUpdate()

@@ -44,12 +44,12 @@ public class BreathMoveColor : MonoBehaviour
             animationCurve -= 314.15927f;
         }
 
-        float num = Mathf.Cos(animationCurve);
+        float cos = Mathf.Cos(animationCurve);
         // The weights always sum to 1: at cos = 1 the colour is the default, and at cos = -1 it is
         // aimColor.
-        float num2 = 0.5f + num * 0.5f;
-        float num3 = 0.5f - num * 0.5f;
-        Color col = defaultColor * num2 + aimColor * num3;
+        float defaultWeight = 0.5f + cos * 0.5f;
+        float aimWeight = 0.5f - cos * 0.5f;
+        Color col = defaultColor * defaultWeight + aimColor * aimWeight;
 
      
         // Stays null when no SpriteRenderer is set, and Update then does nothing.

@@ -1374,7 +1374,7 @@ public class CatManager : MonoBehaviour
 	float heartTimer = 0f;
 	const float HeartAlphaInit = 1.2f;
 	const float HeartAlphaMinus = 0.5f;
-	float percentage;
+	float heartAlpha;
 	const float HeartTime = 0.8f;
 	const float HeartMoveY = 20;
 
@@ -1424,8 +1424,8 @@ public class CatManager : MonoBehaviour
 			heartTimer += Time.deltaTime;
 			// Alpha goes from 1.2 to 0.7 across HeartTime. Example: at 0.4 s it is 1.2 - 0.25 =
 			// 0.95.
-			percentage = HeartAlphaInit - ((heartTimer / HeartTime) * HeartAlphaMinus);
-			heartSprite.color = new Color (1, 1, 1, percentage);
+			heartAlpha = HeartAlphaInit - ((heartTimer / HeartTime) * HeartAlphaMinus);
+			heartSprite.color = new Color (1, 1, 1, heartAlpha);
 		}
 	}
 

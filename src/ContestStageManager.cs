@@ -176,11 +176,10 @@ public class ContestStageManager : MonoBehaviour
     public void ClickCaptureShareButton()
     {
         ShareResultWindow.StartShare();
-        // The photo is sent as PNG data, even though the variable name says jpg.
-        byte[] jpgBytes = ((Texture2D)captureImage.texture).EncodeToPNG();
+        byte[] pngBytes = ((Texture2D)captureImage.texture).EncodeToPNG();
         // The share message alternates between text keys s7_1 and s7_2. The index is advanced
         // right away, not on success.
-        MainManager.Instance.TweetImage(Localization.GetText("s7_" + (captureShareIdx + 1)), jpgBytes,
+        MainManager.Instance.TweetImage(Localization.GetText("s7_" + (captureShareIdx + 1)), pngBytes,
             () =>
             {
                 Debug.Log("成功");
