@@ -1899,7 +1899,7 @@ public class Block : MonoBehaviour {
 			// Wrap the current z back by 360 when it is more than 180 degrees from the target so
 			// the lock eases the short way round. Example: target 0 and current 350 gives -10,
 			// then 0.2 of the gap is added each FixedUpdate.
-			if(Mathf.Abs((lock2AngleTypeValue * 90.0f) - angle.z) > blackHoleRotValue)
+			if(Mathf.Abs((lock2AngleTypeValue * 90.0f) - angle.z) > 180.0f)
 			{
 				angle.z			-= 360.0f;
 			}

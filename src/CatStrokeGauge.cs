@@ -98,7 +98,7 @@ public class CatStrokeGauge : MonoBehaviour
         }
         else
         {
-            gaugeObject.transform.SetLocalPositionX(needLength);
+            gaugeObject.transform.SetLocalPositionX(100);
         }
 
         bool isEnd = true;
