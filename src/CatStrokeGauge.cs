@@ -152,8 +152,8 @@ public class CatStrokeGauge : MonoBehaviour
         {
             gaugeImage.fillAmount = 1;
             phase = Phase.Swipe;
-            // This needs an active touch. During the tutorial the charge can finish with no finger
-            // down, and GetTouch(0) would then throw.
+            // This needs an active touch. The charge only grows in a frame with a finger down, so
+            // the frame it finishes always has a touch for GetTouch(0).
             touch = Input.GetTouch(0);
             startPos = touch.position;
 

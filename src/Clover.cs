@@ -79,8 +79,8 @@ public class Clover : MonoBehaviour {
 		{
 			return ;
 		}
-		// Leaves past index 3 are skipped here and in Update, so only the first four leaves take
-		// part in colouring and breakage.
+		// Leaves past index 3 are skipped here and in the completion check in Update, but
+		// ColorCheck and ColorBreak still go through them.
 		for( int i = 0, max = this.leafList.Count; i < max; ++ i )
 		{
 			// 配列外はスルー
