@@ -43,25 +43,25 @@ public class BlockEffectManager:MonoBehaviour
 
         for (int i = 0; i < addCreateNum; i++)
         {
-            ReleaseEffect.effectList.Add((ReleaseEffect)Instantiate(ReleaseEffect.original));
+            ReleaseEffect.effectList.Add(Instantiate(ReleaseEffect.original));
             ReleaseEffect.effectList[ReleaseEffect.effectList.Count - 1].transform.parent = this.transform;
 
-            blockManager.lineXReleaseEffect.effectList.Add((LineReleaseEffect)Instantiate(blockManager.lineXReleaseEffect));
+            blockManager.lineXReleaseEffect.effectList.Add(Instantiate(blockManager.lineXReleaseEffect));
             blockManager.lineXReleaseEffect.effectList[blockManager.lineXReleaseEffect.effectList.Count - 1].transform.parent = this.transform;
 
-            blockManager.lineYReleaseEffect.effectList.Add((LineReleaseEffect)Instantiate(blockManager.lineYReleaseEffect));
+            blockManager.lineYReleaseEffect.effectList.Add(Instantiate(blockManager.lineYReleaseEffect));
             blockManager.lineYReleaseEffect.effectList[blockManager.lineYReleaseEffect.effectList.Count - 1].transform.parent = this.transform;
 
-            blockManager.nineReleaseEffect.effectList.Add((NineReleaseEffect)Instantiate(blockManager.nineReleaseEffect));
+            blockManager.nineReleaseEffect.effectList.Add(Instantiate(blockManager.nineReleaseEffect));
             blockManager.nineReleaseEffect.effectList[blockManager.nineReleaseEffect.effectList.Count - 1].transform.parent = this.transform;
 
-            blockManager.rainbowBlockEffect.effectList.Add((RainbowBlockEffect)Instantiate(blockManager.rainbowBlockEffect));
+            blockManager.rainbowBlockEffect.effectList.Add(Instantiate(blockManager.rainbowBlockEffect));
             blockManager.rainbowBlockEffect.effectList[blockManager.rainbowBlockEffect.effectList.Count - 1].transform.parent = this.transform;
 
-            blockManager.timeBombBlockEffect.effectList.Add((TimeBombBlockEffect)Instantiate(blockManager.timeBombBlockEffect));
+            blockManager.timeBombBlockEffect.effectList.Add(Instantiate(blockManager.timeBombBlockEffect));
             blockManager.timeBombBlockEffect.effectList[blockManager.timeBombBlockEffect.effectList.Count - 1].transform.parent = this.transform;
 
-            TypeChangeEffect.effectList.Add((TypeChangeEffect)Instantiate(TypeChangeEffect.original));
+            TypeChangeEffect.effectList.Add(Instantiate(TypeChangeEffect.original));
             TypeChangeEffect.effectList[TypeChangeEffect.effectList.Count - 1].transform.parent = this.transform;
         }
     }

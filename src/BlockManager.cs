@@ -243,7 +243,7 @@ public class BlockManager : MonoBehaviour
 			string plates	= y < plateMap.Length ? plateMap[y] : string.Empty;
 			for(int x = 0; x < blockTotalX; x++)
 			{
-				Block block				= (Block)Instantiate(blockBase);
+				Block block				= Instantiate(blockBase);
 				block.name				= "Block" + y + "_" + x;
 				block.transform.parent	= transform;
 				block.transform.localScale	= blockBase.transform.localScale;
@@ -375,7 +375,7 @@ public class BlockManager : MonoBehaviour
 			block.lock2AngleType	= value;
 			break;
 		case 'h':
-			BlackHole hole				= (BlackHole)Instantiate(blackHoleBase);
+			BlackHole hole				= Instantiate(blackHoleBase);
 			hole.transform.parent		= transform;
 			hole.transform.localPosition	= block.transform.localPosition;
 			hole.changeType				= (Type)value;
@@ -396,7 +396,7 @@ public class BlockManager : MonoBehaviour
 		foreach(string row in ReadRows(stage, StageData.DataOffset.Doors))
 		{
 			string[] values		= row.Split(',');
-			LockDoor door		= (LockDoor)Instantiate(lockDoorBase);
+			LockDoor door		= Instantiate(lockDoorBase);
 			door.transform.parent	= transform;
 			door.lockType		= (LockDoor.LockType)int.Parse(values[0]);
 			door.fieldType		= (LockDoor.FieldType)int.Parse(values[1]);
