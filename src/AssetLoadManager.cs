@@ -673,7 +673,7 @@ public class AssetLoadManager : MonoBehaviour
 				// rows that need a newer app version than this build.
 				for (int i = data.dataList.Count - 1; i >= 0; i--)
 				{
-					if ((int)VersionInformation.Version < data.dataList[i].need_app_ver)
+					if (VersionInformation.Version < data.dataList[i].need_app_ver)
 					{
 						data.dataList.RemoveAt(i);
 					}

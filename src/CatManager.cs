@@ -644,8 +644,7 @@ public class CatManager : MonoBehaviour
 	{
 		get
 		{
-			string str = CatManager.ImageName + userCat.catNo + catMotion[(int)motionType].spriteNameList[this.spriteIndex];
-			return str;
+			return CatManager.ImageName + userCat.catNo + catMotion[(int)motionType].spriteNameList[this.spriteIndex];
 		}
 	}
 
@@ -1320,7 +1319,7 @@ public class CatManager : MonoBehaviour
 	//　なでられている判定
 	protected bool CheckStroke()
 	{
-		if ((int)motionType == (int)MotionType.Stroke ||
+		if (motionType == MotionType.Stroke ||
 			motionType == MotionType.StrokeStomach ||
 			motionType == MotionType.Angry ||
 			motionType == MotionType.WakeUp ||
@@ -1341,7 +1340,7 @@ public class CatManager : MonoBehaviour
 	/// </summary>
 	public bool CheckDoubleTouchCome()
 	{
-		if ((int)motionType == (int)MotionType.Stroke ||
+		if (motionType == MotionType.Stroke ||
 			motionType == MotionType.StrokeStomach ||
 			motionType == MotionType.Angry ||
 			motionType == MotionType.WakeUp ||

@@ -139,7 +139,7 @@ public class CouplingWindow : MonoBehaviour {
 
 	private void Update() {
 		// Polled every frame, so the timer display and notice badge follow save data directly.
-		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( (int)MainGameMode.Coupling );
+		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( MainGameMode.Coupling );
 		if( coupleList.Count == 0 ){
 			this.type = Type.None;
 			this.skipButtonObject.SetActive( false );
@@ -228,7 +228,7 @@ public class CouplingWindow : MonoBehaviour {
 			// Start appears only once two cats are selected.
 			this.startButtonObject.SetActive( this.selectCatList.Count >= 2 );
 		}else{
-			List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( (int)MainGameMode.Coupling );
+			List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( MainGameMode.Coupling );
 			for( int i=0; i<this.couplingCatImages.Length; i++ ){
 				this.couplingCatImages[i].gameObject.SetActive( true );
 				// This branch needs at least as many coupled cats as there are image slots.
@@ -376,7 +376,7 @@ public class CouplingWindow : MonoBehaviour {
 		for( int i=0; i<this.selectCatList.Count; i++ ){
 			// Type is set before Open, so UpdateCatImages reads the saved couple instead of the
 			// cleared selection.
-			this.selectCatList[i].userCat.mix = (int)MainGameMode.Coupling;
+			this.selectCatList[i].userCat.mix = MainGameMode.Coupling;
 			this.selectCatList[i].userCat.wait = 24 * 60 * 60;
 		}
 		this.type = Type.Run;
@@ -385,7 +385,7 @@ public class CouplingWindow : MonoBehaviour {
 	}
 
 	public void ClickSkip(){
-		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( (int)MainGameMode.Coupling );
+		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( MainGameMode.Coupling );
 		if( coupleList.Count == 0 )		return;
 		// The cost depends on the seconds left on the first cat's timer.
 		int diamond = MstData.GetCouplingSkipDiamondNum( (int)coupleList[0].wait );
@@ -393,7 +393,7 @@ public class CouplingWindow : MonoBehaviour {
 		this.skipWindow.openFlag		= true;
 	}
 	public void ClickSkipConfirm(){
-		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( (int)MainGameMode.Coupling );
+		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( MainGameMode.Coupling );
 		if( coupleList.Count == 0 ){
 			this.skipWindow.openFlag = false;
 			return;
@@ -419,7 +419,7 @@ public class CouplingWindow : MonoBehaviour {
 	}
 
 	public void ClickComplete(){
-		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( (int)MainGameMode.Coupling );
+		List<UserCatData> coupleList = SaveData.Instance.GetMixUserCatData( MainGameMode.Coupling );
 		// Proceeds only with exactly two coupled cats.
 		if( coupleList == null || coupleList.Count != 2 )	return;
 		for( int i=0; i<this.completeCatImages.Length; i++ ){
@@ -442,7 +442,7 @@ public class CouplingWindow : MonoBehaviour {
 		BuyManager.AddItem( BuyManager.Category.Cat, babyID, 1 );
 		this.babyData = SaveData.Instance.GetLastAddCatData( babyID );
 		if( this.babyData != null ){
-			this.babyData.mix = (int)MainGameMode.Baby;
+			this.babyData.mix = MainGameMode.Baby;
 			// The kitten starts with a 7-day wait, 604800 seconds.
 			this.babyData.wait = 7 * 24 * 60 * 60;
 			this.babyData.size = (int)UserCatData.Size.Middle;
@@ -452,7 +452,7 @@ public class CouplingWindow : MonoBehaviour {
 		// Parents are released only after the kitten exists, so a failure above leaves the couple
 		// intact.
 		for( int i=0; i<coupleList.Count; i++ ){
-			coupleList[i].mix = (int)MainGameMode.Win;
+			coupleList[i].mix = MainGameMode.Win;
 		}
 		this.type = Type.None;
 		Open();
