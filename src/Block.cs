@@ -451,7 +451,7 @@ public class Block : MonoBehaviour {
 		case Status.Fall:
 			// Type 16 never animates a fall and leaves Fall at once, still decrementing fallTotal
 			// so the manager's count stays balanced.
-			if(type == 16)
+			if(type == (int)BlockManager.Type.Empty)
 			{
 				status							= Status.Wait;
 				blockManager.fallTotal--;
@@ -645,15 +645,15 @@ public class Block : MonoBehaviour {
 			if(blockManager.blockAttributeList[type].swapReleaseTypeSameColorLineReleaseList[i] == swapBlock.type)
 			{
 				SoundManager.PlaySe("SpecialMixLine", true);
-				TypeChangeTweenStart(16,false);
+				TypeChangeTweenStart((int)BlockManager.Type.Empty,false);
 
 				switch(swapBlock.type)
 				{
-				case 6:
-					swapBlock.TypeChangeTweenStart(8,false);
+				case (int)BlockManager.Type.LineXRelease:
+					swapBlock.TypeChangeTweenStart((int)BlockManager.Type.LineXRelease2,false);
 					break;
-				case 7:
-					swapBlock.TypeChangeTweenStart(9,false);
+				case (int)BlockManager.Type.LineYRelease:
+					swapBlock.TypeChangeTweenStart((int)BlockManager.Type.LineYRelease2,false);
 					break;
 				}
 				for(int j = 0; j < blockManager.blockTotalY; j++)
@@ -662,15 +662,15 @@ public class Block : MonoBehaviour {
 					{
 						// Each type 0 block of the partner's colour becomes 8 or 9 with equal
 						// chance.
-						if(blockManager.blocks[j,k].type == 0 && blockManager.blocks[j,k].blockColor == swapBlock.blockColor)
+						if(blockManager.blocks[j,k].type == (int)BlockManager.Type.Normal && blockManager.blocks[j,k].blockColor == swapBlock.blockColor)
 						{
 							if(UnityEngine.Random.Range(0,2) == 0)
 							{
-								blockManager.blocks[j,k].TypeChangeTweenStart(8,false);
+								blockManager.blocks[j,k].TypeChangeTweenStart((int)BlockManager.Type.LineXRelease2,false);
 							}
 							else
 							{
-								blockManager.blocks[j,k].TypeChangeTweenStart(9,false);
+								blockManager.blocks[j,k].TypeChangeTweenStart((int)BlockManager.Type.LineYRelease2,false);
 							}
 							blockManager.SetChangeFlagTrue();
 							specialTypeChange = true;
@@ -685,12 +685,12 @@ public class Block : MonoBehaviour {
 			if(blockManager.blockAttributeList[type].swapReleaseTypeDoubleSameColorReleaseList[i] == swapBlock.type)
 			{
 				SoundManager.PlaySe("SpecialMixBomb", true);
-				TypeChangeTweenStart(16,false);
+				TypeChangeTweenStart((int)BlockManager.Type.Empty,false);
 
 				switch(swapBlock.type)
 				{
-				case 4:
-					swapBlock.TypeChangeTweenStart(5,false);
+				case (int)BlockManager.Type.Bomb:
+					swapBlock.TypeChangeTweenStart((int)BlockManager.Type.NineBomb,false);
 					break;
 				}
 				for(int j = 0; j < blockManager.blockTotalY; j++)
@@ -699,7 +699,7 @@ public class Block : MonoBehaviour {
 					{
 						if(blockManager.blockAttributeList[blockManager.blocks[j,k].type].sameCheckFlag && !blockManager.blocks[j,k].sameCheckFlagStop && blockManager.blocks[j,k].blockColor == swapBlock.blockColor)
 						{
-							blockManager.blocks[j,k].TypeChangeTweenStart(5,false);
+							blockManager.blocks[j,k].TypeChangeTweenStart((int)BlockManager.Type.NineBomb,false);
 							blockManager.SetChangeFlagTrue();
 							specialTypeChange = true;
 						}
@@ -720,13 +720,13 @@ public class Block : MonoBehaviour {
 			// not two.
 			if(blockManager.blockAttributeList[type].swapReleaseTypeCrossReleaseList[i] == swapBlock.type && blockManager.swapBlockPrev == this)
 			{
-				TypeChangeTweenStart(11,false);
+				TypeChangeTweenStart((int)BlockManager.Type.CrossRelease2,false);
 				blockManager.SetChangeFlagTrue();
 				specialTypeChange = true;
 
 				if(blockManager.catchBlockPrev != null)
 				{
-					blockManager.catchBlockPrev.SetType(0);
+					blockManager.catchBlockPrev.SetType((int)BlockManager.Type.Normal);
 				}
 			}
 		}
@@ -754,9 +754,9 @@ public class Block : MonoBehaviour {
 						}
 
 						// クロスを置換
-						if(blockManager.blocks[indexY,indexX].type == 0 || blockManager.blocks[indexY,indexX].type == 4)
+						if(blockManager.blocks[indexY,indexX].type == (int)BlockManager.Type.Normal || blockManager.blocks[indexY,indexX].type == (int)BlockManager.Type.Bomb)
 						{
-							blockManager.blocks[indexY,indexX].TypeChangeTweenStart(11,false);
+							blockManager.blocks[indexY,indexX].TypeChangeTweenStart((int)BlockManager.Type.CrossRelease2,false);
 							blockManager.SetChangeFlagTrue();
 							blockManager.blocks[indexY,indexX].specialTypeChange = true;
 						}
@@ -792,7 +792,7 @@ public class Block : MonoBehaviour {
 						// Releases the whole board without chaining special effects; eligible type
 						// 0 blocks also get the rainbow effect.
 						blockManager.blocks[j,k].ReleaseTweenStart(false,false);
-						if(blockManager.blocks[j,k].type == 0 && !blockManager.blocks[j,k].releasePossibleStop)
+						if(blockManager.blocks[j,k].type == (int)BlockManager.Type.Normal && !blockManager.blocks[j,k].releasePossibleStop)
 						{
 							blockManager.rainbowBlockEffect.Create(blockManager.blocks[j,k]);
 							blockManager.SetChangeFlagTrue();
@@ -827,12 +827,12 @@ public class Block : MonoBehaviour {
 		{
 			// Door 47 and key 48 break the door whichever block moved; forced release ignores the
 			// usual release checks.
-			if(type == 47 && swapBlock.type == 48 )
+			if(type == (int)BlockManager.Type.Door && swapBlock.type == (int)BlockManager.Type.Key )
 			{
 				blockManager.BreakDoor(swapBlock, 0, LockDoor.LockType.Key);
 				ReleaseTweenStart(false,true);
 			}
-			if(swapBlock.type == 47 && type == 48)
+			if(swapBlock.type == (int)BlockManager.Type.Door && type == (int)BlockManager.Type.Key)
 			{
 				blockManager.BreakDoor(this, 0, LockDoor.LockType.Key);
 				ReleaseTweenStart(false,true);
@@ -869,9 +869,9 @@ public class Block : MonoBehaviour {
 					continue;
 				}
 
-				if(blockManager.blocks[indexY,indexX].type == 0 && !blockManager.blocks[indexY,indexX].nineBombFlag)
+				if(blockManager.blocks[indexY,indexX].type == (int)BlockManager.Type.Normal && !blockManager.blocks[indexY,indexX].nineBombFlag)
 				{
-					blockManager.blocks[indexY,indexX].TypeChangeTweenStart(5,false);
+					blockManager.blocks[indexY,indexX].TypeChangeTweenStart((int)BlockManager.Type.NineBomb,false);
 					blockManager.blocks[indexY,indexX].nineBombFlag = true;
 					blockManager.blocks[indexY,indexX].specialTypeChange = true;
 				}
@@ -879,7 +879,7 @@ public class Block : MonoBehaviour {
 		}
 
 		SoundManager.PlaySe("SpecialMixBomb", true);
-		block.TypeChangeTweenStart(5,false);
+		block.TypeChangeTweenStart((int)BlockManager.Type.NineBomb,false);
 		blockManager.SetChangeFlagTrue();
 		specialTypeChange	= true;
 	}
@@ -977,7 +977,7 @@ public class Block : MonoBehaviour {
 						if(blockManager.blocks[i,j].type == blockManager.blockAttributeList[type].specialBlockToHinderList[k])
 						{
 							blockManager.blocks[i,j].particleFlag	= false;
-							blockManager.blocks[i,j].TypeChangeTweenStart(14, false);
+							blockManager.blocks[i,j].TypeChangeTweenStart((int)BlockManager.Type.Hinder, false);
 							changeSetFlag	= true;
 						}
 					}
@@ -1118,7 +1118,7 @@ public class Block : MonoBehaviour {
 					{
 						blockManager.blocks[i,j].ReleaseTweenStart();
 						
-						if(blockManager.blocks[i,j].type == 0)
+						if(blockManager.blocks[i,j].type == (int)BlockManager.Type.Normal)
 						{
 							blockManager.rainbowBlockEffect.Create(blockManager.blocks[i,j]);
 						}
@@ -1147,7 +1147,7 @@ public class Block : MonoBehaviour {
 					{
 						blockManager.blocks[i,j].ReleaseTweenStart();
 						
-						if(blockManager.blocks[i,j].type == 0)
+						if(blockManager.blocks[i,j].type == (int)BlockManager.Type.Normal)
 						{
 							blockManager.rainbowBlockEffect.Create(blockManager.blocks[i,j]);
 						}
@@ -1214,13 +1214,13 @@ public class Block : MonoBehaviour {
 			{
 				for(int k = 0; k < blockManager.blockTotalX; k++)
 				{
-					if(	   blockManager.blocks[j,k].type == 0
-						|| blockManager.blocks[j,k].type == 17
-						|| blockManager.blocks[j,k].type == 6
-						|| blockManager.blocks[j,k].type == 7
-						|| blockManager.blocks[j,k].type == 10
-						|| blockManager.blocks[j,k].type == 4
-						|| blockManager.blocks[j,k].type == 2)
+					if(	   blockManager.blocks[j,k].type == (int)BlockManager.Type.Normal
+						|| blockManager.blocks[j,k].type == (int)BlockManager.Type.BlackHoleKeep
+						|| blockManager.blocks[j,k].type == (int)BlockManager.Type.LineXRelease
+						|| blockManager.blocks[j,k].type == (int)BlockManager.Type.LineYRelease
+						|| blockManager.blocks[j,k].type == (int)BlockManager.Type.CrossRelease
+						|| blockManager.blocks[j,k].type == (int)BlockManager.Type.Bomb
+						|| blockManager.blocks[j,k].type == (int)BlockManager.Type.SameColorRelease)
 					{
 						blockList.Add(blockManager.blocks[j,k]);
 					}
@@ -1392,7 +1392,7 @@ public class Block : MonoBehaviour {
 	}
 	
 	public void SetSameCorlorType() {
-		type = 53;
+		type = (int)BlockManager.Type.ColorHammer;
 	}
 
 	/// <summary>
@@ -1496,7 +1496,7 @@ public class Block : MonoBehaviour {
 	
 	public void TypeRandom()
 	{
-		SetType(0);
+		SetType((int)BlockManager.Type.Normal);
 		// Later types in the list override earlier hits; a probability N gives about a 1 in N
 		// chance each.
 		for(int i = 0; i < blockManager.blockAttributeList.Count; i++)
@@ -1523,15 +1523,15 @@ public class Block : MonoBehaviour {
 		}
 
 		// サウンド再生
-		if(changeType == 2 || changeType == 3)
+		if(changeType == (int)BlockManager.Type.SameColorRelease || changeType == (int)BlockManager.Type.SameColorRelease2)
 		{
 			SoundManager.PlaySe("RainbowBlockCreate", true);
 		}
-		else if(changeType == 4 || changeType == 5 || changeType == 6 || changeType == 8 || changeType == 7 || changeType == 9)
+		else if(changeType == (int)BlockManager.Type.Bomb || changeType == (int)BlockManager.Type.NineBomb || changeType == (int)BlockManager.Type.LineXRelease || changeType == (int)BlockManager.Type.LineXRelease2 || changeType == (int)BlockManager.Type.LineYRelease || changeType == (int)BlockManager.Type.LineYRelease2)
 		{
 			SoundManager.PlaySe("SpecialBlockCreate", true);
 		}
-		else if(changeType == 10 || changeType == 11)
+		else if(changeType == (int)BlockManager.Type.CrossRelease || changeType == (int)BlockManager.Type.CrossRelease2)
 		{
 			SoundManager.PlaySe("SpecialMixLine", true);
 		}
@@ -2135,8 +2135,8 @@ public class Block : MonoBehaviour {
 		// Picks a new colour before SetType so the sprite refresh uses it. Type 17 keeps its own
 		// type.
 		blockColor					= UnityEngine.Random.Range(0,blockManager.blockColorTotal);
-		if(type == 17) {
-			SetType(17);
+		if(type == (int)BlockManager.Type.BlackHoleKeep) {
+			SetType((int)BlockManager.Type.BlackHoleKeep);
 		} else {
 			SetType((int)blackHoleChangeType);
 		}
@@ -2247,7 +2247,7 @@ public class Block : MonoBehaviour {
 	/// </summary>
 	private void CheckKeyBottom()
 	{
-		if(type == 48)
+		if(type == (int)BlockManager.Type.Key)
 		{
 			bool	keyBottomFlag	= true;
 			// Any non pass-through cell below means the key is not yet at the bottom.
@@ -2275,7 +2275,7 @@ public class Block : MonoBehaviour {
 	private	bool CheckStone(Block block)
 	{
 		// A type 49 block counts as a stone only while its release is not stopped.
-		if(block.type == 49 && !block.releasePossibleStop)
+		if(block.type == (int)BlockManager.Type.Stone && !block.releasePossibleStop)
 		{
 			return true;
 		}
