@@ -512,7 +512,7 @@ public class BlockManager : MonoBehaviour
 	private List<Block.Attribute> DefaultAttributes()
 	{
 		List<Block.Attribute> list	= new List<Block.Attribute>();
-		List<int> colorTypes		= new List<int>() { 0, 4, 5, 6, 7, 8, 9, 10, 11, 17 };
+		List<int> colorTypes		= new List<int>() { (int)Type.Normal, (int)Type.Bomb, (int)Type.NineBomb, (int)Type.LineXRelease, (int)Type.LineYRelease, (int)Type.LineXRelease2, (int)Type.LineYRelease2, (int)Type.CrossRelease, (int)Type.CrossRelease2, (int)Type.BlackHoleKeep };
 		for(int type = 0; type <= (int)Type.ColorHammer; type++)
 		{
 			Block.Attribute attribute	= new Block.Attribute();
@@ -528,29 +528,29 @@ public class BlockManager : MonoBehaviour
 				attribute.sameCheckFlag						= false;
 				attribute.specialCreateSameX				= 5;
 				attribute.specialCreateSameY				= 5;
-				attribute.swapReleaseTypeSameColorList		= new List<int>() { 0, 17 };
-				attribute.swapReleaseTypeSameColorLineReleaseList	= new List<int>() { 6, 7 };
-				attribute.swapReleaseTypeDoubleSameColorReleaseList	= new List<int>() { 4 };
-				attribute.swapReleaseTypeAllReleaseList		= new List<int>() { 2, 3 };
+				attribute.swapReleaseTypeSameColorList		= new List<int>() { (int)Type.Normal, (int)Type.BlackHoleKeep };
+				attribute.swapReleaseTypeSameColorLineReleaseList	= new List<int>() { (int)Type.LineXRelease, (int)Type.LineYRelease };
+				attribute.swapReleaseTypeDoubleSameColorReleaseList	= new List<int>() { (int)Type.Bomb };
+				attribute.swapReleaseTypeAllReleaseList		= new List<int>() { (int)Type.SameColorRelease, (int)Type.SameColorRelease2 };
 				break;
 			case Type.Bomb:
 			case Type.NineBomb:
 				attribute.nineReleaseFlag					= true;
 				attribute.specialCreateCross				= type == (int)Type.Bomb;
-				attribute.swapReleaseTypeNineBombList		= new List<int>() { 4, 5 };
-				attribute.swapReleaseTypeNineCrossReleaseList	= new List<int>() { 6, 7, 8, 9 };
+				attribute.swapReleaseTypeNineBombList		= new List<int>() { (int)Type.Bomb, (int)Type.NineBomb };
+				attribute.swapReleaseTypeNineCrossReleaseList	= new List<int>() { (int)Type.LineXRelease, (int)Type.LineYRelease, (int)Type.LineXRelease2, (int)Type.LineYRelease2 };
 				break;
 			case Type.LineXRelease:
 			case Type.LineXRelease2:
 				attribute.lineXReleaseFlag					= true;
 				attribute.specialCreateSameY				= type == (int)Type.LineXRelease ? 4 : 100;
-				attribute.swapReleaseTypeCrossReleaseList	= new List<int>() { 6, 7, 8, 9 };
+				attribute.swapReleaseTypeCrossReleaseList	= new List<int>() { (int)Type.LineXRelease, (int)Type.LineYRelease, (int)Type.LineXRelease2, (int)Type.LineYRelease2 };
 				break;
 			case Type.LineYRelease:
 			case Type.LineYRelease2:
 				attribute.lineYReleaseFlag					= true;
 				attribute.specialCreateSameX				= type == (int)Type.LineYRelease ? 4 : 100;
-				attribute.swapReleaseTypeCrossReleaseList	= new List<int>() { 6, 7, 8, 9 };
+				attribute.swapReleaseTypeCrossReleaseList	= new List<int>() { (int)Type.LineXRelease, (int)Type.LineYRelease, (int)Type.LineXRelease2, (int)Type.LineYRelease2 };
 				break;
 			case Type.CrossRelease:
 			case Type.CrossRelease2:

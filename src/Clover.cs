@@ -84,7 +84,7 @@ public class Clover : MonoBehaviour {
 		for( int i = 0, max = this.leafList.Count; i < max; ++ i )
 		{
 			// 配列外はスルー
-			if( leafList[i] == null || i >= 4 ) continue;
+			if( leafList[i] == null || i >= (int)LeafPosition.Max ) continue;
 			// Leaf colours are 1-based (1..blockColorNum), so ColorCheck compares against color +
 			// 1.
 			leafList[i].color	= Random.Range( 0, blockColorNum ) + 1;
@@ -124,7 +124,7 @@ public class Clover : MonoBehaviour {
 				broken = true;
 				for( int i = 0, max = this.leafList.Count; i < max; ++ i )
 				{
-					if( leafList[i] == null || i >= 4 ) continue;
+					if( leafList[i] == null || i >= (int)LeafPosition.Max ) continue;
 					if( leafList[i].broken == false )
 					{
 						// 葉っぱが取れてないので
@@ -153,7 +153,7 @@ public class Clover : MonoBehaviour {
 					{
 						// Turns the block into type 16 and unlinks the clover so the block stops
 						// routing matches here.
-						blockRef.SetType( 16 );
+						blockRef.SetType( (int)BlockManager.Type.Empty );
 						blockRef.clover	= null;
 					}
 				}
