@@ -35,7 +35,7 @@ public class BreathMoveColor : MonoBehaviour
     void UpdateColor()
     {
         // Phase advances 2π·speed per second, so speed is the number of colour cycles per second.
-        animationCurve += Time.deltaTime * 3.1415927f * 2f * speed;
+        animationCurve += Time.deltaTime * Mathf.PI * 2f * speed;
 
         // 314.159 is 100π, a whole number of cycles, so wrapping keeps the colour continuous and
         // the float precise.

@@ -110,7 +110,7 @@ public class CatVisualDictionaryWindow : MonoBehaviour
     private void CheckGrowthBaby()
     {
         // Mix state 2 marks cats being raised. An empty or null result clears the notice.
-        List<UserCatData> userCatList = SaveData.Instance.GetMixUserCatData(2);
+        List<UserCatData> userCatList = SaveData.Instance.GetMixUserCatData(MainGameMode.Baby);
         if ((userCatList == null) || (userCatList.Count == 0))
         {
             UINotice.SetNotice(UINoticeType.GrowthBaby, false);
@@ -182,8 +182,8 @@ public class CatVisualDictionaryWindow : MonoBehaviour
         {
             switch (SaveData.Instance.mainTutorial)
             {
-                case  3:     MainTutorial.SetData(MainTutorial.Phase.SelectMongrel);      break;  // 完全猫＆背景６
-                case 29:      MainTutorial.SetData(MainTutorial.Phase.OpenLimitWindow);   break;  // 上限購入ウインドウを開く
+                case (int)MainTutorial.Phase.OpenCatList:     MainTutorial.SetData(MainTutorial.Phase.SelectMongrel);      break;  // 完全猫＆背景６
+                case (int)MainTutorial.Phase.OpenCatList2:      MainTutorial.SetData(MainTutorial.Phase.OpenLimitWindow);   break;  // 上限購入ウインドウを開く
             }
         }
         else if (StudioTutorial.IsTutorial)
@@ -203,8 +203,8 @@ public class CatVisualDictionaryWindow : MonoBehaviour
         {
             switch (SaveData.Instance.mainTutorial)
             {
-                case  7:     MainTutorial.SetData(MainTutorial.Phase.LevelDescription);   break;  // 完全猫のレベル説明
-                case 37:      MainTutorial.SetData(MainTutorial.Phase.LastSpurt);         break;  // ビジュアルの使い方：ラストスパート
+                case (int)MainTutorial.Phase.CloseCatList:     MainTutorial.SetData(MainTutorial.Phase.LevelDescription);   break;  // 完全猫のレベル説明
+                case (int)MainTutorial.Phase.CloseCatList2:      MainTutorial.SetData(MainTutorial.Phase.LastSpurt);         break;  // ビジュアルの使い方：ラストスパート
             }
         }
         else if (StudioTutorial.IsTutorial)
@@ -254,8 +254,8 @@ public class CatVisualDictionaryWindow : MonoBehaviour
         {
             switch (SaveData.Instance.mainTutorial)
             {
-                case  4:     MainTutorial.SetData(MainTutorial.Phase.PlacementMongrel);     break;  // 完全猫タッチでウィンドウが閉じる
-                case 34:      MainTutorial.SetData(MainTutorial.Phase.PlacementRagdoll);    break;  // ラグドールタッチでウィンドウが閉じる
+                case (int)MainTutorial.Phase.SelectMongrel:     MainTutorial.SetData(MainTutorial.Phase.PlacementMongrel);     break;  // 完全猫タッチでウィンドウが閉じる
+                case (int)MainTutorial.Phase.SelectRagdoll:      MainTutorial.SetData(MainTutorial.Phase.PlacementRagdoll);    break;  // ラグドールタッチでウィンドウが閉じる
             }
         }
         else if (StudioTutorial.IsTutorial)
@@ -275,8 +275,8 @@ public class CatVisualDictionaryWindow : MonoBehaviour
         {
             switch (SaveData.Instance.mainTutorial)
             {
-                case  6:      MainTutorial.SetData(MainTutorial.Phase.CloseCatList);     break;  // 完全猫の種類選択ウィンドウ閉じる
-                case 36:       MainTutorial.SetData(MainTutorial.Phase.CloseCatList2);   break;  // ラグドール→ビーン説明ウィンドウを閉じる
+                case (int)MainTutorial.Phase.CloseCatIdentityWindow:      MainTutorial.SetData(MainTutorial.Phase.CloseCatList);     break;  // 完全猫の種類選択ウィンドウ閉じる
+                case (int)MainTutorial.Phase.CloseCatIdentityWindow2:       MainTutorial.SetData(MainTutorial.Phase.CloseCatList2);   break;  // ラグドール→ビーン説明ウィンドウを閉じる
             }
         }
         else if (StudioTutorial.IsTutorial)
@@ -309,7 +309,7 @@ public class CatVisualDictionaryWindow : MonoBehaviour
             typeListWindow.openFlag = false;
         }
         // 育成中の猫の場合
-        else if ((userCat.mix == 2) && (userCat.wait <= 0))
+        else if ((userCat.mix == MainGameMode.Baby) && (userCat.wait <= 0))
         {
             catSizeWindow.Open(userCat,
                                () =>
@@ -320,10 +320,10 @@ public class CatVisualDictionaryWindow : MonoBehaviour
         }
         // 猫タワー配置中のものを選んだ場合＆スタジオ配置中のものを選んだ場合は配置解除
         else if (!isContest &&
-                 ((isHouse && (userCat.useFlag == 1)) ||
-                 (!isHouse && (userCat.useFlag == 0))))
+                 ((isHouse && (userCat.useFlag == (int)UseFlag.studio)) ||
+                 (!isHouse && (userCat.useFlag == (int)UseFlag.house))))
         {
-            userCat.useFlag = -1;
+            userCat.useFlag = (int)UseFlag.NotPlacement;
             ClickTypeIcon(mstCat);
         }
         else
@@ -342,8 +342,8 @@ public class CatVisualDictionaryWindow : MonoBehaviour
                 {
                     switch (SaveData.Instance.mainTutorial)
                     {
-                        case  5:     MainTutorial.SetData(MainTutorial.Phase.CloseCatIdentityWindow);       break;  // 完全猫の配置後
-                        case 35:      MainTutorial.SetData(MainTutorial.Phase.CloseCatIdentityWindow2);     break;  // ラグドールかビーンの配置後
+                        case (int)MainTutorial.Phase.PlacementMongrel:     MainTutorial.SetData(MainTutorial.Phase.CloseCatIdentityWindow);       break;  // 完全猫の配置後
+                        case (int)MainTutorial.Phase.PlacementRagdoll:      MainTutorial.SetData(MainTutorial.Phase.CloseCatIdentityWindow2);     break;  // ラグドールかビーンの配置後
                     }
                 }
                 else if (StudioTutorial.IsTutorial)
