@@ -39,7 +39,7 @@ public class CatSaleWindow : AutoOpenWindow
         for (int i = 0, ieCnt = list.Count; i < ieCnt; i++)
         {
             List<UserCatData> catList = SaveData.Instance.GetUserCatDataFromCatNo(list[i].id);
-            if (catList.Count > 10)
+            if (catList.Count > MstData.CatTypeCapacityMax)
             {
                 autoData = catList[catList.Count - 1];
                 isLoadSuccess = true;

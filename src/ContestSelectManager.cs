@@ -456,7 +456,7 @@ public class ContestSelectManager : MonoBehaviour {
 			videoButton.interactable = true;
 		} else {
 			// Seconds shown as hh:mm:ss, e.g. 3725 gives 01:02:05.
-			videoTimeText.text = (timer / 3600).ToString ("D2") + ":" + (timer % 3600 / 60).ToString ("D2") + ":" + ((timer % 60).ToString ("D2"));
+			videoTimeText.text = (timer / MstData.Hour).ToString ("D2") + ":" + (timer % MstData.Hour / 60).ToString ("D2") + ":" + ((timer % 60).ToString ("D2"));
 			videoButton.interactable = false;
 		}
 	}
@@ -488,6 +488,6 @@ public class ContestSelectManager : MonoBehaviour {
 
 		SaveData.Instance.heart++;	//ハート増やす
 		// 14400 seconds is 4 hours before the next video can be watched.
-		SaveData.Instance.heartVideoTimer = 14400;	//タイマーは4時間
+		SaveData.Instance.heartVideoTimer = MstData.HeartVideoTime;	//タイマーは4時間
 	}
 }

@@ -170,7 +170,7 @@ public class ContestStageManager : MonoBehaviour
         var isAvailable = MainManager.Instance.twitterController != null;
         captureShareButton.SetActive(isAvailable);
         // The share reward is offered only for the first five successful shares (count 0 to 4).
-        captureShareRewardObject.SetActive(SaveData.Instance.shareContestCaptureRewardCount < 5);
+        captureShareRewardObject.SetActive(SaveData.Instance.shareContestCaptureRewardCount < MstData.ShareContestCaptureRewardLimit);
     }
 
     public void ClickCaptureShareButton()
@@ -189,10 +189,10 @@ public class ContestStageManager : MonoBehaviour
                         bool isReward = false;
                         // The reward also needs the reward marker to still be showing, so it is
                         // given at most once per scene visit.
-                        if (SaveData.Instance.shareContestCaptureRewardCount < 5 &&
+                        if (SaveData.Instance.shareContestCaptureRewardCount < MstData.ShareContestCaptureRewardLimit &&
                         captureShareRewardObject.activeSelf)
                         {
-                            GetPadPointWindow.Open(1);
+                            GetPadPointWindow.Open(MstData.ShareContestCaptureReward);
                             isReward = true;
                         }
 

@@ -275,7 +275,7 @@ public class CouplingWindow : MonoBehaviour {
 		if( this.type != Type.None )					return;
 		// A cat with mix value 2 whose wait has run out opens the size window instead of being
 		// selected.
-		if( userCat.mix == 2 && userCat.wait <= 0 ){
+		if( userCat.mix == MainGameMode.Baby && userCat.wait <= 0 ){
 			this.catSizeWindow.Open( userCat, CreateTypeNode );
 			typeListWindow.openFlag = false;
 			return;
@@ -368,7 +368,7 @@ public class CouplingWindow : MonoBehaviour {
 		}
 
 		// Breeding always takes 24 hours, which shows as 24:00:00.
-		int sec = 24 * 60 * 60;
+		int sec = MstData.CouplingTime;
 		this.confirmTimeText.text = ( sec / ( 60 * 60 ) ).ToString( "D2" ) + ":" + ( sec % ( 60 * 60 ) / 60 ).ToString( "D2" ) + ":" + ( sec % 60 ).ToString( "D2" );
 		this.confirmWindow.openFlag = true;
 	}
@@ -377,7 +377,7 @@ public class CouplingWindow : MonoBehaviour {
 			// Type is set before Open, so UpdateCatImages reads the saved couple instead of the
 			// cleared selection.
 			this.selectCatList[i].userCat.mix = MainGameMode.Coupling;
-			this.selectCatList[i].userCat.wait = 24 * 60 * 60;
+			this.selectCatList[i].userCat.wait = MstData.CouplingTime;
 		}
 		this.type = Type.Run;
 		Open();
@@ -444,7 +444,7 @@ public class CouplingWindow : MonoBehaviour {
 		if( this.babyData != null ){
 			this.babyData.mix = MainGameMode.Baby;
 			// The kitten starts with a 7-day wait, 604800 seconds.
-			this.babyData.wait = 7 * 24 * 60 * 60;
+			this.babyData.wait = MstData.BabyGrowthTime;
 			this.babyData.size = (int)UserCatData.Size.Middle;
 		}
 		this.completeBabyImage.sprite = SpriteAtlasHolder.Instance.GetCatIcon( babyID );
@@ -463,7 +463,7 @@ public class CouplingWindow : MonoBehaviour {
 		this.completeWindow.openFlag = false;
 		List<UserCatData> userCatDataList = SaveData.Instance.GetUserCatDataFromCatNo( this.babyData.catNo );
 		// Once more than 10 cats share this catNo, the sale window is offered instead of naming.
-		if( userCatDataList.Count > 10 ){
+		if( userCatDataList.Count > MstData.CatTypeCapacityMax ){
 			this.saleWindow.Open( this.babyData );
 		}else{
 			SetName();
