@@ -94,7 +94,7 @@ public class ExitDialog : MonoBehaviour
 
 
         //文字対策
-        char addChar = '●';
+        char separator = '●';
 
         //文字列を配列分割する
         string[] ServerButtonTitleStringSplit = new string[0];
@@ -103,16 +103,16 @@ public class ExitDialog : MonoBehaviour
 
         //日本
         if (!string.IsNullOrEmpty (ServerButtonTitleString2)) {
-            ServerButtonTitleStringSplit = ServerButtonTitleString2.Split (addChar);
+            ServerButtonTitleStringSplit = ServerButtonTitleString2.Split (separator);
         }
         //en
         if (!string.IsNullOrEmpty (ServerButtonTitleStringEN2)) {
-            ServerButtonTitleStringEnSplit = ServerButtonTitleStringEN2.Split (addChar);
+            ServerButtonTitleStringEnSplit = ServerButtonTitleStringEN2.Split (separator);
         }
 
         //url
         if (!string.IsNullOrEmpty (ServerButtonUrlString2)) {
-            ServerButtonUrlStringSplit = ServerButtonUrlString2.Split (addChar);
+            ServerButtonUrlStringSplit = ServerButtonUrlString2.Split (separator);
         }
 
         //要素数が違っていたらとりあえず何も出ないのでtrue

@@ -452,9 +452,9 @@ public class LoginBonusWindow : AutoOpenWindow{
         if(count > eventIconTwinNum){
             // Splits into two rows, the lower row taking the odd one: 7 gives 3 on top and 4
             // below.
-            int idx = count / 2;
-            twinCountList.Add(idx);
-            twinCountList.Add(count - idx);
+            int upperRowCount = count / 2;
+            twinCountList.Add(upperRowCount);
+            twinCountList.Add(count - upperRowCount);
         }else{
             twinCountList.Add(count);
         }
