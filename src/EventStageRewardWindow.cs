@@ -101,8 +101,8 @@ public class EventStageRewardWindow : AutoOpenWindow
         {
             rewardItemList.RemoveAt(rewardItemList.Count - 1);
         }
-        // With convert false, CheckUpperLimit returns at the first item at or over the cap and
-        // changes nothing.
+        // With convert false, CheckUpperLimit returns true at the first item at or over the cap,
+        // but items under the cap before it are still added to the possession list.
         if (CheckUpperLimit(rewardItemList, itemList, false))
         {
             convertObject.SetActive(true);

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The title and url lists come from PlayerPrefs saved on an earlier launch, so server changes only
-/// show after a relaunch.
+/// The title and url lists are read from PlayerPrefs on every Open; GeneralController writes the
+/// server values there when they arrive.
 /// </summary>
 public class ExitDialog : MonoBehaviour
 {
