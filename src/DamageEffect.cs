@@ -125,7 +125,7 @@ public class DamageEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( this ) as DamageEffect;
+			effect	= Instantiate( this );
 			effectList.Add( effect );
 		}
 

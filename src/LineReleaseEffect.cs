@@ -114,7 +114,7 @@ public class LineReleaseEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( this ) as LineReleaseEffect;
+			effect	= Instantiate( this );
 			effectList.Add( effect );
 		}
 

@@ -331,7 +331,7 @@ public class LoginBonusWindow : AutoOpenWindow{
             //足りなかったら複製
             if(normalNodeList.Count <= i){
                 // Pooled like the event nodes; clones are reused if this opens again.
-                var obj = GameObject.Instantiate(normalNodeBase) as LoginBonusNode;
+                var obj = GameObject.Instantiate(normalNodeBase);
                 obj.transform.SetParent(normalNodeBase.transform.parent, false);
                 normalNodeList.Add(obj);
             }
@@ -468,7 +468,7 @@ public class LoginBonusWindow : AutoOpenWindow{
             for(int i = 0; i < twinCountList[j]; i++, objIdx++){
                 //足りなかったら複製
                 if(eventNodeList.Count <= objIdx){
-                    var obj = GameObject.Instantiate(eventNodeBase) as LoginBonusNode;
+                    var obj = GameObject.Instantiate(eventNodeBase);
                     obj.transform.SetParent(eventNodeBase.transform.parent, false);
                     eventNodeList.Add(obj);
                 }

@@ -120,7 +120,7 @@ public class NineReleaseEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( this ) as NineReleaseEffect;
+			effect	= Instantiate( this );
 			effectList.Add( effect );
 		}
 
