@@ -334,11 +334,9 @@ namespace JALNEDOR.Json
                 }
 
 
-                JsonBase jsonBase = jsonObject as JsonBase;
-
                 // A reply counts as successful only when error is empty and eof is true; a body
                 // that omits eof deserialises as false and is treated as a failure.
-                if( jsonBase == null || !string.IsNullOrEmpty( jsonBase.error ) || jsonBase.eof == false )
+                if( !string.IsNullOrEmpty( jsonObject.error ) || jsonObject.eof == false )
                 {
                     //json通信結果判定が存在しなかったりサーバーエラーが出ていたりしていた場合は失敗
                     err = true;
@@ -534,7 +532,7 @@ namespace JALNEDOR.Json
 
                 if( array2 != null )
                 {
-                    this.SetFromArray( ref form, fieldName, obj as Array ); continue;
+                    this.SetFromArray( ref form, fieldName, array2 ); continue;
                 }
 
                 form.AddField( fieldName, obj.ToString() );
