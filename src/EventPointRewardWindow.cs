@@ -30,7 +30,7 @@ public class EventPointRewardWindow : AutoOpenWindow
     public override void Initialize()
     {
         var url = Url.Event("GetEvent");
-        var controller = new JsonController<EventJson>(url, (result) =>
+        new JsonController<EventJson>(url, (result) =>
         {
             isReady = true;
             // Events whose need_ver is above 23 are ignored, leaving isLoadSuccess false so the
@@ -277,7 +277,7 @@ public class EventPointRewardWindow : AutoOpenWindow
             rewardId += unReceivedList[i].id;
         }
         var url = Url.Event("ReceivePointReward");
-        var controller = new JsonController<EventJson>(url, SuccessReceiveReward, () =>
+        new JsonController<EventJson>(url, SuccessReceiveReward, () =>
         {
             LoadingWindow.CloseLoad();
             LoadingWindow.OpenError();

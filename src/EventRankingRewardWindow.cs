@@ -28,7 +28,7 @@ public class EventRankingRewardWindow : AutoOpenWindow
     public override void Initialize()
     {
         var url = Url.Event("GetEvent");
-        var controller = new JsonController<EventJson>(url, (result) =>
+        new JsonController<EventJson>(url, (result) =>
         {
             isReady = true;
             if (result == null || result.mstEvent == null || result.mstEvent.need_ver > 23) { return; }
@@ -108,7 +108,7 @@ public class EventRankingRewardWindow : AutoOpenWindow
     {
         LoadingWindow.OpenLoad();
         var url = Url.Event("ReceiveRankingReward");
-        var controller = new JsonController<EventJson>(url, SuccessReceiveReward, () =>
+        new JsonController<EventJson>(url, SuccessReceiveReward, () =>
         {
             LoadingWindow.CloseLoad();
             LoadingWindow.OpenError();

@@ -80,7 +80,7 @@ public class EventStageResultWindow : ResultWindow
         LoadingWindow.OpenLoad();
         reconnectWindow.openFlag = false;
         var url = Url.Event("ClearStage");
-        var controller = new JsonController<EventJson>(url, SuccessClearStage, () =>
+        new JsonController<EventJson>(url, SuccessClearStage, () =>
         {
             LoadingWindow.CloseLoad();
             reconnectWindow.openFlag = true;
@@ -216,7 +216,7 @@ public class EventStageResultWindow : ResultWindow
         @params.Add("event_id"); @params.Add(eventId);
         @params.Add("event_stage_id"); @params.Add(eventStageId);
         var url = Url.History("InsertHstEventStage");
-        var c = new JsonController<JsonBase>(url, (r) =>
+        new JsonController<JsonBase>(url, (r) =>
         {
 
         }, null, @params.ToArray());
