@@ -39,9 +39,7 @@ namespace JALNEDOR
             {
                 get
                 {
-                    Url.Environment.Platform platform = null;
-
-                    platform = this._android;
+                    Url.Environment.Platform platform = this._android;
 
                     // _testMode picks _testing over _production.
                     if (platform._testMode)
@@ -320,9 +318,8 @@ namespace JALNEDOR
         //--------------------------
         public static string Twitter(string add)
         {
-            string os = "";
             // Always the Android path, whatever the platform.
-            os = "/TwitterAndroid/";
+            string os = "/TwitterAndroid/";
 
             return (string.IsNullOrEmpty (Url.Instance._twitter.Url) ? Url.Instance._default.Url : Url.Instance._twitter.Url ) + os + add;
         }
