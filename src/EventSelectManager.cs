@@ -89,7 +89,7 @@ public class EventSelectManager : MonoBehaviour
 	private void InitializeScroll()
 	{
 		// Groups hold 10 stages, so stage 25 is in group index 2.
-		PuzzleSelectStageNode stageNode = stageGroupList[(stageNo - 1) / 10].GetStageNode(stageNo);
+		PuzzleSelectStageNode stageNode = stageGroupList[(stageNo - 1) / StageGroupIcon].GetStageNode(stageNo);
 		Vector3 position				= scrollContent.InverseTransformPoint(stageNode.transform.position);
 		// Offsets the target 400 units, then clamps it so the content neither scrolls past its top
 		// nor past its bottom.
@@ -226,7 +226,7 @@ public class EventSelectManager : MonoBehaviour
 	/// </summary>
 	private void UpdateBoost()
 	{
-		if(EventManager.GetBoostType() == 0)
+		if(EventManager.GetBoostType() == (int)EventBoostType.None)
 		{
 			if(boostObject.activeSelf)
 			{
