@@ -46,7 +46,7 @@ public class EventPointRewardWindow : AutoOpenWindow
             {
                 // A reward is pending when the user's points reach its threshold and it has no
                 // receive record; one pending reward is enough to open.
-                if (eventRewardList[i].value <= result.userEvent.point && result.userEvent.CheckReceiveInfo(eventRewardList[i].id) == 0)
+                if (eventRewardList[i].value <= result.userEvent.point && result.userEvent.CheckReceiveInfo(eventRewardList[i].id) == (int)EventRewardManager.ReceiveType.NotReceive)
                 {
                     isLoadSuccess = true;
                     break;
@@ -76,7 +76,7 @@ public class EventPointRewardWindow : AutoOpenWindow
         var eventRewardList = json.GetEventRewardList((int)EventRewardManager.EventRewardType.Point);
         for (int i = 0, iMax = eventRewardList.Count; i < iMax; i++)
         {
-            if (eventRewardList[i].value <= json.userEvent.point && json.userEvent.CheckReceiveInfo(eventRewardList[i].id) == 0)
+            if (eventRewardList[i].value <= json.userEvent.point && json.userEvent.CheckReceiveInfo(eventRewardList[i].id) == (int)EventRewardManager.ReceiveType.NotReceive)
             {
                 unReceivedList.Add(eventRewardList[i]);
             }

@@ -29,7 +29,7 @@ public class EventStageRewardWindow : AutoOpenWindow
                 return;
             }
 
-            if (r.GetValue(1) == 1)
+            if (r.GetValue((int)EventManager.MasterType.Event) == (int)EventManager.EventPhaseKind.NoOpen)
             {
                 return;
             }
@@ -40,7 +40,7 @@ public class EventStageRewardWindow : AutoOpenWindow
             {
                 // A reward is unlocked once the number of cleared event stages reaches value.
                 // CheckReceiveInfo returning 0 means not yet received.
-                if(list[i].value <= r.userEvent.stageList.Count && r.userEvent.CheckReceiveInfo(list[i].id) == 0)
+                if(list[i].value <= r.userEvent.stageList.Count && r.userEvent.CheckReceiveInfo(list[i].id) == (int)EventRewardManager.ReceiveType.NotReceive)
                 {
                     isLoadSuccess = true;
                     break;
@@ -73,7 +73,7 @@ public class EventStageRewardWindow : AutoOpenWindow
         List<MstEventRewardDto> rewardList = eventData.GetEventRewardList(3);
         for (int i = 0, max = rewardList.Count; i < max; i++)
         {
-            if (rewardList[i].value <= eventData.userEvent.stageList.Count && eventData.userEvent.CheckReceiveInfo(rewardList[i].id) == 0)
+            if (rewardList[i].value <= eventData.userEvent.stageList.Count && eventData.userEvent.CheckReceiveInfo(rewardList[i].id) == (int)EventRewardManager.ReceiveType.NotReceive)
             {
                 unReceivedList.Add(rewardList[i]);
             }
