@@ -155,11 +155,11 @@ public class EventPointRewardWindow : AutoOpenWindow
                     var building = MstData.GetMstBuilding(itemList[j].itemId);
                     if (building.category == (int)BuildingCategory.Unique)
                     {
-                        nums = 1;
+                        nums = MstData.MaxPossesionWallAndFloor;
                     }
                     else
                     {
-                        nums = 10;
+                        nums = MstData.MaxPossesionBuilding;
                     }
                     if (possesionItem != null && possesionItem.itemVolume >= nums)
                     {
@@ -180,7 +180,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                     }
                     break;
                 case BuyManager.Category.Cat:
-                    if (possesionItem != null && possesionItem.itemVolume >= 10)
+                    if (possesionItem != null && possesionItem.itemVolume >= MstData.CatTypeCapacityMax)
                     {
                         if (!convert)
                         {
@@ -197,7 +197,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                     }
                     break;
                 case BuyManager.Category.Dress:
-                    if (possesionItem != null && possesionItem.itemVolume >= 10)
+                    if (possesionItem != null && possesionItem.itemVolume >= MstData.DressTypeCapacityMax)
                     {
                         if (!convert)
                         {
@@ -206,7 +206,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                         change = true;
                         if (beforeList != null) { beforeList.Add(itemList[j]); }
                         // An over-limit dress becomes a fixed 4 coins.
-                        itemList[j] = new BuyManager.Item(BuyManager.Category.PadPoint, (int)PadPointKind.Coin, 4);
+                        itemList[j] = new BuyManager.Item(BuyManager.Category.PadPoint, (int)PadPointKind.Coin, MstData.DressUpConvertPoint);
                         if (afterList != null) { afterList.Add(itemList[j]); }
                     }
                     else

@@ -1,3 +1,4 @@
+using JALNEDOR.Loader;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -135,8 +136,8 @@ public class EventStageRewardWindow : AutoOpenWindow
                     int num = 0;
                     MstBuilding mstBuilding = MstData.GetMstBuilding(itemList[i].itemId);
                     // Buildings of category 3 cap at 1, and other buildings cap at 10.
-                    if (mstBuilding.category == 3) { num = 1; }
-                    else { num = 10; }
+                    if (mstBuilding.category == (int)BuildingCategory.Unique) { num = MstData.MaxPossesionWallAndFloor; }
+                    else { num = MstData.MaxPossesionBuilding; }
                     // An item at the cap is replaced in place by its conversion reward, and
                     // before/after record the swap. An item under the cap is added to the running
                     // possession, so a later duplicate in the same batch can reach the cap.
@@ -152,7 +153,7 @@ public class EventStageRewardWindow : AutoOpenWindow
                         {
                             beforeList.Add(itemList[i]);
                         }
-                        itemList[i] = new BuyManager.Item(BuyManager.Category.PadPoint, 0, MstData.GetConvertPadPoint(itemList[i].itemId));
+                        itemList[i] = new BuyManager.Item(BuyManager.Category.PadPoint, (int)PadPointKind.Coin, MstData.GetConvertPadPoint(itemList[i].itemId));
                         if(afterList != null)
                         {
                             afterList.Add(itemList[i]);
@@ -164,7 +165,7 @@ public class EventStageRewardWindow : AutoOpenWindow
                     }
                     break;
                 case BuyManager.Category.Cat:
-                    if (upItem != null && upItem.itemVolume >= 10)
+                    if (upItem != null && upItem.itemVolume >= MstData.CatTypeCapacityMax)
                     {
                         if (!convert)
                         {
@@ -178,7 +179,7 @@ public class EventStageRewardWindow : AutoOpenWindow
                         }
                         // A cat over the cap becomes 3 diamonds. A dress over the cap becomes 4
                         // pad points.
-                        itemList[i] = new BuyManager.Item(BuyManager.Category.Diamond, 0, 3);
+                        itemList[i] = new BuyManager.Item(BuyManager.Category.Diamond, (int)DiamondKind.Normal, MstData.CatConvertDiamond);
                         if (afterList != null)
                         {
                             afterList.Add(itemList[i]);
@@ -190,7 +191,7 @@ public class EventStageRewardWindow : AutoOpenWindow
                     }
                     break;
                 case BuyManager.Category.Dress:
-                    if (upItem != null && upItem.itemVolume >= 10)
+                    if (upItem != null && upItem.itemVolume >= MstData.DressTypeCapacityMax)
                     {
                         if (!convert)
                         {
@@ -202,7 +203,7 @@ public class EventStageRewardWindow : AutoOpenWindow
                         {
                             beforeList.Add(itemList[i]);
                         }
-                        itemList[i] = new BuyManager.Item(BuyManager.Category.PadPoint, 0, 4);
+                        itemList[i] = new BuyManager.Item(BuyManager.Category.PadPoint, (int)PadPointKind.Coin, MstData.DressUpConvertPoint);
                         if(afterList != null)
                         {
                             afterList.Add(itemList[i]);

@@ -626,17 +626,17 @@ public class GachaWindow : MonoBehaviour
 
 				if( mstBuilding.category == (int)BuildingCategory.Unique )
 				{
-					limitOwn = 1;//WALL
+					limitOwn = MstData.MaxPossesionWallAndFloor;//WALL
 				}
 				else
 				{
-					limitOwn = 10;//その他
+					limitOwn = MstData.MaxPossesionBuilding;//その他
 				}
 			}
 			//追加する分さきによっては 現在所持数が増えてもOWN上限数は減りアイテムを返却しなきゃいけない
 			if ( current.catgory == (int)BuyManager.Category.Building && limitOwn < current.possesion ||
-				 current.catgory == (int)BuyManager.Category.Dress && 10 < current.possesion ||
-				 current.catgory == (int)BuyManager.Category.Cat && 10 < current.possesion )
+				 current.catgory == (int)BuyManager.Category.Dress && MstData.DressTypeCapacityMax < current.possesion ||
+				 current.catgory == (int)BuyManager.Category.Cat && MstData.CatTypeCapacityMax < current.possesion )
 			{
                 var convertItem = currentMstGacha.ConvertToItem(getList[i].piece_id);
 				if (convertItem != null)
