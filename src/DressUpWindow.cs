@@ -321,7 +321,7 @@ public class DressUpWindow : MonoBehaviour
         this.selectUserCat.effectIdentity = unusedDress.identity;
         unusedDress.catNo = this.selectUserCat.catNo;
         unusedDress.catIdentity = this.selectUserCat.identity;
-        unusedDress.useFlag = 0;
+        unusedDress.useFlag = (int)UseFlag.Get;
 
         CreateCatIdentityNode();
         UpdateIdentitySelect();
@@ -355,7 +355,7 @@ public class DressUpWindow : MonoBehaviour
         this.selectUserCat.effectIdentity = 0;
         useDress.catNo = 0;
         useDress.catIdentity = 0;
-        useDress.useFlag = -1;
+        useDress.useFlag = (int)UseFlag.Unused;
 
         CreateCatIdentityNode();
         UpdateIdentitySelect();
@@ -483,7 +483,7 @@ public class DressUpWindow : MonoBehaviour
         this.selectUserCat.effectIdentity = wearDress.identity;
         wearDress.catNo = this.selectUserCat.catNo;
         wearDress.catIdentity = this.selectUserCat.identity;
-        wearDress.useFlag = 0;
+        wearDress.useFlag = (int)UseFlag.Get;
 
         CreateCatIdentityNode();
         UpdateIdentitySelect();

@@ -159,7 +159,7 @@ public class HouseManager : MonoBehaviour {
 
 		for( int i=0; i<userCatList.Count; i++ ){
 			// Cats with a nonzero useFlag, or with no master entry, are skipped and take no slot.
-			if( userCatList[i].useFlag != 0 || MstData.GetMstCat( userCatList[i].catNo ) == null )	continue;
+			if( userCatList[i].useFlag != (int)UseFlag.Placement || MstData.GetMstCat( userCatList[i].catNo ) == null )	continue;
 			this.catList[catObjectIndex].Initialize( userCatList[i] );
 			this.catList[catObjectIndex].transform.SetLocalPosition( GetRandomPos() );
 			this.catList[catObjectIndex].gameObject.SetActive( true );
