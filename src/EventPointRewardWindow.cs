@@ -30,7 +30,7 @@ public class EventPointRewardWindow : AutoOpenWindow
     public override void Initialize()
     {
         var url = Url.Event("GetEvent");
-        var controller = new JsonController<EventJson>(url, (result) =>
+        new JsonController<EventJson>(url, (result) =>
         {
             isReady = true;
             // Events whose need_ver is above 23 are ignored, leaving isLoadSuccess false so the
@@ -46,7 +46,7 @@ public class EventPointRewardWindow : AutoOpenWindow
             {
                 // A reward is pending when the user's points reach its threshold and it has no
                 // receive record; one pending reward is enough to open.
-                if (eventRewardList[i].value <= result.userEvent.point && result.userEvent.CheckReceiveInfo(eventRewardList[i].id) == 0)
+                if (eventRewardList[i].value <= result.userEvent.point && result.userEvent.CheckReceiveInfo(eventRewardList[i].id) == (int)EventRewardManager.ReceiveType.NotReceive)
                 {
                     isLoadSuccess = true;
                     break;
@@ -76,7 +76,7 @@ public class EventPointRewardWindow : AutoOpenWindow
         var eventRewardList = json.GetEventRewardList((int)EventRewardManager.EventRewardType.Point);
         for (int i = 0, iMax = eventRewardList.Count; i < iMax; i++)
         {
-            if (eventRewardList[i].value <= json.userEvent.point && json.userEvent.CheckReceiveInfo(eventRewardList[i].id) == 0)
+            if (eventRewardList[i].value <= json.userEvent.point && json.userEvent.CheckReceiveInfo(eventRewardList[i].id) == (int)EventRewardManager.ReceiveType.NotReceive)
             {
                 unReceivedList.Add(eventRewardList[i]);
             }
@@ -155,11 +155,11 @@ public class EventPointRewardWindow : AutoOpenWindow
                     var building = MstData.GetMstBuilding(itemList[j].itemId);
                     if (building.category == (int)BuildingCategory.Unique)
                     {
-                        nums = 1;
+                        nums = MstData.MaxPossesionWallAndFloor;
                     }
                     else
                     {
-                        nums = 10;
+                        nums = MstData.MaxPossesionBuilding;
                     }
                     if (possesionItem != null && possesionItem.itemVolume >= nums)
                     {
@@ -180,7 +180,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                     }
                     break;
                 case BuyManager.Category.Cat:
-                    if (possesionItem != null && possesionItem.itemVolume >= 10)
+                    if (possesionItem != null && possesionItem.itemVolume >= MstData.CatTypeCapacityMax)
                     {
                         if (!convert)
                         {
@@ -197,7 +197,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                     }
                     break;
                 case BuyManager.Category.Dress:
-                    if (possesionItem != null && possesionItem.itemVolume >= 10)
+                    if (possesionItem != null && possesionItem.itemVolume >= MstData.DressTypeCapacityMax)
                     {
                         if (!convert)
                         {
@@ -206,7 +206,7 @@ public class EventPointRewardWindow : AutoOpenWindow
                         change = true;
                         if (beforeList != null) { beforeList.Add(itemList[j]); }
                         // An over-limit dress becomes a fixed 4 coins.
-                        itemList[j] = new BuyManager.Item(BuyManager.Category.PadPoint, (int)PadPointKind.Coin, 4);
+                        itemList[j] = new BuyManager.Item(BuyManager.Category.PadPoint, (int)PadPointKind.Coin, MstData.DressUpConvertPoint);
                         if (afterList != null) { afterList.Add(itemList[j]); }
                     }
                     else
@@ -277,7 +277,7 @@ public class EventPointRewardWindow : AutoOpenWindow
             rewardId += unReceivedList[i].id;
         }
         var url = Url.Event("ReceivePointReward");
-        var controller = new JsonController<EventJson>(url, SuccessReceiveReward, () =>
+        new JsonController<EventJson>(url, SuccessReceiveReward, () =>
         {
             LoadingWindow.CloseLoad();
             LoadingWindow.OpenError();

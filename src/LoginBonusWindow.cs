@@ -331,7 +331,7 @@ public class LoginBonusWindow : AutoOpenWindow{
             //足りなかったら複製
             if(normalNodeList.Count <= i){
                 // Pooled like the event nodes; clones are reused if this opens again.
-                var obj = GameObject.Instantiate(normalNodeBase) as LoginBonusNode;
+                var obj = GameObject.Instantiate(normalNodeBase);
                 obj.transform.SetParent(normalNodeBase.transform.parent, false);
                 normalNodeList.Add(obj);
             }
@@ -452,9 +452,9 @@ public class LoginBonusWindow : AutoOpenWindow{
         if(count > eventIconTwinNum){
             // Splits into two rows, the lower row taking the odd one: 7 gives 3 on top and 4
             // below.
-            int idx = count / 2;
-            twinCountList.Add(idx);
-            twinCountList.Add(count - idx);
+            int upperRowCount = count / 2;
+            twinCountList.Add(upperRowCount);
+            twinCountList.Add(count - upperRowCount);
         }else{
             twinCountList.Add(count);
         }
@@ -468,7 +468,7 @@ public class LoginBonusWindow : AutoOpenWindow{
             for(int i = 0; i < twinCountList[j]; i++, objIdx++){
                 //足りなかったら複製
                 if(eventNodeList.Count <= objIdx){
-                    var obj = GameObject.Instantiate(eventNodeBase) as LoginBonusNode;
+                    var obj = GameObject.Instantiate(eventNodeBase);
                     obj.transform.SetParent(eventNodeBase.transform.parent, false);
                     eventNodeList.Add(obj);
                 }
