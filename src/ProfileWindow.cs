@@ -92,13 +92,13 @@ public class ProfileWindow : MonoBehaviour
 
     public void UpdateInputName()
     {
-        bool enabled = false;
+        bool nameInvalid = false;
 
         // The name fails if it is empty or if MstData.CheckEmptyString returns false.
         if (string.IsNullOrEmpty(this.nameInputField.text) || !MstData.CheckEmptyString(this.nameInputField.text))
-            enabled = true;
+            nameInvalid = true;
 
-        this.nameJudgeText.text = enabled ? "Failed" : "OK!";
+        this.nameJudgeText.text = nameInvalid ? "Failed" : "OK!";
     }
 
     public void ClickChangeFavorite()

@@ -117,7 +117,7 @@ public class SaleSetNode : MonoBehaviour
 
         // ロック
         bool isLock = false;
-        string lockText = string.Empty;
+        string cappedItemsText = string.Empty;
         // Possession caps: a category-3 building locks when owned plus volume exceeds 1, and other
         // buildings and cats lock above 10. Example: owning 9 cats, a set giving 2 makes 11, so it
         // locks. Every capped item is listed; buildings without master data and other categories
@@ -135,11 +135,11 @@ public class SaleSetNode : MonoBehaviour
                         if (1 < possesionNum + itemData[i].itemVolume)
                         {
                             isLock = true;
-                            if (!string.IsNullOrEmpty(lockText))
+                            if (!string.IsNullOrEmpty(cappedItemsText))
                             {
-                                lockText += "\n";
+                                cappedItemsText += "\n";
                             }
-                            lockText += "<size=19>・" + BuyManager.GetName(itemData[i]) + "</size>";
+                            cappedItemsText += "<size=19>・" + BuyManager.GetName(itemData[i]) + "</size>";
                         }
                     }
                     else
@@ -147,11 +147,11 @@ public class SaleSetNode : MonoBehaviour
                         if (10 < possesionNum + itemData[i].itemVolume)
                         {
                             isLock = true;
-                            if (!string.IsNullOrEmpty(lockText))
+                            if (!string.IsNullOrEmpty(cappedItemsText))
                             {
-                                lockText += "\n";
+                                cappedItemsText += "\n";
                             }
-                            lockText += "<size=19>・" + BuyManager.GetName(itemData[i]) + "</size>";
+                            cappedItemsText += "<size=19>・" + BuyManager.GetName(itemData[i]) + "</size>";
                         }
                     }
                     break;
@@ -159,11 +159,11 @@ public class SaleSetNode : MonoBehaviour
                     if (10 < possesionNum + itemData[i].itemVolume)
                     {
                         isLock = true;
-                        if (!string.IsNullOrEmpty(lockText))
+                        if (!string.IsNullOrEmpty(cappedItemsText))
                         {
-                            lockText += "\n";
+                            cappedItemsText += "\n";
                         }
-                        lockText += "<size=19>・" + BuyManager.GetName(itemData[i]) + "</size>";
+                        cappedItemsText += "<size=19>・" + BuyManager.GetName(itemData[i]) + "</size>";
                     }
                     break;
             }
@@ -186,7 +186,7 @@ public class SaleSetNode : MonoBehaviour
         {
             // The capped items are listed under t561. Otherwise the lock can only come from the
             // buy limit, shown as t558.
-            this.lockText.text = Localization.GetText("t561") + "\n\n" + lockText;
+            this.lockText.text = Localization.GetText("t561") + "\n\n" + cappedItemsText;
         }
         else
         {

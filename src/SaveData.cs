@@ -1632,9 +1632,9 @@ public class SaveData : MonoBehaviour
 		UserBuilding returnDate = null;
 		//ハウスデータのあるなし
 		if (PlayerPrefs.HasKey(BuildingKey)){
-			string catString = LoadUserBuildingPrefs();
+			string buildingJson = LoadUserBuildingPrefs();
 
-			returnDate = JsonUtility.FromJson<UserBuilding>(catString);
+			returnDate = JsonUtility.FromJson<UserBuilding>(buildingJson);
 			// A stored JSON without a data array still yields an empty list, so callers can use
 			// .data without a null check.
 			if (returnDate.data == null){

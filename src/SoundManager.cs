@@ -176,19 +176,19 @@ public class SoundManager : MonoBehaviour
 		// Clip names act as keys; a clip whose name is already in the list is skipped.
 		for (int i = 0, iMax = clips.Length; i < iMax; i++)
 		{
-			bool add = false;
+			bool alreadyAdded = false;
 
 			for (int j = 0, jMax = BgmList.Count; j < jMax; j++)
 			{
 				if (BgmList[j].name == clips[i].name)
 				{
-					add = true;
+					alreadyAdded = true;
 
 					break;
 				}
 			}
 
-			if (add)
+			if (alreadyAdded)
 			{
 				continue;
 			}

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public static class StageData
 {
 	/// <summary>
-	/// Strings per stage in Data (WorldManager.GetStageData reads stage * 17 + offset).
+	/// Strings per stage in Data (WorldManager.GetStageData reads (stage - 1) * 17 + offset).
 	/// </summary>
 	private const int DataSize = 17;
 

@@ -1273,7 +1273,7 @@ public class StageModeManager : GameManager
 		//--------------------
 
 		// 「残りスコア」「現在のスコア」.
-		bool falseFlag = false;
+		bool showScoreOnly = false;
 
 		if (scoreStar1 > 0)
 		{
@@ -1283,7 +1283,7 @@ public class StageModeManager : GameManager
 
 			flag = (score.currentValue < scoreStar1);
 
-			falseFlag = !flag;
+			showScoreOnly = !flag;
 
 			bool exist = false;
 			for (int i = 0, ie = missionList.Count; i < ie; i++)
@@ -1302,10 +1302,10 @@ public class StageModeManager : GameManager
 		}
 		else
 		{
-			falseFlag = true;
+			showScoreOnly = true;
 		}
 
-		if (falseFlag)
+		if (showScoreOnly)
 		{
 			restScoreText.gameObject.SetActive(false);
 

@@ -74,27 +74,27 @@ public class UserCatData : UserDataBase
 
 	public override string ConvertToString()
 	{
-		string windex = catNo.ToString();
-		windex += "_" + identity.ToString();
-		windex += "_";
+		string work = catNo.ToString();
+		work += "_" + identity.ToString();
+		work += "_";
 		// A null name is written as empty, so the field count stays the same.
 		if (!string.IsNullOrEmpty(name))
 		{
-			windex += name;
+			work += name;
 		}
-		windex += "_" + useFlag.ToString();
-		windex += "_" + stroke.ToString();
-		windex += "_" + charm.ToString();//魅了レベル
-		windex += "_" + size.ToString();//大きさの感じ
-		windex += "_" + mix.ToString();//mix
+		work += "_" + useFlag.ToString();
+		work += "_" + stroke.ToString();
+		work += "_" + charm.ToString();//魅了レベル
+		work += "_" + size.ToString();//大きさの感じ
+		work += "_" + mix.ToString();//mix
 		// The fractional part of wait is cut off. For example, 12.9 is saved as 12.
-		windex += "_" + ((int)wait).ToString();
-		windex += "_" + effectId.ToString();//特殊効果の種類
-		windex += "_" + effectIdentity.ToString();
-		windex += "_" + typeSort;
-		windex += "_" + value1;
-		windex += "_" + value2;
+		work += "_" + ((int)wait).ToString();
+		work += "_" + effectId.ToString();//特殊効果の種類
+		work += "_" + effectIdentity.ToString();
+		work += "_" + typeSort;
+		work += "_" + value1;
+		work += "_" + value2;
 
-		return windex;
+		return work;
 	}
 }

@@ -72,11 +72,11 @@ public class WorldManager : MonoBehaviour
 		return null;
 	}
 
-	public static string GetStageData(int stageNumber, StageData.DataOffset offset)
+	public static string GetStageData(int stageIndex, StageData.DataOffset offset)
 	{
-		// Each stage occupies 17 consecutive entries in the flat data array, so stage 2 with
-		// offset 3 reads index 2 * 17 + 3 = 37.
-		return GetStageData()[stageNumber * 17 + (int)offset];
+		// Each stage occupies 17 consecutive entries in the flat data array, so stage index 2
+		// (stage 3) with offset 3 reads entry 2 * 17 + 3 = 37.
+		return GetStageData()[stageIndex * 17 + (int)offset];
 	}
 
 	public static void SetStageNumber(int stageNumber)
