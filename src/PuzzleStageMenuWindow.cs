@@ -47,8 +47,8 @@ public class PuzzleStageMenuWindow : MonoBehaviour {
     /// ヘルプをクリック
     /// </summary>
     public void ClickHelp() {
-        // Opens help at the puzzle top node, passed as its integer value.
-        helpWindow.ClickNode((int)HelpNode.PuzzleTop);
+        // Opens help at the puzzle top node.
+        helpWindow.ClickNode(HelpNode.PuzzleTop);
     }
 
     /// <summary>

@@ -57,8 +57,8 @@ public class SceneChange
         var obj = Object.Instantiate(prefab) as GameObject;
         obj.SetActive(false);
         var result = obj.GetComponent<SceneChangeEffect.FadeInOut>();
-        // The save flag is handed to the effect unchanged; only the string-name overloads and
-        // Curtain let callers clear it.
+        // The save flag is handed to the effect unchanged; of the fade overloads only
+        // FadeInOut(string, bool) lets callers clear it (Curtain does so for the curtain effect).
         result.save = save;
         return result;
     }

@@ -2559,9 +2559,9 @@ public class StageModeManager : GameManager
 		{
 			dispRatio += ratioSpeed;
 
-			// This clamp only catches overshoot upward. When the target is below dispRatio,
-			// dispRatio keeps stepping down past it, because the step is negative and nothing
-			// clamps it from below.
+			// This clamp stops a rise at the target. When the target is below dispRatio, one
+			// step leaves dispRatio still at or above it, so the clamp sets it to the target at
+			// once: a falling gauge snaps down rather than stepping.
 			dispRatio = dispRatio >= ratio ? ratio : dispRatio;
 
 			SetStarTween(starParticle1, dispRatio, star1Ratio, star1Sprite, ref star1Tween);

@@ -1053,8 +1053,8 @@ public class Tutorial : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Second stage-6 phase: every non-empty block is lit, and a tap while the message is open ends
-	/// the tutorial.
+	/// Second stage-6 phase: every block that is not a normal block is lit, and a tap while the
+	/// message is open ends the tutorial.
 	/// </summary>
 	void UpdateTutorialSpecial2 () {
 		if ( stageModeManager.resultFlag) return;
@@ -1065,7 +1065,7 @@ public class Tutorial : MonoBehaviour {
 
 		for ( int i=0; i<blockManager.blockTotalY; i++) {
 			for ( int j=0; j<blockManager.blockTotalX; j++) {
-				if ( blockManager.blocks[i,j].type != 0) {
+				if ( blockManager.blocks[i,j].type != (int)BlockManager.Type.Normal) {
 					blockManager.blocks[i,j].sprite.sortingOrder = 20;
 					blockManager.blocks[i,j].hideSprite.sortingOrder = 21;
 				}
