@@ -134,7 +134,7 @@ public class RainbowBlockEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( this ) as RainbowBlockEffect;
+			effect	= Instantiate( this );
 			effectList.Add( effect );
 		}
 

@@ -162,7 +162,7 @@ public class ReleaseEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( original ) as ReleaseEffect;
+			effect	= Instantiate( original );
 			effectList.Add( effect );
 		}
 		// Block types 42, 43 and 44 use the flower animation.

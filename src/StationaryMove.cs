@@ -871,7 +871,7 @@ public class StationaryMove : MonoBehaviour
         {
             for (int x = 0, countX = (int)size2; x < countX; x++)
             {
-                SpriteRenderer renderer = Instantiate(tile) as SpriteRenderer;
+                SpriteRenderer renderer = Instantiate(tile);
                 renderer.transform.SetParent(tile.transform.parent, false);
                 renderer.transform.localScale = Vector3.one;
                 // Each step in x moves half a tile right and down, and each step in y moves half a

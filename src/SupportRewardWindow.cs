@@ -139,7 +139,7 @@ public class SupportRewardWindow : AutoOpenWindow{
         if(data != null && data.isReward){
             //足りなかったら複製
             if(nodeList.Count <= nodeIndex){
-                var obj = Instantiate(nodeBase) as SupportRewardNode;
+                var obj = Instantiate(nodeBase);
                 obj.transform.SetParent(nodeBase.transform.parent, false);
                 nodeList.Add(obj);
             }
@@ -156,12 +156,12 @@ public class SupportRewardWindow : AutoOpenWindow{
             // ゲーム内通貨
             int value = data.GetValue(1);
             if(value > 0){
-                items.Add(new BuyManager.Item(BuyManager.Category.Coin, 0, (int)value));
+                items.Add(new BuyManager.Item(BuyManager.Category.Coin, 0, value));
             }
             // ハートの欠片
             value = data.GetValue(2);
             if(value > 0){
-                items.Add(new BuyManager.Item(BuyManager.Category.HeartShard, 0, (int)value));
+                items.Add(new BuyManager.Item(BuyManager.Category.HeartShard, 0, value));
             }
 
             nodeList[nodeIndex].Initialize(text, items);
@@ -178,7 +178,7 @@ public class SupportRewardWindow : AutoOpenWindow{
         if(data != null && data.isReward){
             //足りなかったら複製
             if(nodeList.Count <= nodeIndex){
-                var obj = Instantiate(nodeBase) as SupportRewardNode;
+                var obj = Instantiate(nodeBase);
                 obj.transform.SetParent(nodeBase.transform.parent, false);
                 nodeList.Add(obj);
             }
@@ -194,7 +194,7 @@ public class SupportRewardWindow : AutoOpenWindow{
             // ポイント
             int value = data.GetValue(1);
             if(value > 0){
-                items.Add(new BuyManager.Item(BuyManager.Category.PadPoint, 0, (int)value));
+                items.Add(new BuyManager.Item(BuyManager.Category.PadPoint, 0, value));
             }
 
             nodeList[nodeIndex].Initialize(text, items);
@@ -242,11 +242,11 @@ public class SupportRewardWindow : AutoOpenWindow{
         if(data != null && data.isReward){
             int value = data.GetValue(1);
             if(value > 0){
-                SaveData.Instance.coin += (int)value;
+                SaveData.Instance.coin += value;
             }
             value = data.GetValue(2);
             if(value > 0){
-                SaveData.Instance.heartShard += (int)value;
+                SaveData.Instance.heartShard += value;
             }
         }
 
@@ -254,7 +254,7 @@ public class SupportRewardWindow : AutoOpenWindow{
         if(data != null && data.isReward){
             int value = data.GetValue(1);
             if(value > 0){
-                SaveData.Instance.padPoint += (int)value;
+                SaveData.Instance.padPoint += value;
             }
         }
 

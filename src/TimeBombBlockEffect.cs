@@ -131,7 +131,7 @@ public class TimeBombBlockEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( this ) as TimeBombBlockEffect;
+			effect	= Instantiate( this );
 			effectList.Add( effect );
 		}
 
@@ -169,7 +169,7 @@ public class TimeBombBlockEffect : MonoBehaviour
 		// なければ生成
 		if( effect == null )
 		{
-			effect	= Instantiate( this ) as TimeBombBlockEffect;
+			effect	= Instantiate( this );
 			effectList.Add( effect );
 		}
 
