@@ -280,7 +280,6 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
         // open the drop window.
         if (stageDrop != null)
         {
-            Sprite sprite = BuyManager.GetSprite(stageDrop.itemCategory, stageDrop.itemId);
             for (int i = 0, max = dropImages.Length; i < max; i++)
             {
                 dropImages[i].sprite = BuyManager.GetSprite(stageDrop.itemCategory, stageDrop.itemId);

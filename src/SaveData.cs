@@ -432,16 +432,10 @@ public class SaveData : MonoBehaviour
 		// their caps.
 		get
 		{
-			string key = LogOutTimeKey;
-			System.DateTime tmp;
-
-			tmp = new System.DateTime();
-			tmp = tmp;
-
 			// The value is written and parsed with the current culture's default DateTime format.
 			// Both sides use the same format only as long as the device culture does not change
 			// between save and load.
-			return System.DateTime.Parse(PlayerPrefs.GetString(key, tmp.ToString()));
+			return System.DateTime.Parse(PlayerPrefs.GetString(LogOutTimeKey, new System.DateTime().ToString()));
 		}
 		set
 		{
@@ -2495,7 +2489,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				achieveList.Add(int.Parse(split[i].ToString()));
+				achieveList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -2737,7 +2731,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				puzzleDropList.Add(int.Parse(split[i].ToString()));
+				puzzleDropList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -3255,7 +3249,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				eventBadgeList.Add(int.Parse(split[i].ToString()));
+				eventBadgeList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -3333,7 +3327,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				helpList.Add(int.Parse(split[i].ToString()));
+				helpList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -3422,7 +3416,7 @@ public class SaveData : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(split[i]))
             {
-                eventHelpList.Add(int.Parse(split[i].ToString()));
+                eventHelpList.Add(int.Parse(split[i]));
             }
         }
     }

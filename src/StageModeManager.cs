@@ -728,8 +728,7 @@ public class StageModeManager : GameManager
 							Block block = blockList[rand];
 							targetBlock.Add(block);
 
-							Vector3 tePos = block.transform.position;
-							catIcon.SetTouchVelocity(tePos, false);
+							catIcon.SetTouchVelocity(block.transform.position, false);
 							blockList.RemoveAt(rand);
 
 							catEat = true;
