@@ -147,8 +147,8 @@ public class PuzzleSelectReadyWindow : MonoBehaviour {
 				int possesionNum = BuyManager.GetPossesionNum(stageDrop.itemCategory, stageDrop.itemId);
 				// At 10 or more owned, a drop turns into a currency exchange instead: PadPoint
 				// capped at 30 for buildings, Diamond capped at 3 for cats.
-				bool cannotDrop = stageDrop.itemCategory == BuyManager.Category.Building && possesionNum >= 10
-					|| stageDrop.itemCategory == BuyManager.Category.Cat && possesionNum >= 10;
+				bool cannotDrop = stageDrop.itemCategory == BuyManager.Category.Building && possesionNum >= MstData.MaxPossesionBuilding
+					|| stageDrop.itemCategory == BuyManager.Category.Cat && possesionNum >= MstData.CatTypeCapacityMax;
 
 				int convert = 0;
 				int convertMax = 0;

@@ -344,7 +344,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
 
         if (stageDrop.itemCategory == BuyManager.Category.Cat)
         {
-            if (num < 10)
+            if (num < MstData.CatTypeCapacityMax)
             {
                 BuyManager.AddItem(stageDrop.itemCategory, stageDrop.itemId, 1);
             }
@@ -364,7 +364,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
         }
         else if (stageDrop.itemCategory == BuyManager.Category.Building)
         {
-            if (num < 10)
+            if (num < MstData.MaxPossesionBuilding)
             {
                 BuyManager.AddItem(stageDrop.itemCategory, stageDrop.itemId, 1);
             }

@@ -132,7 +132,7 @@ public class SaleSetNode : MonoBehaviour
                     if (mstBuilding == null) continue;
                     if (mstBuilding.category == 3)
                     {
-                        if (1 < possesionNum + itemData[i].itemVolume)
+                        if (MstData.MaxPossesionWallAndFloor < possesionNum + itemData[i].itemVolume)
                         {
                             isLock = true;
                             if (!string.IsNullOrEmpty(cappedItemsText))
@@ -144,7 +144,7 @@ public class SaleSetNode : MonoBehaviour
                     }
                     else
                     {
-                        if (10 < possesionNum + itemData[i].itemVolume)
+                        if (MstData.MaxPossesionBuilding < possesionNum + itemData[i].itemVolume)
                         {
                             isLock = true;
                             if (!string.IsNullOrEmpty(cappedItemsText))
@@ -156,7 +156,7 @@ public class SaleSetNode : MonoBehaviour
                     }
                     break;
                 case BuyManager.Category.Cat:
-                    if (10 < possesionNum + itemData[i].itemVolume)
+                    if (MstData.CatTypeCapacityMax < possesionNum + itemData[i].itemVolume)
                     {
                         isLock = true;
                         if (!string.IsNullOrEmpty(cappedItemsText))

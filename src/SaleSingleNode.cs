@@ -77,15 +77,15 @@ public class SaleSingleNode : MonoBehaviour
                     if (mstBuilding == null) continue;
                     if (mstBuilding.category == 3)
                     {
-                        isLock = (1 < possesionNum + itemData[i].itemVolume);
+                        isLock = (MstData.MaxPossesionWallAndFloor < possesionNum + itemData[i].itemVolume);
                     }
                     else
                     {
-                        isLock = (10 < possesionNum + itemData[i].itemVolume);
+                        isLock = (MstData.MaxPossesionBuilding < possesionNum + itemData[i].itemVolume);
                     }
                     break;
                 case BuyManager.Category.Cat:
-                    isLock = (10 < possesionNum + itemData[i].itemVolume);
+                    isLock = (MstData.CatTypeCapacityMax < possesionNum + itemData[i].itemVolume);
                     break;
             }
             if (isLock) break;
