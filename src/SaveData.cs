@@ -252,7 +252,7 @@ public class SaveData : MonoBehaviour
 	void UpdateTimer()
 	{
 		//ライフ
-		if (life < 20)
+		if (life < MstData.LifeMax)
 		{
 			// A full life count keeps the timer at 300, so the first point after dropping below 20
 			// takes a full 300 seconds.
@@ -261,7 +261,7 @@ public class SaveData : MonoBehaviour
 			{
 				// The timer is reset, not carried over, so the overshoot of the frame that crossed
 				// zero is dropped. One point is added per crossing.
-				addLifeTimer = 300f;
+				addLifeTimer = MstData.LifeAddTime;
 				life++;
 			}
 		}
@@ -269,23 +269,23 @@ public class SaveData : MonoBehaviour
 		{
 			// A negative timer left by InitializeTime when it stopped at the cap is also reset
 			// here on the next frame.
-			addLifeTimer = 300f;
+			addLifeTimer = MstData.LifeAddTime;
 		}
 
 		//ハート
-		if (heart < 10)
+		if (heart < MstData.HeartMax)
 		{
 			// Same scheme as life, with 1200 seconds and a cap of 10.
 			addHeartTimer -= Time.deltaTime;
 			if (addHeartTimer <= 0f)
 			{
-				addHeartTimer = 1200f;
+				addHeartTimer = MstData.HeartAddTime;
 				heart++;
 			}
 		}
 		else
 		{
-			addHeartTimer = 1200f;
+			addHeartTimer = MstData.HeartAddTime;
 		}
 
 		//動画でリセット
@@ -481,11 +481,11 @@ public class SaveData : MonoBehaviour
 		{
 			// Stops at the cap and leaves the timer as it is, possibly negative. UpdateTimer
 			// resets it to 300 on the next frame.
-			if (life >= 20)
+			if (life >= MstData.LifeMax)
 			{
 				break;
 			}
-			addLifeTimer += 300;
+			addLifeTimer += MstData.LifeAddTime;
 			life++;
 		}
 
@@ -493,11 +493,11 @@ public class SaveData : MonoBehaviour
 		// Same catch-up as life, with 1200 s per heart and a cap of 10.
 		while (addHeartTimer <= 0)
 		{
-			if (heart >= 10)
+			if (heart >= MstData.HeartMax)
 			{
 				break;
 			}
-			addHeartTimer += 1200;
+			addHeartTimer += MstData.HeartAddTime;
 			heart++;
 		}
 
