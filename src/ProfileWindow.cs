@@ -71,7 +71,7 @@ public class ProfileWindow : MonoBehaviour
         this.shareButton.SetActive(MainManager.Instance.twitterController != null);
         // The reward marker shows only while fewer than three profile-share rewards have been
         // claimed.
-        this.shareRewardObject.SetActive(SaveData.Instance.shareProfileRewardCount < 3);
+        this.shareRewardObject.SetActive(SaveData.Instance.shareProfileRewardCount < MstData.ShareProfileRewardLimit);
         
         this.window.openFlag = true;
     }
@@ -202,9 +202,9 @@ public class ProfileWindow : MonoBehaviour
                 bool isPadDropFlag = false;
                 // The reward is granted only under the cap and only if the marker was showing when
                 // the window opened; the count still rises on every success.
-                if(SaveData.Instance.shareProfileRewardCount < 3 && this.shareRewardObject.activeSelf)
+                if(SaveData.Instance.shareProfileRewardCount < MstData.ShareProfileRewardLimit && this.shareRewardObject.activeSelf)
                 {
-                    GetPadPointWindow.Open(1);
+                    GetPadPointWindow.Open(MstData.ShareProfileReward);
                     isPadDropFlag = true;
                 }
                 SaveData.Instance.shareProfileRewardCount++;

@@ -120,7 +120,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
         {
             // The share reward badge shows only while fewer than 5 puzzle share rewards have been
             // paid out.
-            shareRewardObject.SetActive((SaveData.Instance.sharePuzzleRewardCount < 5));
+            shareRewardObject.SetActive((SaveData.Instance.sharePuzzleRewardCount < MstData.SharePuzzleRewardLimit));
         }
 
         if (dropShareButtonObject != null)
@@ -614,9 +614,9 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
                     // The reward is paid only under the 5-share cap and only if the badge was
                     // still visible. The count goes up on every successful share, even when
                     // nothing is paid.
-                    if (SaveData.Instance.sharePuzzleRewardCount < 5 && shareRewardObject.activeSelf)
+                    if (SaveData.Instance.sharePuzzleRewardCount < MstData.SharePuzzleRewardLimit && shareRewardObject.activeSelf)
                     {
-                        GetPadPointWindow.Open(3);
+                        GetPadPointWindow.Open(MstData.SharePuzzleReward);
                         getFlag = true;
                     }
                     SaveData.Instance.sharePuzzleRewardCount++;
@@ -676,7 +676,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
                     // limits them to one.
                     if (dropShareRewardObject.activeSelf)
                     {
-                        GetPadPointWindow.Open(3);
+                        GetPadPointWindow.Open(MstData.ShareDropReward);
                         getFlag = true;
                     }
                     MainManager.Instance.SendShareHst(4, 0, 3, getFlag);

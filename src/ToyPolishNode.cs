@@ -38,10 +38,10 @@ public class ToyPolishNode : MonoBehaviour {
 		}
 		if(filterObject != null){
 			// At 50 or more extra charm, the filter and max markers show.
-			filterObject.SetActive(userBuilding.charm >= 50);
+			filterObject.SetActive(userBuilding.charm >= MstData.MaxCharm);
 		}
 		if(maxObject != null){
-			maxObject.SetActive(userBuilding.charm >= 50);
+			maxObject.SetActive(userBuilding.charm >= MstData.MaxCharm);
 		}
 
 	}
