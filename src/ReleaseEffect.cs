@@ -166,7 +166,7 @@ public class ReleaseEffect : MonoBehaviour
 			effectList.Add( effect );
 		}
 		// Block types 42, 43 and 44 use the flower animation.
-		effect.flower = (block.type == 42 || block.type == 43 || block.type == 44);
+		effect.flower = (block.type == (int)BlockManager.Type.Flower || block.type == (int)BlockManager.Type.Flower2 || block.type == (int)BlockManager.Type.Flower3);
 		effect.target = block;
 		// The start callback runs before activation, so it runs before OnEnable starts the tweens.
 		if( effect.target != null && effect.target.blockManager.blockAttributeList[effect.target.type].releaseTweenStartMethodListBlock != null ) {

@@ -1377,7 +1377,7 @@ public class Tutorial : MonoBehaviour {
 		if ( flag) {
 			for ( int i=0; i<blockManager.blockTotalY; i++) {
 				for ( int j=0; j<blockManager.blockTotalX; j++) {
-					if ( blockManager.blocks[i,j].type == 14) blockManager.blocks[i,j].sprite.sortingOrder = 20;
+					if ( blockManager.blocks[i,j].type == (int)BlockManager.Type.Hinder) blockManager.blocks[i,j].sprite.sortingOrder = 20;
 				}
 			}
 			flag = false;
@@ -1479,7 +1479,7 @@ public class Tutorial : MonoBehaviour {
 		if ( flag) {
 			for ( int i=0; i<blockManager.blockTotalY; i++) {
 				for ( int j=0; j<blockManager.blockTotalX; j++) {
-					if ( blockManager.blocks[i,j].type == 17){
+					if ( blockManager.blocks[i,j].type == (int)BlockManager.Type.BlackHoleKeep){
 						blockManager.blocks[i,j].sprite.sortingOrder = 20;
 						blockManager.blocks[i,j].hideSprite.sortingOrder = 21;
 					}
