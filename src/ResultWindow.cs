@@ -120,7 +120,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
         {
             // The share reward badge shows only while fewer than 5 puzzle share rewards have been
             // paid out.
-            shareRewardObject.SetActive((SaveData.Instance.sharePuzzleRewardCount < 5));
+            shareRewardObject.SetActive((SaveData.Instance.sharePuzzleRewardCount < MstData.SharePuzzleRewardLimit));
         }
 
         if (dropShareButtonObject != null)
@@ -280,7 +280,6 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
         // open the drop window.
         if (stageDrop != null)
         {
-            Sprite sprite = BuyManager.GetSprite(stageDrop.itemCategory, stageDrop.itemId);
             for (int i = 0, max = dropImages.Length; i < max; i++)
             {
                 dropImages[i].sprite = BuyManager.GetSprite(stageDrop.itemCategory, stageDrop.itemId);
@@ -345,7 +344,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
 
         if (stageDrop.itemCategory == BuyManager.Category.Cat)
         {
-            if (num < 10)
+            if (num < MstData.CatTypeCapacityMax)
             {
                 BuyManager.AddItem(stageDrop.itemCategory, stageDrop.itemId, 1);
             }
@@ -365,7 +364,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
         }
         else if (stageDrop.itemCategory == BuyManager.Category.Building)
         {
-            if (num < 10)
+            if (num < MstData.MaxPossesionBuilding)
             {
                 BuyManager.AddItem(stageDrop.itemCategory, stageDrop.itemId, 1);
             }
@@ -615,9 +614,9 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
                     // The reward is paid only under the 5-share cap and only if the badge was
                     // still visible. The count goes up on every successful share, even when
                     // nothing is paid.
-                    if (SaveData.Instance.sharePuzzleRewardCount < 5 && shareRewardObject.activeSelf)
+                    if (SaveData.Instance.sharePuzzleRewardCount < MstData.SharePuzzleRewardLimit && shareRewardObject.activeSelf)
                     {
-                        GetPadPointWindow.Open(3);
+                        GetPadPointWindow.Open(MstData.SharePuzzleReward);
                         getFlag = true;
                     }
                     SaveData.Instance.sharePuzzleRewardCount++;
@@ -677,7 +676,7 @@ public class ResultWindow : JALNEDOR.Ad.AdEventBase
                     // limits them to one.
                     if (dropShareRewardObject.activeSelf)
                     {
-                        GetPadPointWindow.Open(3);
+                        GetPadPointWindow.Open(MstData.ShareDropReward);
                         getFlag = true;
                     }
                     MainManager.Instance.SendShareHst(4, 0, 3, getFlag);

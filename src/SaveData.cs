@@ -252,7 +252,7 @@ public class SaveData : MonoBehaviour
 	void UpdateTimer()
 	{
 		//ライフ
-		if (life < 20)
+		if (life < MstData.LifeMax)
 		{
 			// A full life count keeps the timer at 300, so the first point after dropping below 20
 			// takes a full 300 seconds.
@@ -261,7 +261,7 @@ public class SaveData : MonoBehaviour
 			{
 				// The timer is reset, not carried over, so the overshoot of the frame that crossed
 				// zero is dropped. One point is added per crossing.
-				addLifeTimer = 300f;
+				addLifeTimer = MstData.LifeAddTime;
 				life++;
 			}
 		}
@@ -269,23 +269,23 @@ public class SaveData : MonoBehaviour
 		{
 			// A negative timer left by InitializeTime when it stopped at the cap is also reset
 			// here on the next frame.
-			addLifeTimer = 300f;
+			addLifeTimer = MstData.LifeAddTime;
 		}
 
 		//ハート
-		if (heart < 10)
+		if (heart < MstData.HeartMax)
 		{
 			// Same scheme as life, with 1200 seconds and a cap of 10.
 			addHeartTimer -= Time.deltaTime;
 			if (addHeartTimer <= 0f)
 			{
-				addHeartTimer = 1200f;
+				addHeartTimer = MstData.HeartAddTime;
 				heart++;
 			}
 		}
 		else
 		{
-			addHeartTimer = 1200f;
+			addHeartTimer = MstData.HeartAddTime;
 		}
 
 		//動画でリセット
@@ -432,16 +432,10 @@ public class SaveData : MonoBehaviour
 		// their caps.
 		get
 		{
-			string key = LogOutTimeKey;
-			System.DateTime tmp;
-
-			tmp = new System.DateTime();
-			tmp = tmp;
-
 			// The value is written and parsed with the current culture's default DateTime format.
 			// Both sides use the same format only as long as the device culture does not change
 			// between save and load.
-			return System.DateTime.Parse(PlayerPrefs.GetString(key, tmp.ToString()));
+			return System.DateTime.Parse(PlayerPrefs.GetString(LogOutTimeKey, new System.DateTime().ToString()));
 		}
 		set
 		{
@@ -487,11 +481,11 @@ public class SaveData : MonoBehaviour
 		{
 			// Stops at the cap and leaves the timer as it is, possibly negative. UpdateTimer
 			// resets it to 300 on the next frame.
-			if (life >= 20)
+			if (life >= MstData.LifeMax)
 			{
 				break;
 			}
-			addLifeTimer += 300;
+			addLifeTimer += MstData.LifeAddTime;
 			life++;
 		}
 
@@ -499,11 +493,11 @@ public class SaveData : MonoBehaviour
 		// Same catch-up as life, with 1200 s per heart and a cap of 10.
 		while (addHeartTimer <= 0)
 		{
-			if (heart >= 10)
+			if (heart >= MstData.HeartMax)
 			{
 				break;
 			}
-			addHeartTimer += 1200;
+			addHeartTimer += MstData.HeartAddTime;
 			heart++;
 		}
 
@@ -1632,9 +1626,9 @@ public class SaveData : MonoBehaviour
 		UserBuilding returnDate = null;
 		//ハウスデータのあるなし
 		if (PlayerPrefs.HasKey(BuildingKey)){
-			string catString = LoadUserBuildingPrefs();
+			string buildingJson = LoadUserBuildingPrefs();
 
-			returnDate = JsonUtility.FromJson<UserBuilding>(catString);
+			returnDate = JsonUtility.FromJson<UserBuilding>(buildingJson);
 			// A stored JSON without a data array still yields an empty list, so callers can use
 			// .data without a null check.
 			if (returnDate.data == null){
@@ -2495,7 +2489,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				achieveList.Add(int.Parse(split[i].ToString()));
+				achieveList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -2737,7 +2731,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				puzzleDropList.Add(int.Parse(split[i].ToString()));
+				puzzleDropList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -3255,7 +3249,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				eventBadgeList.Add(int.Parse(split[i].ToString()));
+				eventBadgeList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -3333,7 +3327,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (!string.IsNullOrEmpty(split[i]))
 			{
-				helpList.Add(int.Parse(split[i].ToString()));
+				helpList.Add(int.Parse(split[i]));
 			}
 		}
 	}
@@ -3422,7 +3416,7 @@ public class SaveData : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(split[i]))
             {
-                eventHelpList.Add(int.Parse(split[i].ToString()));
+                eventHelpList.Add(int.Parse(split[i]));
             }
         }
     }

@@ -728,8 +728,7 @@ public class StageModeManager : GameManager
 							Block block = blockList[rand];
 							targetBlock.Add(block);
 
-							Vector3 tePos = block.transform.position;
-							catIcon.SetTouchVelocity(tePos, false);
+							catIcon.SetTouchVelocity(block.transform.position, false);
 							blockList.RemoveAt(rand);
 
 							catEat = true;
@@ -1273,7 +1272,7 @@ public class StageModeManager : GameManager
 		//--------------------
 
 		// 「残りスコア」「現在のスコア」.
-		bool falseFlag = false;
+		bool showScoreOnly = false;
 
 		if (scoreStar1 > 0)
 		{
@@ -1283,7 +1282,7 @@ public class StageModeManager : GameManager
 
 			flag = (score.currentValue < scoreStar1);
 
-			falseFlag = !flag;
+			showScoreOnly = !flag;
 
 			bool exist = false;
 			for (int i = 0, ie = missionList.Count; i < ie; i++)
@@ -1302,10 +1301,10 @@ public class StageModeManager : GameManager
 		}
 		else
 		{
-			falseFlag = true;
+			showScoreOnly = true;
 		}
 
-		if (falseFlag)
+		if (showScoreOnly)
 		{
 			restScoreText.gameObject.SetActive(false);
 
@@ -2559,9 +2558,9 @@ public class StageModeManager : GameManager
 		{
 			dispRatio += ratioSpeed;
 
-			// This clamp only catches overshoot upward. When the target is below dispRatio,
-			// dispRatio keeps stepping down past it, because the step is negative and nothing
-			// clamps it from below.
+			// This clamp stops a rise at the target. When the target is below dispRatio, one
+			// step leaves dispRatio still at or above it, so the clamp sets it to the target at
+			// once: a falling gauge snaps down rather than stepping.
 			dispRatio = dispRatio >= ratio ? ratio : dispRatio;
 
 			SetStarTween(starParticle1, dispRatio, star1Ratio, star1Sprite, ref star1Tween);
