@@ -21,11 +21,7 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                play.Load("Title");
-                Engine.Wait(1f);
-                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
-                SaveData.Instance.SaveAllData();
-                ReceiveLoginBonuses(play);
+                TitleWithTheTutorialOver(play);
                 Clear(play, MainManager.User.GenerateId, 1, 2);
                 Clear(play, Rival(play), 1, 3);
                 play.Load("House");
@@ -71,11 +67,7 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                play.Load("Title");
-                Engine.Wait(1f);
-                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
-                SaveData.Instance.SaveAllData();
-                ReceiveLoginBonuses(play);
+                TitleWithTheTutorialOver(play);
                 Clear(play, MainManager.User.GenerateId, 1, 2);
                 int coin = SaveData.Instance.coin;
                 play.Load("House");
@@ -113,11 +105,7 @@ namespace Game.Tests
         {
             using (var play = new Play())
             {
-                play.Load("Title");
-                Engine.Wait(1f);
-                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
-                SaveData.Instance.SaveAllData();
-                ReceiveLoginBonuses(play);
+                TitleWithTheTutorialOver(play);
                 Clear(play, MainManager.User.GenerateId, 1, 1);
                 play.Load("House");
                 Engine.Wait(2f);
@@ -143,11 +131,7 @@ namespace Game.Tests
             string data = FinishedEventData();
             using (var play = new Play(serverData: data))
             {
-                play.Load("Title");
-                Engine.Wait(1f);
-                SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
-                SaveData.Instance.SaveAllData();
-                ReceiveLoginBonuses(play);
+                TitleWithTheTutorialOver(play);
                 Clear(play, MainManager.User.GenerateId, 1, 1);
                 Clear(play, Rival(play), 1, 3);
                 Post(play, "/Event/ReceivePointReward", "generate_id", MainManager.User.GenerateId, "reward_id", "1,7");
@@ -278,6 +262,16 @@ namespace Game.Tests
             play.Load("EventStage");
             Engine.Wait(1f);
             return Play.Find<StageModeManager>();
+        }
+
+        /// <summary> On the title, the tutorial over and today's login bonuses taken. </summary>
+        private static void TitleWithTheTutorialOver(Play play)
+        {
+            play.Load("Title");
+            Engine.Wait(1f);
+            SaveData.Instance.mainTutorial = (int)MainTutorial.Phase.Finish;
+            SaveData.Instance.SaveAllData();
+            ReceiveLoginBonuses(play);
         }
 
         /// <summary> Boots (the stage data comes with the masters), the tutorial over, into the House. </summary>
