@@ -736,8 +736,7 @@ public class AssetLoadManager : MonoBehaviour
 		/// </summary>
 		public void Stop()
 		{
-			// 止める方法がわかんなかったので、
-			this.assetBundleManager.Start(false);
+			this.assetBundleManager.Stop();
 		}
 
 		#region IAssetBundleManagerEvent

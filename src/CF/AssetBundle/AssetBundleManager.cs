@@ -13,6 +13,7 @@ namespace CF.AssetBundle
         private readonly IAssetBundleManagerEvent listener;
         private readonly AssetBundleLoadParameter[] parameters;
         private bool isRunning;
+        private Coroutine coroutine;
 
         public AssetBundleManager(IAssetBundleManagerEvent listener, params AssetBundleLoadParameter[] parameters)
         {
@@ -41,7 +42,17 @@ namespace CF.AssetBundle
                 return;
             }
             isRunning = true;
-            AssetBundleLoaderManager.Host.StartCoroutine(Run(loadAsset));
+            coroutine = AssetBundleLoaderManager.Host.StartCoroutine(Run(loadAsset));
+        }
+
+        /// <summary>
+        /// Stops a run: no further bundle is asked for and the listener hears no more of it. Start
+        /// runs it again.
+        /// </summary>
+        public void Stop()
+        {
+            AssetBundleLoaderManager.Host.StopCoroutine(coroutine);
+            isRunning = false;
         }
 
         private IEnumerator Run(bool loadAsset)
