@@ -191,12 +191,11 @@ public class CollectionWindow : MonoBehaviour
 
     public void CreateBuildingIcon()
     {
-        // The list is fetched before CreateTypeNode runs, so it uses the type as it was before a
-        // possible fallback. If the type was invalid for this category, the list can come back
-        // empty while a different button shows as selected.
-        var list = MstData.GetMstBuildingFromCategoryAndType((MstData.BuildingCategory)category, type);
-
+        // CreateTypeNode runs first, so the list is fetched with the type it falls back to when the
+        // category has no such type.
         CreateTypeNode(category);
+
+        var list = MstData.GetMstBuildingFromCategoryAndType((MstData.BuildingCategory)category, type);
 
         // Sorts by id ascending, so the display order does not depend on the order the master data
         // returns.
