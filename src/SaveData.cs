@@ -1151,16 +1151,24 @@ public class SaveData : MonoBehaviour
 	/// </summary>
 	public string GetAllStringDataString()
 	{
-		// Fields are joined with "_" in StringDataEnum order. On load an empty field is skipped
-		// and keeps its default.
+		// Fields are joined with "_" in StringDataEnum order, each written by EscapeStringData. On
+		// load an empty field is skipped and keeps its default.
 		string dataString = string.Empty;
 
-		dataString += comment;
-		dataString += StringDataSeparator + userName;
-		dataString += StringDataSeparator + takeoverPassword;
-		dataString += StringDataSeparator + takeoverUid;
+		dataString += EscapeStringData(comment);
+		dataString += StringDataSeparator + EscapeStringData(userName);
+		dataString += StringDataSeparator + EscapeStringData(takeoverPassword);
+		dataString += StringDataSeparator + EscapeStringData(takeoverUid);
 
 		return dataString;
+	}
+
+	/// <summary>
+	/// "%" and the separator in a field are written as "%25" and "%5F", so a field may hold them.
+	/// </summary>
+	private static string EscapeStringData(string value)
+	{
+		return (value ?? string.Empty).Replace("%", "%25").Replace(StringDataSeparator, "%5F");
 	}
 
 	/// <summary>
@@ -1206,7 +1214,7 @@ public class SaveData : MonoBehaviour
 			{
 				if (!string.IsNullOrEmpty(split[i]))
 				{
-					SetStringData((StringDataEnum)i, split[i]);
+					SetStringData((StringDataEnum)i, split[i].Replace("%5F", StringDataSeparator).Replace("%25", "%"));
 				}
 			}
 		}

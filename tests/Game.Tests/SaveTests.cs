@@ -14,6 +14,8 @@ namespace Game.Tests
                 play.Load("Title");
                 SaveData.Instance.coin = 777;
                 SaveData.Instance.plusContinue = 2;
+                SaveData.Instance.comment = "cats_and %5F";
+                SaveData.Instance.userName = "Neko_ko";
                 Play.Find<TitleManager>().NextScene();
                 Engine.Wait(3f);
                 Assert.Equal("House", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -22,6 +24,8 @@ namespace Game.Tests
                 play.Load("Title");
                 Assert.Equal(777, SaveData.Instance.coin);
                 Assert.Equal(2, SaveData.Instance.plusContinue);
+                Assert.Equal("cats_and %5F", SaveData.Instance.comment);
+                Assert.Equal("Neko_ko", SaveData.Instance.userName);
             }
         }
 
