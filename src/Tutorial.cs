@@ -21,7 +21,7 @@ public class Tutorial : MonoBehaviour {
 	/// <summary>
 	/// Opening or closing the message always toggles the dimming filter too. Code that wants the
 	/// message without the filter must set menuFilter off after setting this, as the item tutorials
-	/// do.
+	/// do, and reopen it through messageWindow alone.
 	/// </summary>
 	bool MessageActive {
 		get {
@@ -1139,7 +1139,7 @@ public class Tutorial : MonoBehaviour {
 
 		if ( !swapSuccess) {
 			if ( blockManager.releaseTotal == 0 && blockManager.comboCount == 0) {
-				MessageActive = true;
+				messageWindow.openFlag = true;
 			}
 
 			//チュートリアル動作
@@ -1247,7 +1247,7 @@ public class Tutorial : MonoBehaviour {
 			stageModeManager.hammerButton.interactable = false;
 
 			if ( blockManager.releaseTotal == 0 && blockManager.comboCount == 0) {
-				MessageActive = true;
+				messageWindow.openFlag = true;
 			}
 
 			// count becomes 1 once the shuffle is used. The color-hammer phase only starts after
@@ -1288,7 +1288,7 @@ public class Tutorial : MonoBehaviour {
 			stageModeManager.hammerButton.interactable = false;
 
 			if ( blockManager.releaseTotal == 0 && blockManager.comboCount == 0) {
-				MessageActive = true;
+				messageWindow.openFlag = true;
 			}
 			//チュートリアル動作
 			if (stageModeManager.useColorHammerFlagValue == false){

@@ -758,6 +758,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ItemTutorialsShowTheirMessageWithoutTheFilter()
+        {
+            foreach (int number in new[] { 8, 9 })
+            {
+                using (var play = new Play())
+                {
+                    EnterStage(play, number, () => SaveData.Instance.puzzleList = Enumerable.Repeat(1, number - 1).ToList());
+                    Engine.Wait(1f);
+                    Tutorial tutorial = Play.Find<Tutorial>();
+                    Assert.True(tutorial.messageWindow.openFlag);
+                    Assert.False(tutorial.menuFilter.activeSelf);
+                }
+            }
+        }
+
+        [Fact]
         public void RetryFromTheMenuReloadsTheStageItCameFrom()
         {
             using (var play = new Play())
