@@ -1172,6 +1172,14 @@ public class SaveData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Undoes EscapeStringData: "%5F" first, so a "%255F" written for "%5F" comes back whole.
+	/// </summary>
+	private static string UnescapeStringData(string value)
+	{
+		return value.Replace("%5F", StringDataSeparator).Replace("%25", "%");
+	}
+
+	/// <summary>
 	/// StringDataプロパティ
 	/// </summary>
 	public static string StringData
@@ -1214,7 +1222,7 @@ public class SaveData : MonoBehaviour
 			{
 				if (!string.IsNullOrEmpty(split[i]))
 				{
-					SetStringData((StringDataEnum)i, split[i].Replace("%5F", StringDataSeparator).Replace("%25", "%"));
+					SetStringData((StringDataEnum)i, UnescapeStringData(split[i]));
 				}
 			}
 		}
